@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.IO.Compression;
 using System.Net.NetworkInformation;
-using YahooAuctionSaleMonitorAppli.Utilities;
+using Utilities;
 using YahooAuctionSaleMonitorAppli.Properties;
 
 using static System.Convert;

@@ -247,7 +247,7 @@ namespace YahooAuctionSaleMonitorAppli
                 if (!Directory.Exists(folder)) { Directory.CreateDirectory(folder); }
                 using (Utilities.ExWebClient client = new Utilities.ExWebClient(this.exWebClient))
                 {
-                    foreach (var item in this.GetSellingList(false))
+                    foreach (string[] item in this.GetSellingList(false))
                     {
                         // Each item is isolated so that one failed download does not stop the
                         // remaining pages from being saved.

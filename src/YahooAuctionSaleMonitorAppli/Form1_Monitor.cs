@@ -9,12 +9,6 @@ using System.Windows.Forms;
 
 namespace YahooAuctionSaleMonitorAppli {
     public partial class Form1 : Form {
-        ///<summary>薄い赤</summary>
-        private static Color paleRed = Color.FromArgb(255, 192, 192);
-        ///<summary>薄い青</summary>
-        private static Color paleBlue = Color.FromArgb(192, 192, 255);
-        ///<summary>薄い緑</summary>
-        private static Color paleGreen = Color.FromArgb(192, 255, 192);
 
         /// <summary>
         /// エラー用テキスト生成

@@ -694,7 +694,7 @@ namespace YahooAuctionSaleMonitorAppli {
             }
 
             // items is indexed by the size combo position. A SelectedIndex of -1 would throw here.
-            int delivery_size = this.items[this.exComboBox9.SelectedIndex];
+            int delivery_size = items[this.exComboBox9.SelectedIndex];
             int delivery_weight = this.exComboBox10.SelectedIndex;
 
             if( this.isBeta ) { 

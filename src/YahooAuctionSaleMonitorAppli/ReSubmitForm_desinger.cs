@@ -15,7 +15,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Runtime.Serialization.Json;
 
-using YahooAuctionSaleMonitorAppli.Utilities;
+using Utilities;
 using YahooAuctionSaleMonitorAppli.Properties;
 using System.Web;
 using System.Text.RegularExpressions;

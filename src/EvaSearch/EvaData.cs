@@ -1,0 +1,8 @@
+namespace EvaSearch
+{
+	public class EvaData
+	{
+		public string ID;
+		public int Flag;
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Utilities
+{
+	public static class NtpClient
+	{
+		public static DateTime GetNow() { throw new NotImplementedException(); }
+	}
+}

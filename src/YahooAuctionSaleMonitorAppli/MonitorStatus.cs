@@ -1,0 +1,11 @@
+using System;
+
+namespace YahooAuctionSaleMonitorAppli
+{
+	public class MonitorStatus : IDisposable
+	{
+		public event EventHandler WakeUpEvent;
+		public bool CheckStatus() { return true; }
+		public void Dispose() { }
+	}
+}

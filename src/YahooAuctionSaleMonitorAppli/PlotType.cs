@@ -1,0 +1,11 @@
+namespace YahooAuctionSaleMonitorAppli
+{
+	public enum PlotType
+	{
+		Price,
+		Bid,
+		Access,
+		Watchlist,
+		Mail
+	}
+}

@@ -1,0 +1,9 @@
+namespace YahooAuctionSaleMonitorAppli
+{
+	partial class ReSubmitForm
+	{
+		private void InitializeComponent()
+		{
+		}
+	}
+}
