@@ -28,8 +28,8 @@ namespace Utilities
                 // the length at the time of the call.
                 using (FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
-                    // Win32API の LockFile 実行
-                    stream.Lock(0, stream.Length);
+                    // Win32API の LockFile 実行 (Mono refuses Lock on a read-only stream, so only on Windows)
+                    if (Environment.OSVersion.Platform == PlatformID.Win32NT) stream.Lock(0, stream.Length);
 
                     using (TextReader reader = new StreamReader(stream, encoding))
                     {
