@@ -442,6 +442,226 @@ def image(st, r):
     return resp(PNG, 'image/png')
 
 
+# ---- contact.auctions.yahoo.co.jp: trading navi (§3.8) ----
+
+@route(CONTACTH, '/seller/top')
+def navi(st, r):
+    a = st.own(r, r.q.get('aid'))
+    if not a or not a['winners']:
+        return page('取引ナビ', '<p>この取引は表示できません。</p>\n')
+    aid, buyer = a['id'], a['winners'][0]['bidder']
+    msgs = ''.join('<dl class="%s">\n<dt>%s</dt>\n<dd>%s</dd>\n</dl>\n' % (
+        *(('ptsOwn', esc(a['seller'])) if m['from'] == 'seller' else ('ptsPartner', esc(buyer))),
+        esc(m['body']).replace('\n', '<br>')) for m in a['messages'])
+    hidden = ''.join(f'<input type="hidden" id="{k}" value="{esc(v)}">\n' for k, v in (
+        ('aid', aid), ('syid', a['seller']), ('bid', buyer), ('oid', f'{a["seller"]}-{aid}'),
+        ('crumb', st.crumb(r.user, 'navi', aid))))
+    return page('取引ナビ', f'<div id="messagelist">\n{msgs}</div>\n<textarea id="textarea" name="body"></textarea>\n'
+                f'<div class="decSmtBtn">\n{hidden}<input type="submit" id="submitButton" value="送信する">\n</div>\n')
+
+
+@route(CONTACTH, '/message/submit')
+def message(st, r):
+    f, a = r.form, st.auctions.get(r.form.get('aid', ''))
+    if a and f.get('body', '').strip() and st.crumb_ok(f.get('crumb'), r.user, 'navi', a['id']):
+        a['messages'].append({'from': 'seller', 'body': f['body'].replace('\r\n', '\n'), 'time': st.now()})
+        return resp('{"@attributes":{"totalResultsAvailable":"1","totalResultsReturned":"1","firstResultPosition":"1"},'
+                    f'"Result":{{"Status":"OK","MessageId":"{len(a["messages"])}"}}}}', 'application/json; charset=utf-8')
+    return resp('{"@attributes":{"totalResultsAvailable":"0","totalResultsReturned":"0","firstResultPosition":"1"},'
+                '"Result":{"Status":"NG"}}', 'application/json; charset=utf-8')
+
+
+# ---- page.auctions.yahoo.co.jp: cancelling an auction without bids (§3.9) ----
+
+@route(PAGEH, '/jp/show/closeauction')
+def closeauction(st, r):
+    a = st.own(r, r.q.get('aID'))
+    if not a or a['status'] != 'open':
+        return page('ヤフオク! - オークションの早期終了', '<p>このオークションは終了しているか、存在しません。</p>\n')
+    if a['bids']:
+        return page('ヤフオク! - オークションの早期終了', '<p>このオークションには入札があります。早期終了すると最高額入札者が落札者となります。</p>\n')
+    return page('ヤフオク! - オークションの早期終了', '<p>入札者がいないオークション（入札を取り消した場合を含む）は、早期終了ではなく取り消しを行ってください。</p>\n'
+                f'<p>\n<a href="{PAGE}/jp/show/cancelauction?aID={a["id"]}">オークションの取り消し</a>\n</p>\n')
+
+
+@route(PAGEH, '/jp/show/cancelauction')
+def cancelauction(st, r):
+    a = st.own(r, r.q.get('aID'))
+    if not a or a['status'] != 'open' or a['bids']:
+        return error_page('このオークションは取り消しできません。')
+    return page('ヤフオク! - オークションの取り消し', f'<p>オークションを取り消しますか？</p>\n<form action="{PAGE}/jp/config/cancelauction" method="post">\n'
+                f'<input type="hidden" name="aID" value="{a["id"]}">\n'
+                f'<input type="hidden" name=".crumb" value="{st.crumb(r.user, "cancel", a["id"])}">\n'
+                '<input type="hidden" name="confirm" value="1">\n<input type="submit" value="取り消す">\n</form>\n')
+
+
+@route(PAGEH, '/jp/config/cancelauction')
+def cancel_done(st, r):
+    a = st.own(r, r.form.get('aID'))
+    if not a or a['status'] != 'open' or a['bids'] or not st.crumb_ok(r.form.get('.crumb'), r.user, 'cancel', a['id'], True):
+        return error_page('このオークションは取り消しできません。')
+    a['winners'] = []
+    st.close(a, st.now())
+    a['status'] = 'cancelled'
+    return page('ヤフオク! - オークションの取り消し：完了', '<p>オークションは終了しましたが、落札者はいません。</p>\n')
+
+
+# ---- auctions.yahoo.co.jp: relisting and drafts (§3.10, §3.11) ----
+
+def sell_form(st, r, fields, days, aid=''):
+    end = st.now() + timedelta(days=days)
+    inputs = [f'<input type="hidden" name=".crumb" value="{st.crumb(r.user, "sell", aid)}">']
+    for k, v in fields.items():
+        if k == 'Description':
+            inputs.append(f'<input type="hidden" name="Description" id="Description" value="{enc(v)}">')
+        elif k in ('CloseEarly', 'charityOption'):
+            kind, v, checked = ('checkbox', 'yes', ' checked' if v else '') if k == 'CloseEarly' else ('radio', v, ' checked')
+            inputs.append(f'<input type="{kind}" name="{k}" value="{enc(v)}"{checked}>')
+        else:
+            kind = 'text' if k in ('Title', 'StartPrice', 'BidOrBuyPrice', 'ReservePrice', 'Quantity') else 'hidden'
+            inputs.append(f'<input type="{kind}" name="{esc(k)}" value="{enc(v)}">')
+    script = (f'<script type="text/javascript">\nvar FORMTIME = new setDefaultTime("{end.year}", "{end.month}", '
+              f'"{end.day}", "{days}");\n</script>\n')
+    return page('ヤフオク! - 出品', f'<form method="post" id="auction" name="auction" action="{AUC}/sell/jp/show/preview">\n'
+                + '\n'.join(inputs) + '\n</form>\n', head=script)
+
+
+@route(AUCH, '/sell/jp/show/resubmit')
+def resubmit(st, r):
+    a = st.own(r, r.q.get('aID'))
+    if not a or a['status'] == 'open' or a['relisted_to']:
+        return error_page('指定されたオークションは再出品できません。')
+    days = max(1, min(7, round((a['end'] - a['start']).total_seconds() / 86400)))
+    bn_only, cat = st.buynow_only(a), a['category']
+    fields = {**st.form(a), 'aID': a['id'], 'oldAID': a['id'], 'category': cat, 'exhibitcategory': cat,
+              'Title': a['title'], 'Description': a['description'], 'salesmode': 'buynow' if bn_only else 'auction',
+              'StartPrice': str(a['start_price']), 'BidOrBuyPrice': str(a['buynow_price'] or ''),
+              'ReservePrice': str(a['reserve_price'] or ''), 'Quantity': str(a['quantity']),
+              'Offer': '1' if a['offer'] else '0'}
+    return sell_form(st, r, fields, days, a['id'])
+
+
+def decoded(form):
+    return {k: v if k == 'Description' else html.unescape(v) for k, v in form.items()}
+
+
+def check_listing(st, r, f, old):
+    a = st.auctions.get(old)
+    if old and (not a or a['seller'] != r.user or a['status'] == 'open' or a['relisted_to']):
+        return '指定されたオークションは再出品できません。'
+    if not f.get('Title', '').strip():
+        return 'タイトルを入力してください。'
+    if num(f.get('category')) <= 0:
+        return 'カテゴリを選択してください。'
+    return '' if max(num(f.get('StartPrice')), num(f.get('BidOrBuyPrice'))) > 0 else '開始価格を入力してください。'
+
+
+@route(AUCH, '/sell/jp/show/preview')
+def preview(st, r):
+    f = decoded(r.form)
+    old = f.get('oldAID') or f.get('aID') or ''
+    err = check_listing(st, r, f, old) or ('' if st.crumb_ok(f.pop('.crumb', ''), r.user, 'sell', old)
+                                           else 'ページの有効期限が切れました。もう一度やり直してください。')
+    if err:
+        return error_page(err)
+    inputs = ''.join(f'<input type="hidden" name="{esc(k)}" value="{enc(v)}">\n'
+                     for k, v in {'.crumb': st.crumb(r.user, 'preview', old), **f}.items())
+    return page('ヤフオク! - 出品：確認', f'<h1>出品：確認</h1>\n<p style="word-break:break-all;">{esc(f["Title"])}</p>\n'
+                f'<form method="post" name="auction">\n{inputs}<input type="submit" value="出品する">\n</form>\n')
+
+
+def closing(st, f):
+    """End time of a new listing: today + ClosingDate days (else ClosingYMD, else Duration) at ClosingTime."""
+    now = st.now()
+    day = now.replace(hour=0, minute=0, second=0, microsecond=0)
+    ymd_ = re.fullmatch(r'(\d{4})-(\d{1,2})-(\d{1,2})', f.get('ClosingYMD', '').strip())
+    if f.get('ClosingDate', '').strip().isdigit():
+        day += timedelta(days=int(f['ClosingDate']))
+    elif ymd_:
+        day = datetime(*map(int, ymd_.groups()))
+    else:
+        day += timedelta(days=num(f.get('Duration'), 3))
+    end = day + timedelta(hours=min(23, max(0, num(f.get('ClosingTime'), 21))))
+    while end <= now:
+        end += timedelta(days=1)
+    return end
+
+
+@route(AUCH, '/sell/jp/config/submit')
+def submit(st, r):
+    f = decoded(r.form)
+    old = f.get('oldAID') or f.get('aID') or ''
+    err = check_listing(st, r, f, old) or ('' if st.crumb_ok(f.get('.crumb'), r.user, 'preview', old, True)
+                                           else 'ページの有効期限が切れました。もう一度やり直してください。')
+    if err:
+        return error_page(err)
+    start, bn = num(f.get('StartPrice')), max(0, num(f.get('BidOrBuyPrice')))
+    if bn and (f.get('salesmode') == 'buynow' or start <= 0):
+        start = bn
+    a = st.add_auction({'id': st.new_id(), 'seller': r.user, 'title': f['Title'], 'category': f['category'],
+                        'description': f.get('Description', ''), 'start_price': start, 'buynow_price': bn,
+                        'reserve_price': max(0, num(f.get('ReservePrice'))), 'quantity': max(1, num(f.get('Quantity'), 1)),
+                        'start': st.now().replace(microsecond=0), 'end': closing(st, f),
+                        'offer': f.get('Offer', '') not in ('', '0'), 'relisted_from': old,
+                        'form': {k: v for k, v in f.items() if k not in NOT_KEPT}})
+    if old:
+        st.auctions[old]['relisted_to'] = a['id']
+    return page('ヤフオク! - 出品：完了', f'<div class="decCnfWr"><strong>出品：完了</strong></div>\n'
+                f'<p style="word-break:break-all;">{esc(a["title"])}</p>\n'
+                f'<p><a href="{item_url(a["id"])}">このオークションの商品ページを見る</a></p>\n',
+                head=f'<script type="text/javascript">\nvar pageData = {{\n  "productCategoryID": "{esc(a["category"])}",\n'
+                     f'  "productID": "{a["id"]}"\n}};\n</script>\n')
+
+
+@route(AUCH, '/sell/jp/show/submit')
+def submit_form(st, r):
+    if r.form.get('draftOK') != '1':
+        return page('ヤフオク! - 出品', f'<form method="post" id="auction" name="auction" action="{AUC}/sell/jp/show/submit/">\n'
+                    f'<input type="hidden" name=".crumb" value="{st.crumb(r.user, "blank")}">\n'
+                    '<input type="hidden" name="category" value="0">\n<input type="hidden" name="draftIndex" value="">\n'
+                    '<input type="hidden" name="draftOK" value="">\n</form>\n')
+    d = next((d for d in st.drafts if d['user'] == r.user and str(d['idx']) == r.form.get('draftIndex')), None)
+    if not d:
+        return error_page('指定された下書きは存在しません。')
+    cat = r.form.get('category') if num(r.form.get('category')) > 0 else str(d['category'])
+    fields = {**DEFAULT_FORM, 'Title': d['name'], **d.get('fields', {}), 'category': cat, 'exhibitcategory': cat}
+    return sell_form(st, r, fields, num(d.get('days'), 3))
+
+
+@route(AUCH, '/sell/jp/show/topsubmit')
+def topsubmit(st, r):
+    ds = [d for d in st.drafts if d['user'] == r.user]
+    script = ''.join(f'draftViewServer[{2 * i}] = "{esc(d["category"])}";\ndraftViewServer[{2 * i + 1}] = "{AUC}/sell/jp";\n'
+                     for i, d in enumerate(ds))
+    links = ''.join(f'<li><a href="javascript:void(0);" onClick="openDraft({i}, {d["idx"]});">{esc(d["name"])}</a></li>\n'
+                    for i, d in enumerate(ds))
+    return page('ヤフオク! - 出品（下書き一覧）', '<form id="draft" name="draft" method="post">\n'
+                f'<input type="hidden" name=".crumb" value="{st.crumb(r.user, "draft")}">\n<input type="hidden" name="mode" value="draft">\n'
+                f'</form>\n<ul class="draftList">\n{links}</ul>\n',
+                head=f'<script type="text/javascript">\nvar draftViewServer = new Array();\n{script}</script>\n')
+
+
+# ---- auctions.yahoo.co.jp: billing statement (§3.12) ----
+
+@route(AUCH, '/billing/c/details')
+def billing(st, r):
+    return page('ヤフオク! - 利用明細', f'<h1 class="decTitle">利用明細</h1>\n<p><a href="{AUC}/billing/c/details/orderDownload_csv?'
+                f'selDate={st.now():%Y%m}&page=1">CSVダウンロード</a></p>\n', r.user)
+
+
+@route(AUCH, '/billing/c/details/orderDownload_csv')
+def billing_csv(st, r):
+    """A fee of 10% per sold auction, 10 rows a page, Shift_JIS; an empty body past the last page."""
+    def q(s): return '"%s"' % s.replace('"', '""') if re.search(r'[,"\r\n]', s) else s
+    sold = sorted((a for a in st.auctions.values() if a['seller'] == r.user and a['winners']
+                   and f'{a["end"]:%Y%m}' == r.q.get('selDate')), key=lambda a: a['end'])
+    pg = max(1, num(r.q.get('page'), 1))
+    rows = [f'{a["end"]:%Y/%m/%d},落札システム利用料,{a["id"]},{q(a["title"])},"{sum(w["price"] * w["qty"] for w in a["winners"]) // 10}"\r\n'
+            for a in sold[(pg - 1) * 10:pg * 10]]
+    text = '利用日,利用内容,オークションID,商品名,金額（税込）\r\n' + ''.join(rows) if rows else ''
+    return resp(text.encode('cp932', 'replace'), 'text/csv; charset=Shift_JIS')
+
+
 # ---- control API (/__admin/ on 127.0.0.1) ----
 
 def admin(st, r):
