@@ -23,6 +23,7 @@ Control API on the same port (JSON body, answers JSON), e.g. POST http://127.0.0
   POST user     {id, password, captcha}        add or change an account
   POST draft    {user, idx, name, category, fields}
 """
+import yahoo_ratings
 import argparse, html, json, os, re, secrets, socket, struct, sys, threading, time, traceback, zlib
 from datetime import datetime, timedelta
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
@@ -128,6 +129,7 @@ class State:
             self.set_user(u)
         self.categories = seed.get('categories', {})
         self.drafts = [dict(d) for d in seed.get('drafts', [])]
+        self.ratings = [dict(x) for x in seed.get('ratings', [])]
         for a in seed.get('auctions', []):
             self.add_auction(a, base)
 
@@ -700,6 +702,11 @@ def admin(st, r):
     except (KeyError, ValueError, TypeError) as e:
         return jresp({'error': str(e)}, 400)
     return jresp({'ok': True, 'now': st.now(), 'auction': a})
+
+
+@route(AUCH, '/jp/show/rating', auth=False)
+def rating_list(st, r):
+    return yahoo_ratings.rating_page(st.ratings, r.q.get('userID', ''), max(1, num(r.q.get('apg'), 1)))
 
 
 # ---- plumbing ----
