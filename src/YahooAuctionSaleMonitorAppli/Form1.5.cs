@@ -652,6 +652,14 @@ namespace YahooAuctionSaleMonitorAppli
 			}
 		}
 
+		/// <summary>
+		/// ライセンス認証の結果 (LicenseClass.Certificate()[0]) を設定します。Form2 の OK で呼ばれます。
+		/// </summary>
+		internal void SetLicenseLevel(int level)
+		{
+			this.license_level = level;
+		}
+
 		#endregion Events
 
 		#region Private Method
