@@ -2,8 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using Utilities;
+using YahooAuctionSaleMonitorAppli.Properties;
 
 namespace YahooAuctionSaleMonitorAppli
 {
@@ -25,7 +27,7 @@ namespace YahooAuctionSaleMonitorAppli
 		private string balloonText = string.Empty;
 		private string space = string.Empty;
 		private string space2 = string.Empty;
-		private string[] browserPaths = new string[7];
+		private string[] browserPaths;
 		private bool lockFlag;
 		private bool suspendFlag;
 		private bool cleanFlag;
@@ -73,6 +75,67 @@ namespace YahooAuctionSaleMonitorAppli
 		public Form1()
 		{
 			InitializeComponent();
+			exWebClient = new ExWebClient();
+			monitorStatus = new MonitorStatus();
+			monitorStatus.WakeUpEvent += monitorStatus_WakeUpEvent;
+			regularFont = new Font(dataGridView1.Font, FontStyle.Regular);
+			boldFont = new Font(dataGridView1.Font, FontStyle.Bold);
+			// Same order as the browser menu items: IE, Chrome, Sleipnir, Firefox, Opera, Safari, Lunascape.
+			string pf = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+			string px = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
+			browserPaths = new string[] {
+				Path.Combine(pf, @"Internet Explorer\iexplore.exe"),
+				Path.Combine(px, @"Google\Chrome\Application\chrome.exe"),
+				Path.Combine(px, @"Fenrir Inc\Sleipnir\bin\Sleipnir.exe"),
+				Path.Combine(pf, @"Mozilla Firefox\firefox.exe"),
+				Path.Combine(px, @"Opera\launcher.exe"),
+				Path.Combine(px, @"Safari\Safari.exe"),
+				Path.Combine(px, @"Lunascape\Lunascape6\Lunascape.exe") };
+			filePath = Path.Combine(Application.StartupPath, "plotdata.csv");
+			space = new string(' ', 8);
+			space2 = new string(' ', 4);
+			balloonMax = 3;
+			balloonLength = Program.MsgPad;
+		}
+
+		private void Form1_Load(object sender, EventArgs e)
+		{
+			if (Settings.Default.Users != null)
+			{
+				foreach (string text in Settings.Default.Users)
+				{
+					UserData data = JsonData.GetUserData(text, true);
+					if (data != null) { exComboBox1.Items.Add(data); }
+				}
+			}
+			if (exComboBox1.Items.Count != 0) { exComboBox1.SelectedIndex = 0; }
+			// The designer binds Interval, AutoUpdate and AutoUpdate2 to the controls; their handlers apply them.
+			comboBox1_SelectedIndexChanged(comboBox1, EventArgs.Empty);
+			checkBox1_CheckedChanged(checkBox1, EventArgs.Empty);
+			ShowImageVisibleChanged(Settings.Default.ShowImage);
+			button5.Visible = debug_flag;
+			license_level = new LicenseClass().Certificate()[0];
+			// Trial stays false until the first close (Form1_FormClosed), so only the first session is a trial.
+			trial_flag = Settings.Default.Trial ? 0 : 1;
+			Initialize();
+			Deserialize();
+			NtpDateTime.TimeChanged += NtpDateTime_TimeChanged;
+		}
+
+		private void timer3_Tick(object sender, EventArgs e)
+		{
+			// Same gate as the save at exit (Form1_FormClosing), and never during a refresh.
+			if (!lockFlag && license_level >= 2 && Settings.Default.SaveFile && queueList.Count != 0)
+			{
+				RegularBackups();
+			}
+		}
+
+		protected override void WndProc(ref Message m)
+		{
+			// A second instance sends WM_USER (Program.Main) to bring this window back.
+			if (m.Msg == Program.WM_USER) { notifyIcon1_DoubleClick(this, EventArgs.Empty); }
+			base.WndProc(ref m);
 		}
 
 		private void UpdateNextPoll()
@@ -92,6 +155,8 @@ namespace YahooAuctionSaleMonitorAppli
 
 		private void NtpDateTime_TimeChanged(object sender, TimeChangedEventArgs e)
 		{
+			// NtpDateTime.Now jumps with the new offset, so the next poll moves with it.
+			if (e.Succeed) { nextPoll += e.NewSpan - e.OldSpan; }
 		}
 	}
 }
