@@ -1176,12 +1176,18 @@ namespace YahooAuctionSaleMonitorAppli.Properties {
         }
         
         public Settings() {
+            this.SettingsSaving += this.SettingsSavingEventHandler;
         }
         
         private void SettingChangingEventHandler(object sender, global::System.Configuration.SettingChangingEventArgs e) {
         }
         
         private void SettingsSavingEventHandler(object sender, global::System.ComponentModel.CancelEventArgs e) {
+            // Mono saves a setting still at its default as an empty value (a string then reads back
+            // as ""), so every value is set once before saving.
+            foreach (global::System.Configuration.SettingsProperty property in this.Properties) {
+                this[property.Name] = this[property.Name];
+            }
         }
     }
 }
