@@ -1,0 +1,130 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace YahooAuctionSaleMonitorAppli.Tests
+{
+	// Runs the Yahoo! JAPAN / NTP stand-in on the ports of the tests' App.config and the program's
+	// main window on its own STA thread with a message loop, as Program.Main does.
+	public sealed class AppRunner : IDisposable
+	{
+		public static readonly string Root = FindRoot();
+		readonly Process standIn;
+		Thread thread;
+		public Form1 Form { get; private set; }
+
+		public AppRunner(string seed = null)
+		{
+			standIn = Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}\" --port 28380 --ntp-port 28123 --seed \"{1}\"",
+				Path.Combine(Root, "stubs", "yahoo_standin.py"), seed ?? Path.Combine(Root, "stubs", "yahoo_seed.json"))) { UseShellExecute = false, RedirectStandardError = true });
+			standIn.ErrorDataReceived += (s, e) => { };
+			standIn.BeginErrorReadLine();
+			WaitUntil(() => { try { Admin("state"); return true; } catch (WebException) { return false; } }, 10000);
+			Properties.Settings.Default.Reset();
+		}
+
+		static string FindRoot()
+		{
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(dir, "stubs", "yahoo_standin.py"))) dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+			return dir;
+		}
+
+		// The stand-in's control API (stubs/yahoo_standin.py): GET state/log, POST the others with JSON.
+		public string Admin(string name, string json = null)
+		{
+			using (WebClient client = new WebClient { Encoding = Encoding.UTF8, Proxy = null })
+			{
+				string url = "http://127.0.0.1:28380/__admin/" + name;
+				return json == null ? client.DownloadString(url) : client.UploadString(url, json);
+			}
+		}
+
+		public Form1 Start()
+		{
+			thread = new Thread(() =>
+			{
+				Form = new Form1();
+				Application.Run(Form);
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
+			WaitUntil(() => Form != null && Form.IsHandleCreated, 20000);
+			return Form;
+		}
+
+		// Runs on the window's thread.
+		public T Ui<T>(Func<Form1, T> func)
+		{
+			return (T)Form.Invoke(func, Form);
+		}
+
+		public void Ui(Action<Form1> action)
+		{
+			Form.Invoke(action, Form);
+		}
+
+		public T Field<T>(string name)
+		{
+			return Ui(f => (T)typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(f));
+		}
+
+		public static void WaitUntil(Func<bool> done, int ms = 30000)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!done())
+			{
+				if (watch.ElapsedMilliseconds > ms) throw new TimeoutException();
+				Thread.Sleep(100);
+			}
+		}
+
+		// Waits for a dialog (a message box or a window the program opens) other than the main
+		// window, closes it with the given result and returns its caption and texts.
+		public string CloseDialog(DialogResult result = DialogResult.OK, int ms = 30000)
+		{
+			Form dialog = null;
+			WaitUntil(() => (dialog = Ui(f => Application.OpenForms.Cast<Form>().FirstOrDefault(d => d != f && d.Visible))) != null, ms);
+			return Ui(f =>
+			{
+				string text = dialog.Text + "\n" + string.Join("\n", dialog.Controls.Cast<Control>().Select(c => c.Text));
+				dialog.DialogResult = result;
+				dialog.Close();
+				return text;
+			});
+		}
+
+		// Logs in through the window's own ID and password fields and button.
+		public void Login(string id = "seller01", string pass = "pass01")
+		{
+			Ui(f =>
+			{
+				((Control)typeof(Form1).GetField("exComboBox1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).Text = id;
+				((Control)typeof(Form1).GetField("textBox2", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).Text = pass;
+				((Button)typeof(Form1).GetField("button1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).PerformClick();
+			});
+		}
+
+		public void Dispose()
+		{
+			try
+			{
+				if (Form != null && !Form.IsDisposed) Form.Invoke((Action)(() => { Form.Dispose(); Application.ExitThread(); }));
+				thread?.Join(10000);
+			}
+			finally
+			{
+				standIn.Kill();
+				standIn.WaitForExit();
+				Properties.Settings.Default.Reset();
+			}
+		}
+	}
+}
