@@ -75,10 +75,16 @@ namespace Utilities
 
 		public string DownloadText(string url) { return Encoding.UTF8.GetString(Send(url, null)); }
 
-		public string UploadData(string url, NameValueCollection data)
+		public string UploadData(string url, NameValueCollection data) { return Encoding.UTF8.GetString(UploadValues(url, data)); }
+
+		// Form POSTs through Send: WebClient.UploadValues leaves its method and length on the client,
+		// and the next Send would reuse them for a request without a body (Mono waits for it).
+		public new byte[] UploadValues(string url, string method, NameValueCollection data) { return UploadValues(url, data); }
+
+		public new byte[] UploadValues(string url, NameValueCollection data)
 		{
 			string body = string.Join("&", data.AllKeys.Select(key => HttpUtility.UrlEncode(key) + "=" + HttpUtility.UrlEncode(data[key])));
-			return Encoding.UTF8.GetString(Send(url, Encoding.ASCII.GetBytes(body)));
+			return Send(url, Encoding.ASCII.GetBytes(body));
 		}
 
 		// Sends a GET, or a form POST when body is given. Unlike the WebClient methods this lets
