@@ -89,7 +89,7 @@ namespace YahooAuctionSaleMonitorAppli
                 {
                     // A single matching meisai or marge file is enough to ask once. Yes accepts
                     // overwriting for the whole folder, and No cancels the command.
-                    if (Regex.Match(file, @"\\meisai_\d+_\d{6}.csv$").Success || Regex.Match(file, @"\\marge_\d{8}.csv$").Success)
+                    if (Regex.Match(file, @"[\\/]meisai_\d+_\d{6}.csv$").Success || Regex.Match(file, @"[\\/]marge_\d{8}.csv$").Success)
                     {
                         if (MessageBox.Show(this, "・指定フォルダのファイルを上書きします。　　\n\n → 処理を続行しますか？", title, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
                         {
@@ -178,7 +178,7 @@ namespace YahooAuctionSaleMonitorAppli
                     for (int i = names.Length - 1; i >= 0; i--)
                     {
                         string name = names[i];
-                        if (Regex.Match(name, @"\\meisai_\d+_\d{6}.csv$").Success)
+                        if (Regex.Match(name, @"[\\/]meisai_\d+_\d{6}.csv$").Success)
                         {
                             // A file counts for deletion when it is empty or its first line is an
                             // HTML doctype, which means a page was saved instead of CSV.
