@@ -51,6 +51,11 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		{
 			thread = new Thread(() =>
 			{
+				// Mono posts every BackgroundWorker progress and completion to one static control made
+				// on the first UI thread of the process, gone after the first test: make it on this one.
+				Control control = new Control();
+				control.CreateControl();
+				typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, control);
 				Form = new Form1();
 				Application.Run(Form);
 			});
@@ -94,7 +99,9 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			WaitUntil(() => (dialog = Ui(f => Application.OpenForms.Cast<Form>().FirstOrDefault(d => d != f && d.Visible))) != null, ms);
 			return Ui(f =>
 			{
-				string text = dialog.Text + "\n" + string.Join("\n", dialog.Controls.Cast<Control>().Select(c => c.Text));
+				// Mono's message box draws its text itself and keeps it in msgbox_text.
+				string text = dialog.Text + "\n" + string.Join("\n", dialog.Controls.Cast<Control>().Select(c => c.Text))
+					+ "\n" + dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(dialog);
 				dialog.DialogResult = result;
 				dialog.Close();
 				return text;
