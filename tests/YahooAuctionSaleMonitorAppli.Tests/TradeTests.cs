@@ -1,0 +1,217 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using Xunit;
+
+namespace YahooAuctionSaleMonitorAppli.Tests
+{
+	// Cancel, trade message, billing statements, page dump and trade-app search through the window.
+	[Collection("YahooServer")]
+	public class TradeTests
+	{
+		const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
+		static readonly Encoding Sjis = Encoding.GetEncoding("Shift_JIS");
+
+		static void LoginAndRefresh(AppRunner app)
+		{
+			app.Start();
+			app.Login();
+			app.Ui(f => app.Field<Button>("button3").PerformClick());
+			AppRunner.WaitUntil(() => app.Field<DataGridView>("dataGridView1").Rows.Count >= 3 && !app.Field<bool>("lockFlag"), 60000);
+		}
+
+		static void Select(AppRunner app, params string[] ids)
+		{
+			app.Ui(f =>
+			{
+				foreach (DataGridViewRow row in app.Field<DataGridView>("dataGridView1").Rows)
+					row.Selected = ids.Contains(((DataClass)row.Cells["Column_Dummy"].Value).AuctionID);
+			});
+		}
+
+		static void Click(AppRunner app, string item)
+		{
+			app.Form.BeginInvoke((Action)(() => app.Field<ToolStripItem>(item).PerformClick()));
+		}
+
+		// The program reads Template/ beside its exe (Application.StartupPath, the test host here).
+		static string[] CopyTemplate()
+		{
+			string dir = Directory.CreateDirectory(Path.Combine(Application.StartupPath, "Template")).FullName;
+			return Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Template"), "Navi*")
+				.Select(file => { string to = Path.Combine(dir, Path.GetFileName(file)); File.Copy(file, to, true); return to; }).ToArray();
+		}
+
+		static void SendNavi(Form1 f, string aid)
+		{
+			typeof(Form1).GetMethod("SendNavi", Any).Invoke(f, new object[] { new DataClass { Title = "テスト商品4", URL = "https://page.auctions.yahoo.co.jp/jp/auction/" + aid } });
+		}
+
+		static int SellerMessages(AppRunner app)
+		{
+			return Regex.Matches(app.Admin("state"), "\"from\": \"seller\"").Count;
+		}
+
+		[Fact]
+		public void CancelEndsTheAuctionWithoutBidsAndCountsTheOneWithBids()
+		{
+			using (AppRunner app = new AppRunner())
+			{
+				LoginAndRefresh(app);
+				Select(app, "x100000001", "x100000005");
+				Click(app, "取り消しするToolStripMenuItem");
+				Assert.Contains("2 件のオークションを取り消し", app.CloseDialog(DialogResult.Yes));
+				Assert.Contains("成功：1 / 失敗：0 / 入札者あり：1 / 不明：0", app.CloseDialog());
+				Assert.Matches("\"id\": \"x100000005\"[^{}]*\"status\": \"cancelled\"", app.Admin("state"));
+			}
+		}
+
+		[Fact]
+		public void WinnerGetsTheTemplateMessageOnce()
+		{
+			using (AppRunner app = new AppRunner())
+			{
+				string[] files = CopyTemplate();
+				try
+				{
+					app.Admin("bid", "{\"aid\": \"x100000004\", \"bidder\": \"buyer_d\", \"price\": 3000}");
+					app.Start();
+					app.Login();
+					app.Ui(f => app.Field<Button>("button3").PerformClick());
+					AppRunner.WaitUntil(() => SellerMessages(app) == 1, 60000);
+					Assert.Contains("\"body\": \"" + File.ReadAllText(files.Single(x => x.EndsWith(".txt")), Sjis).Replace("\r\n", "\\n"), app.Admin("state"));
+					// A second pass finds our message on the 取引ナビ page and sends nothing.
+					app.Ui(f => SendNavi(f, "x100000004"));
+					Assert.Equal(1, SellerMessages(app));
+				}
+				finally
+				{
+					foreach (string file in files) File.Delete(file);
+				}
+			}
+		}
+
+		[Fact]
+		public void NaviFailureIsAppendedToTheXmlLog()
+		{
+			FieldInfo path = typeof(Utilities.ExException).GetField("filePath", Any);
+			object exeXml = path.GetValue(null);
+			string xml = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+			using (AppRunner app = new AppRunner())
+			{
+				string[] files = CopyTemplate();
+				try
+				{
+					path.SetValue(null, xml);
+					app.Start();
+					app.Ui(f => SendNavi(f, "x100000099"));
+					Assert.Contains("(404) Not Found", File.ReadAllText(xml, Sjis));
+				}
+				finally
+				{
+					path.SetValue(null, exeXml);
+					Utilities.ExException.Exceptions.Clear();
+					foreach (string file in files.Concat(new[] { xml })) File.Delete(file);
+				}
+			}
+		}
+
+		[Fact]
+		public void BillingMonthsAndPagesAreDownloadedAndMerged()
+		{
+			string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+			using (AppRunner app = new AppRunner())
+			{
+				try
+				{
+					for (int i = 1; i <= 11; i++)
+						app.Admin("auction", "{\"id\": \"y2000000" + i.ToString("00") + "\", \"seller\": \"seller01\", \"title\": \"過去の商品" + i
+							+ "\", \"start\": \"-45d\", \"end\": \"-40d\", \"status\": \"closed\", \"winners\": [{\"bidder\": \"buyer_a\", \"qty\": 1, \"price\": 1000}]}");
+					app.Start();
+					app.Login();
+					app.Ui(f => app.Field<FolderBrowserDialog>("folderBrowserDialog1").SelectedPath = dir);
+					Click(app, "落札システム利用明細を出力するToolStripMenuItem");
+					app.CloseDialog();
+					app.CloseDialog(DialogResult.Yes);
+					Assert.Contains("失敗:0", app.CloseDialog());
+					app.CloseDialog();
+					app.CloseDialog(DialogResult.Yes);
+					app.CloseDialog(DialogResult.Yes);
+					Assert.Contains("ファイルを削除しました", app.CloseDialog());
+					// Empty stop pages are deleted; the month of -40d has 11 rows on two pages.
+					Assert.Equal(4, Directory.GetFiles(dir).Length);
+					Assert.True(File.Exists(Path.Combine(dir, $"meisai_2_{DateTime.Now.AddDays(-40):yyyyMM}.csv")));
+					string[] lines = File.ReadAllLines(Path.Combine(dir, $"marge_{DateTime.Now:yyyyMMdd}.csv"), Sjis);
+					Assert.Equal("利用日,利用内容,オークションID,商品名,金額（税込）", lines[0]);
+					Assert.Equal(13, lines.Length);
+				}
+				finally
+				{
+					Directory.Delete(dir, true);
+				}
+			}
+		}
+
+		[Fact]
+		public void DebugButtonSavesTheSellingItemPages()
+		{
+			string dir = Path.Combine(Application.StartupPath, "Debug");
+			using (AppRunner app = new AppRunner())
+			{
+				try
+				{
+					Program.debug_flag = true;
+					app.Start();
+					app.Login();
+					app.Ui(f => app.Field<Button>("button5").PerformClick());
+					Assert.Equal(new[] { "x100000001.html", "x100000004.html", "x100000005.html" }, Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(x => x));
+					Assert.Contains("<h1 class=\"ProductTitle__text\">テスト商品5", File.ReadAllText(Path.Combine(dir, "x100000005.html")));
+				}
+				finally
+				{
+					Program.debug_flag = false;
+					if (Directory.Exists(dir)) Directory.Delete(dir, true);
+				}
+			}
+		}
+
+		[Fact]
+		public void TradeAppSearchStartsTmaPathWithTheBidder()
+		{
+			string script = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".sh"), args = script + ".args";
+			File.WriteAllText(script, "#!/bin/sh\necho \"$@\" > \"" + args + "\"\n");
+			Process.Start("chmod", "+x " + script).WaitForExit();
+			using (AppRunner app = new AppRunner())
+			{
+				try
+				{
+					LoginAndRefresh(app);
+					Properties.Settings.Default.tma_path = script;
+					Select(app, "x100000001");
+					Assert.True(app.Ui(f =>
+					{
+						typeof(Form1).GetField("alpha_flag", Any).SetValue(f, true);
+						DataGridView grid = app.Field<DataGridView>("dataGridView1");
+						typeof(Form1).GetField("column_index", Any).SetValue(f, grid.Columns["Column_Bidder"].Index);
+						app.Field<ContextMenuStrip>("contextMenuStrip2").Show(grid, Point.Empty);
+						return app.Field<ToolStripItem>("取引管理アプリで検索するToolStripMenuItem").Available;
+					}));
+					Click(app, "取引管理アプリで検索するToolStripMenuItem");
+					AppRunner.WaitUntil(() => File.Exists(args) && new FileInfo(args).Length > 0, 10000);
+					Assert.Equal("Search buyer_a", File.ReadAllText(args).Trim());
+				}
+				finally
+				{
+					File.Delete(script);
+					File.Delete(args);
+				}
+			}
+		}
+	}
+}
