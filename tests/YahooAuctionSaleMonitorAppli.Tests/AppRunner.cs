@@ -49,14 +49,22 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 
 		public Form1 Start()
 		{
+			bool loaded = false;
 			thread = new Thread(() =>
 			{
+				// Mono posts every SynchronizationContext call (BackgroundWorker progress and completion) to one
+				// static control made on the first UI thread, which ended with an earlier test: make it on this one.
+				Control marshal = new Control();
+				marshal.CreateControl();
+				typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, marshal);
 				Form = new Form1();
+				// Form1_Load has run (Mono can run invoked calls while it maps the window, before Load).
+				Form.Load += (s, e) => loaded = true;
 				Application.Run(Form);
 			});
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.Start();
-			WaitUntil(() => Form != null && Form.IsHandleCreated, 20000);
+			WaitUntil(() => loaded, 20000);
 			return Form;
 		}
 
