@@ -49,6 +49,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 
 		public Form1 Start()
 		{
+			bool loaded = false;
 			thread = new Thread(() =>
 			{
 				// Mono posts every BackgroundWorker progress and completion to one static control made
@@ -57,11 +58,13 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				control.CreateControl();
 				typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, control);
 				Form = new Form1();
+				// Form1_Load has run (Mono can run invoked calls while it maps the window, before Load).
+				Form.Load += (s, e) => loaded = true;
 				Application.Run(Form);
 			});
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.Start();
-			WaitUntil(() => Form != null && Form.IsHandleCreated, 20000);
+			WaitUntil(() => loaded, 20000);
 			return Form;
 		}
 
