@@ -18,6 +18,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		public static readonly string Root = FindRoot();
 		readonly Process standIn;
 		Thread thread;
+		volatile bool loaded;
 		public Form1 Form { get; private set; }
 
 		public AppRunner(string seed = null)
@@ -51,12 +52,18 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		{
 			thread = new Thread(() =>
 			{
+				// Mono's WindowsFormsSynchronizationContext posts through one control made on the first
+				// window thread; without one of this thread, BackgroundWorker events of a later test never come.
+				FieldInfo post = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
+				if (post != null) { Control control = new Control(); control.CreateControl(); post.SetValue(null, control); }
 				Form = new Form1();
+				Form.Load += (s, e) => loaded = true;
 				Application.Run(Form);
 			});
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.Start();
-			WaitUntil(() => Form != null && Form.IsHandleCreated, 20000);
+			// Not the handle: Mono creates it before Form1_Load and answers Invoke in between.
+			WaitUntil(() => loaded, 20000);
 			return Form;
 		}
 
@@ -94,7 +101,9 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			WaitUntil(() => (dialog = Ui(f => Application.OpenForms.Cast<Form>().FirstOrDefault(d => d != f && d.Visible))) != null, ms);
 			return Ui(f =>
 			{
-				string text = dialog.Text + "\n" + string.Join("\n", dialog.Controls.Cast<Control>().Select(c => c.Text));
+				// Mono's message box draws its text itself and keeps it in msgbox_text.
+				string text = dialog.Text + "\n" + string.Join("\n", dialog.Controls.Cast<Control>().Select(c => c.Text))
+					+ "\n" + dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(dialog);
 				dialog.DialogResult = result;
 				dialog.Close();
 				return text;
