@@ -18,6 +18,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		public static readonly string Root = FindRoot();
 		readonly Process standIn;
 		Thread thread;
+		volatile bool loaded;
 		public Form1 Form { get; private set; }
 
 		public AppRunner(string seed = null)
