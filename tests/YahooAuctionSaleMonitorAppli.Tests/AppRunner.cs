@@ -41,6 +41,12 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		// The stand-in's control API (stubs/yahoo_standin.py): GET state/log, POST the others with JSON.
 		public string Admin(string name, string json = null)
 		{
+			// Mono's WebClient now and then misreads a kept-alive answer of the Python server: a read is tried once more.
+			try { return AdminOnce(name, json); } catch (WebException) when (json == null) { return AdminOnce(name, json); }
+		}
+
+		string AdminOnce(string name, string json)
+		{
 			using (WebClient client = new WebClient { Encoding = Encoding.UTF8, Proxy = null })
 			{
 				string url = "http://127.0.0.1:28380/__admin/" + name;
