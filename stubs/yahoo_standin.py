@@ -332,6 +332,19 @@ def section(title, value):
     return f'<tr><th class="Section__tableHead">{title}</th>\n<td class="Section__tableData">{value}</td></tr>\n'
 
 
+def procedure(f):
+    """Payment and shipping of the item page, in the shapes AuctionInfo reads (relist window's info tab, §3.7)."""
+    pays = ''.join(f'<li class="ProductProcedure__item"><span class="ProductProcedure__bullet">・</span>{esc(f[k])}</li>\n'
+                   for k in (f'paymethod{i}' for i in range(1, 11)) if f.get(k))
+    ways = ''.join(f'<li><span class="ProductProcedure__bullet">：</span>{esc(f[f"shipname{i}"])}'
+                   + (f'：{esc(f[f"shipfee{i}"])}円' if f.get(f'shipfee{i}') else '') + '</li>' for i in range(1, 11) if f.get(f'shipname{i}'))
+    return ('<!--\nPAYMENT\n-->\n<div class="ProductProcedure ProductProcedure__payment">\n<div class="ProductProcedure__body">\n'
+            f'<div class="ProductProcedure__items">\n<ul>\n{pays}</ul>\n</div>\n</div>\n</div><!-- /.ProductProcedure.ProductProcedure__payment -->\n'
+            f'<ul>\n<li class="ProductProcedure__item">送料負担：{"出品者" if f["shipping"] == "seller" else "落札者"}</li>\n'
+            f'<li class="ProductProcedure__item">海外発送：{"対応します" if f.get("intlOK") == "1" else "対応しません"}</li>\n'
+            f'<li class="ProductProcedure__item">発送方法<ul>{ways}</ul></li>\n</ul>\n<!--\n/PAYMENT\n-->\n')
+
+
 @route(PAGEH, '/jp/auction/', auth=False, prefix=True)
 def item(st, r):
     parts = r.path.strip('/').split('/')
@@ -423,7 +436,7 @@ DETAIL
 <ul class="ProductDetail__items">
 {details}</ul>
 </div><!-- /.ProductDetail -->
-<table class="Section__table">
+{procedure(f)}<table class="Section__table">
 {section("開始日時", ymd(a["start"]))}{section("終了日時", ymd(a["end"]))}{section("オークションID", aid)}</table>
 <div class="ProductExplanation">
 <div class="ProductExplanation__body">
@@ -760,7 +773,10 @@ class Handler(BaseHTTPRequestHandler):
         if code >= 404:
             print(f'yahoo stand-in: {code} {r.method} {r.url}', file=sys.stderr)
         self.send_response(code)
-        for k, v in headers + [('Content-Length', str(len(out)))]:
+        # One request a connection: a client's kept-alive connection would outlive a restarted stand-in
+        # (Mono reads Proxy-Connection for a request through a proxy).
+        self.close_connection = True
+        for k, v in headers + [('Content-Length', str(len(out))), ('Connection', 'close'), ('Proxy-Connection', 'close')]:
             self.send_header(k, v)
         self.end_headers()
         self.wfile.write(out)

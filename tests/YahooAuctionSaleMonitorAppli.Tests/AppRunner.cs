@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -18,8 +19,16 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		public static readonly string Root = FindRoot();
 		readonly Process standIn;
 		Thread thread;
-		volatile bool loaded;
 		public Form1 Form { get; private set; }
+
+		// Mono plays the system sounds through ALSA; without a sound card each sound keeps a pool thread
+		// busy for a long time, which starves the program's workers: ALSA is given a null device.
+		static AppRunner()
+		{
+			string conf = Path.Combine(Path.GetTempPath(), "alsa-null.conf");
+			File.WriteAllText(conf, "</usr/share/alsa/alsa.conf>\npcm.!default { type null }\n");
+			Environment.SetEnvironmentVariable("ALSA_CONFIG_PATH", conf);
+		}
 
 		public AppRunner(string seed = null)
 		{
@@ -41,12 +50,6 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		// The stand-in's control API (stubs/yahoo_standin.py): GET state/log, POST the others with JSON.
 		public string Admin(string name, string json = null)
 		{
-			// Mono's WebClient now and then misreads a kept-alive answer of the Python server: a read is tried once more.
-			try { return AdminOnce(name, json); } catch (WebException) when (json == null) { return AdminOnce(name, json); }
-		}
-
-		string AdminOnce(string name, string json)
-		{
 			using (WebClient client = new WebClient { Encoding = Encoding.UTF8, Proxy = null })
 			{
 				string url = "http://127.0.0.1:28380/__admin/" + name;
@@ -54,7 +57,8 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			}
 		}
 
-		public Form1 Start()
+		// init runs on the window's thread before Form1_Load (e.g. to point a path field elsewhere).
+		public Form1 Start(Action<Form1> init = null)
 		{
 			bool loaded = false;
 			thread = new Thread(() =>
@@ -64,7 +68,13 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				Control control = new Control();
 				control.CreateControl();
 				typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, control);
+				// So do the events of the X11 driver's hidden window (FosterParent), which owns the clipboard.
+				const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance;
+				Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11"), hwnd = typeof(Form).Assembly.GetType("System.Windows.Forms.Hwnd");
+				object queue = x11.GetMethod("ThreadQueue", Any).Invoke(x11.GetMethod("GetInstance", Any).Invoke(null, null), new object[] { Thread.CurrentThread });
+				hwnd.GetProperty("Queue", Any).SetValue(hwnd.GetMethod("ObjectFromHandle", Any).Invoke(null, new[] { x11.GetField("FosterParent", Any).GetValue(null) }), queue);
 				Form = new Form1();
+				init?.Invoke(Form);
 				// Form1_Load has run (Mono can run invoked calls while it maps the window, before Load).
 				Form.Load += (s, e) => loaded = true;
 				Application.Run(Form);
@@ -101,13 +111,16 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			}
 		}
 
+		static readonly HashSet<Form> closed = new HashSet<Form>();
+
 		// Waits for a dialog (a message box or a window the program opens) other than the main
 		// window, closes it with the given result and returns its caption and texts.
 		public string CloseDialog(DialogResult result = DialogResult.OK, int ms = 30000)
 		{
 			Form dialog = null;
-			WaitUntil(() => (dialog = Ui(f => Application.OpenForms.Cast<Form>().FirstOrDefault(d => d != f && d.Visible))) != null, ms);
-			return Ui(f =>
+			// A closed modal dialog may still read as visible while its loop ends: it is passed over.
+			WaitUntil(() => (dialog = Ui(f => Application.OpenForms.Cast<Form>().FirstOrDefault(d => d != f && d.Visible && !(d.Modal && closed.Contains(d))))) != null, ms);
+			string shown = Ui(f =>
 			{
 				// Mono's message box draws its text itself and keeps it in msgbox_text.
 				string text = dialog.Text + "\n" + string.Join("\n", dialog.Controls.Cast<Control>().Select(c => c.Text))
@@ -116,6 +129,8 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				dialog.Close();
 				return text;
 			});
+			closed.Add(dialog);
+			return shown;
 		}
 
 		// Logs in through the window's own ID and password fields and button.
@@ -133,7 +148,9 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		{
 			try
 			{
-				if (Form != null && !Form.IsDisposed) Form.Invoke((Action)(() => { Form.Dispose(); Application.ExitThread(); }));
+				// The tray icon is hidden first, as Form1_FormClosed does, which closes its balloon. A window
+				// stuck in a failed test doesn't keep the stand-in running.
+				if (Form != null && !Form.IsDisposed) Form.BeginInvoke((Action)(() => { Field<NotifyIcon>("notifyIcon1").Visible = false; Form.Dispose(); Application.ExitThread(); }));
 				thread?.Join(10000);
 			}
 			finally

@@ -50,7 +50,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		static string Page(string body, string head = "200 OK\r\n")
 		{
 			return "HTTP/1.1 " + head + "Content-Type: text/html; charset=utf-8\r\nContent-Length: "
-				+ Encoding.UTF8.GetByteCount(body) + "\r\nConnection: close\r\n\r\n" + body;
+				+ Encoding.UTF8.GetByteCount(body) + "\r\nConnection: close\r\nProxy-Connection: close\r\n\r\n" + body;
 		}
 
 		// Form1 cancels worker 2's request and at once starts the refresh on the same client.
