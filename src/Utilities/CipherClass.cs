@@ -12,10 +12,10 @@ namespace Utilities
 		{
 			get
 			{
-				// The key is tied to the current Windows user's SID, so text encrypted by one user
-				// can't be decrypted by another.
+				// The key is tied to the current Windows user's SID (the user name where there is none,
+				// as on Mono), so text encrypted by one user can't be decrypted by another.
 				try { return "SMA_" + System.Security.Principal.WindowsIdentity.GetCurrent().User.Value.Replace("-", "_"); }
-				catch { return System.Web.Security.Membership.GeneratePassword(8, 0); }
+				catch { return "SMA_" + Environment.UserName; }
 			}
 		}
 		public static string Verify

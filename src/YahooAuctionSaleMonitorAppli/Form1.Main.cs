@@ -120,6 +120,8 @@ namespace YahooAuctionSaleMonitorAppli
 			Initialize();
 			Deserialize();
 			NtpDateTime.TimeChanged += NtpDateTime_TimeChanged;
+			// The first sync, off the UI thread; NtpDateTime syncs again on network or clock changes.
+			System.Threading.ThreadPool.QueueUserWorkItem(o => NtpDateTime.GetTimeSpan(true));
 		}
 
 		private void timer3_Tick(object sender, EventArgs e)
@@ -155,6 +157,8 @@ namespace YahooAuctionSaleMonitorAppli
 
 		private void NtpDateTime_TimeChanged(object sender, TimeChangedEventArgs e)
 		{
+			// Raised on a pool thread: nextPoll is only changed on the window's thread.
+			if (InvokeRequired) { if (IsHandleCreated) BeginInvoke((Action)(() => NtpDateTime_TimeChanged(sender, e))); return; }
 			// NtpDateTime.Now jumps with the new offset, so the next poll moves with it.
 			if (e.Succeed) { nextPoll += e.NewSpan - e.OldSpan; }
 		}
