@@ -78,9 +78,8 @@ namespace YahooAuctionSaleMonitorAppli
                     }
                 }
             }
-            // This is the local clock, not NtpDateTime. The gap check above compares it with NTP
-            // time on the next tick.
-            tickTime = DateTime.Now;
+            // NTP time, as the gap check above compares it with NtpDateTime on the next tick.
+            tickTime = now;
 
             // Status is checked on every tick, even when no poll runs.
             monitorStatus.CheckStatus();
@@ -249,6 +248,14 @@ namespace YahooAuctionSaleMonitorAppli
                 dataGridView1.SortedColumn.HeaderCell.SortGlyphDirection = SortOrder.None;
             }
 
+            // Once read (unRead false), the baseline moves to the last full refresh, so only later
+            // changes are announced and counted.
+            if (!unRead && !tmpTime.Equals(DateTime.MinValue))
+            {
+                notifyTime = tmpTime;
+                dataList = tmpList;
+            }
+
             queueCount = 0;
             // int.MaxValue means no sound chosen yet. Each changed item passes the value through
             // GetSoundPriority.
@@ -322,6 +329,7 @@ namespace YahooAuctionSaleMonitorAppli
                         }
                         balloonTipList.Add(buffer);
                     }
+                    unRead = true;
                 }
                 // Balloons are shown only when the monitor status allows it. Otherwise the list
                 // waits.
@@ -1003,8 +1011,8 @@ namespace YahooAuctionSaleMonitorAppli
         private bool SaveFile(QueueClass queueClass, DateTime saveDate)
         {
             // Files are written only with license level 2 or higher and the save setting on. False
-            // means nothing was written.
-            if (license_level < 2 || !Settings.Default.SaveFile) { return false; }
+            // means nothing was written; the date still marks the end point as stored once.
+            if (license_level < 2 || !Settings.Default.SaveFile) { queueClass.Data.SaveDate = saveDate; return false; }
 
             // フォルダ確認後に作成
             if (!Directory.Exists(savePath))
@@ -1096,9 +1104,10 @@ namespace YahooAuctionSaleMonitorAppli
                 else if (balloonTipIndex <= balloonTipList.Count)
                 {
                     // balloonTipIndex counts from 1. PostProc starts it at 1.
-                    ArrayList list = (ArrayList)balloonTipList[balloonTipIndex - 1];
-                    ShowBalloonTip(list, balloonTipIndex, balloonTipList.Count);
-                    balloonTipIndex++;
+                    // Advanced before showing: Mono raises BalloonTipShown (which checks the index)
+                    // inside ShowBalloonTip, Windows only later.
+                    ArrayList list = (ArrayList)balloonTipList[balloonTipIndex++ - 1];
+                    ShowBalloonTip(list, balloonTipIndex - 1, balloonTipList.Count);
                 }
             }
         }

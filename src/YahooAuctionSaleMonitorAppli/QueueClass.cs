@@ -40,8 +40,7 @@ namespace YahooAuctionSaleMonitorAppli
 		
 		public override bool Equals(object obj)
 		{
-			if (Data.SaveDate.Equals(DateTime.MaxValue)) return false;
-			else return Data.AuctionID.Equals(obj.ToString());
+			return Data.AuctionID.Equals(obj.ToString());
 		}
 		
 		public override int GetHashCode()

@@ -202,9 +202,14 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		{
 			using (AppRunner app = new AppRunner())
 			{
+				string[] ids = { "x100000001", "x100000004", "x100000005", "x200000001", "x200000002", "x200000003", "x200000004", "x200000005", "x200000006" };
+				foreach (string id in ids.Skip(3)) app.Admin("auction", "{\"id\":\"" + id + "\",\"seller\":\"seller01\",\"title\":\"" + id + "\",\"bids\":[{\"bidder\":\"buyer_a\",\"price\":500}]}");
 				LoginAndRefresh(app);
-				// Ended items are fetched with a pause of 0.5 to 2.5 s each, which keeps the refresh running.
-				foreach (string id in new[] { "x100000001", "x100000004", "x100000005" }) app.Admin("end", "{\"aid\":\"" + id + "\"}");
+				// Items that end in the minute of the last refresh are passed over (end times have minutes only).
+				int minute = DateTime.Now.Minute;
+				AppRunner.WaitUntil(() => DateTime.Now.Minute != minute, 61000);
+				// Ended items with a winner are fetched with a pause of 0.5 to 2.5 s each, which keeps the refresh running.
+				foreach (string id in ids) app.Admin("end", "{\"aid\":\"" + id + "\"}");
 				app.Ui(f => app.Field<Button>("button3").PerformClick());
 				AppRunner.WaitUntil(() => app.Field<int>("exitFlag") == 1);
 				Click(app, "アプリケーションの終了ToolStripMenuItem");
@@ -259,7 +264,8 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				try
 				{
 					app.Ui(f => typeof(Form1).GetMethod("SendNavi", Any).Invoke(f, new object[] { new DataClass { Title = "t", URL = "https://page.auctions.yahoo.co.jp/jp/auction/x999" } }));
-					Assert.Contains("<Message>The remote server returned an error: (404) Not Found.</Message>", File.ReadAllText(xml, Encoding.GetEncoding("Shift-JIS")));
+					string log = File.ReadAllText(xml, Encoding.GetEncoding("Shift-JIS"));
+					Assert.True(log.Contains("<Message>The remote server returned an error: (404) Not Found.</Message>"), log);
 				}
 				finally { Directory.Delete(template, true); File.Delete(xml); }
 			}
