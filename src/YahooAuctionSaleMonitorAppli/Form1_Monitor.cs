@@ -171,9 +171,9 @@ namespace YahooAuctionSaleMonitorAppli {
                     this.SetBalloonText3(wData1, wData0);
                 }
 
-                // The old record is swapped for the fresh one. Remove with a null wData0 just does
-                // nothing, so a new auction is only added.
-                this.nowList.Remove(wData0);
+                // The old record is swapped for the fresh one (same AuctionID, so also when wData0
+                // is null, as without history).
+                this.nowList.Remove(wData1);
                 this.nowList.Add(wData1);
 
                 //1.0.3
@@ -468,8 +468,9 @@ namespace YahooAuctionSaleMonitorAppli {
                     this.TopMost = (this.TopMost = true) != true;
                     this.Activate();
                     ReSubmitForm form = new ReSubmitForm(this.exWebClient, item, add);
-                    // An item is recorded in resubmitList only when the relist form returns Yes.
-                    if (form.ShowDialog() == DialogResult.Yes) {
+                    // An item is recorded in resubmitList only when the relist form returns OK,
+                    // which it does only after a successful relist.
+                    if (form.ShowDialog() == DialogResult.OK) {
                         //再出品したら記録
                         this.resubmitList.Add(data);
                     }
@@ -477,9 +478,9 @@ namespace YahooAuctionSaleMonitorAppli {
             } catch (Exception ex) {
                 System.Windows.Forms.MessageBox.Show(this, ex.Message, "ヤフオク!出品監視アプリ  - 再出品".PadRight(Program.MsgPad), MessageBoxButtons.OK, MessageBoxIcon.Error);
             } finally {
-                // The progress dialog is closed unless it already shows 閉じる, which leaves an error
-                // view open for the user.
-                if (this.exForm != null && this.exForm.IsDisposed == false && this.exForm.Visible && this.exForm.button.Text.Equals("閉じる") == false) this.exForm.Close();
+                // The progress dialog is closed, hidden too (Mono keeps a hidden modal dialog running),
+                // unless it already shows 閉じる, which leaves an error view open for the user.
+                if (this.exForm != null && this.exForm.IsDisposed == false && this.exForm.button.Text.Equals("閉じる") == false) this.exForm.Close();
             }
         }
         #endregion
