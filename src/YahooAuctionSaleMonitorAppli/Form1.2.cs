@@ -723,8 +723,9 @@ namespace YahooAuctionSaleMonitorAppli
                             error_text += ErrorText(ex);
                         }
                         // Messages are pumped so a cancel click can set suspendFlag before the
-                        // next item.
-                        Application.DoEvents();
+                        // next item, on the window's thread only: from the worker, Mono's DoEvents
+                        // would dispatch the window's X11 events on the wrong thread.
+                        if (!InvokeRequired) Application.DoEvents();
                         if (suspendFlag)
                         {
                             break;
@@ -798,7 +799,7 @@ namespace YahooAuctionSaleMonitorAppli
                             error_text += "-------UpdateDataGridView2-------" + Environment.NewLine;
                             error_text += ErrorText(ex);
                         }
-                        Application.DoEvents();
+                        if (!InvokeRequired) Application.DoEvents();
                         if (suspendFlag)
                         {
                             break;
@@ -846,7 +847,7 @@ namespace YahooAuctionSaleMonitorAppli
                             error_text += "-------UpdateDataGridView3-------" + Environment.NewLine;
                             error_text += ErrorText(ex);
                         }
-                        Application.DoEvents();
+                        if (!InvokeRequired) Application.DoEvents();
                         if (suspendFlag)
                         {
                             break;

@@ -118,8 +118,8 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		public string CloseDialog(DialogResult result = DialogResult.OK, int ms = 30000)
 		{
 			Form dialog = null;
-			// A closed modal dialog may still read as visible while its loop ends: it is passed over.
-			WaitUntil(() => (dialog = Ui(f => Application.OpenForms.Cast<Form>().FirstOrDefault(d => d != f && d.Visible && !(d.Modal && closed.Contains(d))))) != null, ms);
+			// A closed dialog may still read as visible while its modal loop ends: it is passed over.
+			WaitUntil(() => (dialog = Ui(f => Application.OpenForms.Cast<Form>().FirstOrDefault(d => d != f && d.Visible && !closed.Contains(d)))) != null, ms);
 			string shown = Ui(f =>
 			{
 				// Mono's message box draws its text itself and keeps it in msgbox_text.

@@ -214,6 +214,8 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				AppRunner.WaitUntil(() => app.Field<int>("exitFlag") == 1);
 				Click(app, "アプリケーションの終了ToolStripMenuItem");
 				Assert.Contains("データ更新処理を中止してから終了してください。", app.CloseDialog());
+				// The next request is made once the box has returned (Mono's closing modal loop still runs posted calls).
+				AppRunner.WaitUntil(() => app.Field<int>("exitFlag") == 2);
 				Click(app, "アプリケーションの終了ToolStripMenuItem");
 				Assert.Contains("強制終了しますか？", app.CloseDialog(DialogResult.No));
 				AppRunner.WaitUntil(() => !app.Field<bool>("lockFlag"), 60000);
