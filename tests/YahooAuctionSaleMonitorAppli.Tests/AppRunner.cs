@@ -96,6 +96,24 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			Form.Invoke(action, Form);
 		}
 
+		public void Set(string name, object value)
+		{
+			Ui(f => typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).SetValue(f, value));
+		}
+
+		// Presses 更新 and waits until the refresh has ended.
+		public void Refresh()
+		{
+			Ui(f => Field<Button>("button3").PerformClick());
+			WaitUntil(() => !Field<bool>("lockFlag"), 60000);
+		}
+
+		// Clicks a menu item; later, so that a message box it opens does not block the caller.
+		public void Click(string item)
+		{
+			Form.BeginInvoke((Action)(() => Field<ToolStripItem>(item).PerformClick()));
+		}
+
 		public T Field<T>(string name)
 		{
 			return Ui(f => (T)typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(f));

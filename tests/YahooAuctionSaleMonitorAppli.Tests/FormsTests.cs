@@ -17,12 +17,6 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 
 		static void Click(object item) { item.GetType().GetMethod("PerformClick").Invoke(item, null); }
 
-		static void Refresh(AppRunner app)
-		{
-			app.Ui(f => Click(Get(f, "button3")));
-			AppRunner.WaitUntil(() => !app.Field<bool>("lockFlag"), 60000);
-		}
-
 		// Presses the cell of the auction's row in the column as the mouse does (CellMouseDown selects the row and column).
 		static void Press(Form1 f, string aid, string column)
 		{
@@ -95,7 +89,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				{
 					app.Admin("bid", "{\"aid\":\"x100000001\",\"bidder\":\"buyer_b\",\"price\":" + (1500 + 500 * i) + "}");
 					app.Admin("add", "{\"aid\":\"x100000001\",\"access\":" + 10 * i + ",\"watch\":" + i + "}");
-					Refresh(app);
+					app.Refresh();
 				}
 				Form3 graph = Open<Form3>(app, f =>
 				{
@@ -134,7 +128,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				app.Start();
 				app.Login();
 				app.Admin("bid", "{\"aid\":\"x100000001\",\"bidder\":\"buyer_b\",\"price\":1500}");
-				Refresh(app);
+				app.Refresh();
 				// The search runs on opening (eva_c2).
 				app.Ui(f =>
 				{

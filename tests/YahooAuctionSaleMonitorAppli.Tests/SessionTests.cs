@@ -22,11 +22,6 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			return text;
 		}
 
-		static void Set(AppRunner app, string field, object value)
-		{
-			app.Ui(f => typeof(Form1).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, value));
-		}
-
 		// Clicks 更新 and waits until the button reads 更新 again.
 		static void Refresh(AppRunner app)
 		{
@@ -141,7 +136,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				AppRunner.WaitUntil(() => Math.Abs(NtpDateTime.Span.TotalSeconds - 600) < 5, 10000);
 				app.Login();
 				AppRunner.WaitUntil(() => app.Field<DateTime>("tickTime") != default(DateTime));
-				Set(app, "nextPoll", NtpDateTime.Now.AddSeconds(-1));
+				app.Set("nextPoll", NtpDateTime.Now.AddSeconds(-1));
 				AppRunner.WaitUntil(() => Rows(app).Length == 3, 30000);
 			}
 		}

@@ -35,11 +35,6 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			});
 		}
 
-		static void Click(AppRunner app, string item)
-		{
-			app.Form.BeginInvoke((Action)(() => app.Field<ToolStripItem>(item).PerformClick()));
-		}
-
 		// The program reads Template/ beside its exe (Application.StartupPath, the test host here).
 		static string[] CopyTemplate()
 		{
@@ -65,7 +60,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			{
 				LoginAndRefresh(app);
 				Select(app, "x100000001", "x100000005");
-				Click(app, "取り消しするToolStripMenuItem");
+				app.Click("取り消しするToolStripMenuItem");
 				Assert.Contains("2 件のオークションを取り消し", app.CloseDialog(DialogResult.Yes));
 				Assert.Contains("成功：1 / 失敗：0 / 入札者あり：1 / 不明：0", app.CloseDialog());
 				Assert.Matches("\"id\": \"x100000005\"[^{}]*\"status\": \"cancelled\"", app.Admin("state"));
@@ -136,7 +131,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 					app.Start();
 					app.Login();
 					app.Ui(f => app.Field<FolderBrowserDialog>("folderBrowserDialog1").SelectedPath = dir);
-					Click(app, "落札システム利用明細を出力するToolStripMenuItem");
+					app.Click("落札システム利用明細を出力するToolStripMenuItem");
 					app.CloseDialog();
 					app.CloseDialog(DialogResult.Yes);
 					Assert.Contains("失敗:0", app.CloseDialog());
@@ -202,7 +197,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 						app.Field<ContextMenuStrip>("contextMenuStrip2").Show(grid, Point.Empty);
 						return app.Field<ToolStripItem>("取引管理アプリで検索するToolStripMenuItem").Available;
 					}));
-					Click(app, "取引管理アプリで検索するToolStripMenuItem");
+					app.Click("取引管理アプリで検索するToolStripMenuItem");
 					AppRunner.WaitUntil(() => File.Exists(args) && new FileInfo(args).Length > 0, 10000);
 					Assert.Equal("Search buyer_a", File.ReadAllText(args).Trim());
 				}

@@ -27,21 +27,9 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			AppRunner.WaitUntil(() => app.Form.InvokeRequired, 20000);
 		}
 
-		static void Set(AppRunner app, string field, object value)
-		{
-			app.Ui(f => typeof(Form1).GetField(field, Any).SetValue(f, value));
-		}
-
 		static object Call(Form1 f, string method, params object[] args)
 		{
 			return typeof(Form1).GetMethod(method, Any, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(f, args);
-		}
-
-		// Presses 更新 and waits until the refresh has ended.
-		static void Refresh(AppRunner app)
-		{
-			app.Ui(f => app.Field<Button>("button3").PerformClick());
-			AppRunner.WaitUntil(() => !app.Field<bool>("lockFlag"), 60000);
 		}
 
 		static void Add(AppRunner app, string aid, string counts)
@@ -80,7 +68,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				app.Admin("end", "{\"aid\":\"x100000001\"}");
 				app.Admin("end", "{\"aid\":\"x100000004\"}");
 				Add(app, "x100000005", "\"watch\":2");
-				Refresh(app);
+				app.Refresh();
 				DataGridView grid = app.Field<DataGridView>("dataGridView1");
 				Assert.Equal(new[] { "x100000001", "x100000004", "x100000005" }, app.Ui(f => Ids(grid)));
 				Assert.Equal(Pale("paleRed"), app.Ui(f => grid.Rows[0].Cells[3].Style.BackColor));
@@ -102,7 +90,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				app.Ui(f => app.Field<Button>("button4").PerformClick());
 				NewAuction(app, "x100000006");
 				Add(app, "x100000005", "\"access\":4,\"watch\":-1");
-				Refresh(app);
+				app.Refresh();
 				Assert.Equal(new[] { "x100000006", "x100000005" }, app.Ui(f => Ids(grid)));
 				Assert.Equal(Pale("paleYellow"), app.Ui(f => grid.Rows[0].Cells[3].Style.BackColor));
 				foreach (var cell in new[] { new { Col = 7, Value = 4, Color = Color.Blue }, new { Col = 9, Value = -1, Color = Color.Red } })
@@ -125,11 +113,11 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				Start(app);
 				app.Login();
 				NewAuction(app, "x100000006");
-				Refresh(app);
+				app.Refresh();
 				Assert.Empty(app.Field<ArrayList>("balloonTipList"));
 				foreach (string aid in new[] { "x100000001", "x100000004", "x100000005", "x100000006" }) Add(app, aid, "\"watch\":1");
 				Add(app, "x100000001", "\"access\":9");
-				Refresh(app);
+				app.Refresh();
 				NotifyIcon icon = app.Field<NotifyIcon>("notifyIcon1");
 				Assert.Equal(2, app.Field<ArrayList>("balloonTipList").Count);
 				Assert.True(app.Field<bool>("unRead"));
@@ -142,7 +130,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				app.Ui(f => Call(f, "notifyIcon1_BalloonTipClicked", icon, EventArgs.Empty));
 				Assert.False(app.Field<bool>("unRead"));
 				Add(app, "x100000005", "\"watch\":1");
-				Refresh(app);
+				app.Refresh();
 				Assert.Contains("ウォッチ 2件 (+1)", app.Ui(f => icon.BalloonTipText));
 
 				// The screen saver's end replays unread balloons, but not after 既読 (which also clears them).
@@ -173,7 +161,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				Settings.Default.s_index2 = 11;   // WindowsLogoff
 				Start(app);
 				app.Login();
-				Refresh(app);
+				app.Refresh();
 				app.Admin("bid", "{\"aid\":\"x100000005\",\"bidder\":\"buyer_d\",\"price\":1200}");
 				Add(app, "x100000001", "\"watch\":1");
 				// libwinmm.so reports on stderr, which is led into a file meanwhile.
@@ -182,7 +170,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				{
 					int saved = dup(2);
 					dup2((int)fs.SafeFileHandle.DangerousGetHandle(), 2);
-					try { Refresh(app); } finally { dup2(saved, 2); }
+					try { app.Refresh(); } finally { dup2(saved, 2); }
 				}
 				string text = File.ReadAllText(file);
 				File.Delete(file);
@@ -202,30 +190,30 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				Start(app);
 				app.Login();
 				app.Admin("end", "{\"aid\":\"x100000004\"}");
-				Refresh(app);
+				app.Refresh();
 				Assert.Empty(app.Field<ArrayList>("queueList"));   // no key: the gate is closed
 
 				// Behind the gate, as after a valid certificate: level 1 keeps points, the end point once.
-				Set(app, "license_level", 1);
-				Set(app, "savePath", gva);
-				Refresh(app);
+				app.Set("license_level", 1);
+				app.Set("savePath", gva);
+				app.Refresh();
 				app.Admin("bid", "{\"aid\":\"x100000001\",\"bidder\":\"buyer_d\",\"price\":1500}");
-				Refresh(app);
+				app.Refresh();
 				Func<string, int> points = id => app.Field<ArrayList>("queueList").Cast<QueueClass>().Single(q => q.Data.AuctionID == id).Count;
 				Assert.Equal(new[] { 1, 2, 2 }, new[] { "x100000004", "x100000001", "x100000005" }.Select(points).ToArray());
 				Assert.False(Directory.Exists(gva));
 
 				// Level 2 writes the file at the end. A failed save leaves the history waiting (SaveDate
 				// MaxValue); it is still found by ID, so no second history starts, and a later refresh saves it.
-				Set(app, "license_level", 2);
+				app.Set("license_level", 2);
 				string blocker = Directory.CreateDirectory(Path.Combine(gva, "x100000001(1).csz")).FullName;
 				app.Admin("end", "{\"aid\":\"x100000001\"}");
-				Refresh(app);
-				Refresh(app);
+				app.Refresh();
+				app.Refresh();
 				Assert.Equal(3, app.Field<ArrayList>("queueList").Count);
 				Directory.Delete(blocker);
-				Refresh(app);
-				Refresh(app);
+				app.Refresh();
+				app.Refresh();
 				Assert.Equal(new[] { "x100000001(1).csz" }, Directory.GetFiles(gva).Select(Path.GetFileName).ToArray());
 				string[] lines = File.ReadAllLines(Path.Combine(gva, "x100000001(1).csz"), Encoding.GetEncoding("Shift-JIS"));
 				Assert.StartsWith("x100000001\t", lines[0]);
@@ -244,8 +232,8 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				Settings.Default.SaveFile = true;
 				Start(app, plot);
 				app.Login();
-				Set(app, "license_level", 2);
-				Refresh(app);
+				app.Set("license_level", 2);
+				app.Refresh();
 				app.Ui(f => Call(f, "timer3_Tick", f, EventArgs.Empty));
 				Assert.Contains("バックアップに成功しました", app.Ui(f => app.Field<NotifyIcon>("notifyIcon1").BalloonTipText));
 				string[] lines = File.ReadAllLines(plot, Encoding.GetEncoding("Shift-JIS"));
@@ -254,7 +242,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				Assert.Equal(3, lines.Count(l => l.StartsWith("x10000000")));
 
 				Add(app, "x100000005", "\"access\":4");
-				Refresh(app);
+				app.Refresh();
 				app.Ui(f => app.Field<ToolStripMenuItem>("アプリケーションの終了ToolStripMenuItem").PerformClick());
 				string history = File.ReadAllText(plot, Encoding.GetEncoding("Shift-JIS")).Split(new[] { "\n\n" }, StringSplitOptions.None).Single(h => h.StartsWith("x100000005\t"));
 				Assert.Equal(new[] { "5", "9" }, history.Split('\n').Skip(1).Select(l => l.Split(',')[3]).ToArray());
@@ -265,7 +253,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				Start(app, plot);
 				Assert.Equal(3, app.Field<ArrayList>("queueList").Count);
 				app.Login();
-				Refresh(app);
+				app.Refresh();
 				DataGridView grid = app.Field<DataGridView>("dataGridView1");
 				Assert.Equal(3, app.Ui(f => grid.Rows.Cast<DataGridViewRow>().Single(r => "x100000005".Equals(r.Cells[1].Value)).Cells[7].Value));
 			}

@@ -22,13 +22,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		{
 			app.Start();
 			app.Login();
-			Refresh(app);
-		}
-
-		static void Refresh(AppRunner app)
-		{
-			app.Ui(f => app.Field<Button>("button3").PerformClick());
-			AppRunner.WaitUntil(() => !app.Field<bool>("lockFlag"), 60000);
+			app.Refresh();
 		}
 
 		static string[] Ids(AppRunner app)
@@ -49,12 +43,6 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 					cell.ColumnIndex, cell.RowIndex, 0, 0, new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0)) });
 				return cell;
 			});
-		}
-
-		// Clicks a menu item; later, so that a message box it opens does not block the caller.
-		static void Click(AppRunner app, string item)
-		{
-			app.Form.BeginInvoke((Action)(() => app.Field<ToolStripMenuItem>(item).PerformClick()));
 		}
 
 		// Opens the tray/window menu (its Opening shows the settings), clicks the items, closes it.
@@ -108,7 +96,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				LoginAndRefresh(app);
 				string file = Path.Combine(app.Ui(f => Application.StartupPath), "ヤフオク!出品監視アプリ出品リスト.csv");
 				File.Delete(file);
-				Click(app, "オークション出品リストを出力するToolStripMenuItem");
+				app.Click("オークション出品リストを出力するToolStripMenuItem");
 				Form dialog = null;
 				AppRunner.WaitUntil(() => (dialog = app.Ui(f => Application.OpenForms.Cast<Form>().FirstOrDefault(d => d != f && d.Visible))) != null);
 				app.Ui(f => dialog.AcceptButton.PerformClick());
@@ -172,7 +160,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				Assert.False(Settings.Default.ViewWinner || Settings.Default.ScreenSaver || app.Field<bool>("unRead"));
 				Assert.True(Settings.Default.ViewClosed && Settings.Default.ShowImage);
 
-				Refresh(app);
+				app.Refresh();
 				Assert.Equal(new[] { "x100000005", "x100000004" }, Ids(app));
 				Assert.True(app.Ui(f => app.Field<DataGridViewImageColumn>("Column_Image").Visible));
 				Assert.Equal(45, app.Ui(f => app.Field<DataGridView>("dataGridView1").Rows[0].Height));
@@ -212,11 +200,11 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				foreach (string id in ids) app.Admin("end", "{\"aid\":\"" + id + "\"}");
 				app.Ui(f => app.Field<Button>("button3").PerformClick());
 				AppRunner.WaitUntil(() => app.Field<int>("exitFlag") == 1);
-				Click(app, "アプリケーションの終了ToolStripMenuItem");
+				app.Click("アプリケーションの終了ToolStripMenuItem");
 				Assert.Contains("データ更新処理を中止してから終了してください。", app.CloseDialog());
 				// The next request is made once the box has returned (Mono's closing modal loop still runs posted calls).
 				AppRunner.WaitUntil(() => app.Field<int>("exitFlag") == 2);
-				Click(app, "アプリケーションの終了ToolStripMenuItem");
+				app.Click("アプリケーションの終了ToolStripMenuItem");
 				Assert.Contains("強制終了しますか？", app.CloseDialog(DialogResult.No));
 				AppRunner.WaitUntil(() => !app.Field<bool>("lockFlag"), 60000);
 				Assert.False(Settings.Default.Trial || app.Form.IsDisposed);
@@ -255,7 +243,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				LoginAndRefresh(app);
 				app.Field<string[]>("browserPaths")[3] = Path.GetTempFileName();   // there, but cannot be started
 				Press(app, "x100000004", "Column_Title");
-				Click(app, "firefoxで開くToolStripMenuItem");
+				app.Click("firefoxで開くToolStripMenuItem");
 				string box = app.CloseDialog().Trim().Split('\n').Last();
 				Assert.Matches("^-------OpenBrowser2------\n.*------------------\nMessage:" + System.Text.RegularExpressions.Regex.Escape(box) + "\n", app.Field<string>("error_text"));
 
