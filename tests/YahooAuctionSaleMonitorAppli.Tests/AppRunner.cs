@@ -129,7 +129,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			}
 		}
 
-		static readonly HashSet<Form> closed = new HashSet<Form>();
+		readonly HashSet<Form> closed = new HashSet<Form>();
 
 		// Waits for a dialog (a message box or a window the program opens) other than the main
 		// window, closes it with the given result and returns its caption and texts.
