@@ -108,6 +108,29 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			WaitUntil(() => !Field<bool>("lockFlag"), 60000);
 		}
 
+		// Starts the window, logs in and refreshes.
+		public void LoginAndRefresh()
+		{
+			Start();
+			Login();
+			Refresh();
+		}
+
+		// Presses the auction's cell in the column as the mouse does before a menu or a double-click: the
+		// program selects the row and notes the column (dataGridView1_CellMouseDown).
+		public DataGridViewCellEventArgs Press(string id, string column)
+		{
+			return Ui(f =>
+			{
+				DataGridView grid = Field<DataGridView>("dataGridView1");
+				DataGridViewCellEventArgs cell = new DataGridViewCellEventArgs(grid.Columns[column].Index,
+					grid.Rows.Cast<DataGridViewRow>().First(r => id.Equals(r.Cells["Column_ID"].Value)).Index);
+				typeof(DataGridView).GetMethod("OnCellMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] {
+					new DataGridViewCellMouseEventArgs(cell.ColumnIndex, cell.RowIndex, 0, 0, new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0)) });
+				return cell;
+			});
+		}
+
 		// Clicks a menu item; later, so that a message box it opens does not block the caller.
 		public void Click(string item)
 		{

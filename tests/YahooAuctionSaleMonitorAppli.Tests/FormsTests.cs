@@ -17,15 +17,6 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 
 		static void Click(object item) { item.GetType().GetMethod("PerformClick").Invoke(item, null); }
 
-		// Presses the cell of the auction's row in the column as the mouse does (CellMouseDown selects the row and column).
-		static void Press(Form1 f, string aid, string column)
-		{
-			DataGridView grid = (DataGridView)Get(f, "dataGridView1");
-			int row = grid.Rows.Cast<DataGridViewRow>().First(r => aid.Equals(r.Cells["Column_ID"].Value)).Index;
-			typeof(DataGridView).GetMethod("OnCellMouseDown", Any).Invoke(grid, new object[] {
-				new DataGridViewCellMouseEventArgs(grid.Columns[column].Index, row, 1, 1, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
-		}
-
 		// Opens a dialog of the main window as the user does (the dialogs are modal) and returns it once shown.
 		static T Open<T>(AppRunner app, Action<Form1> open) where T : Form
 		{
@@ -93,7 +84,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				}
 				Form3 graph = Open<Form3>(app, f =>
 				{
-					Press(f, "x100000001", "Column_Price");
+					app.Press("x100000001", "Column_Price");
 					((ContextMenuStrip)Get(f, "contextMenuStrip2")).Show(f, 0, 0);
 					Click(Get(f, "グラフを表示するToolStripMenuItem"));
 				});
@@ -104,13 +95,8 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				Assert.Equal("", app.Ui(f => { ((CheckBox[])Get(graph, "checkBoxs"))[0].Checked = false; return graph.GetToolTipText(point); }));
 				app.CloseDialog();
 				// Mono's grid never raises CellContentDoubleClick, so the test raises it as Windows does on a value.
-				graph = Open<Form3>(app, f =>
-				{
-					Press(f, "x100000001", "Column_Access");
-					DataGridView grid = (DataGridView)Get(f, "dataGridView1");
-					typeof(DataGridView).GetMethod("OnCellContentDoubleClick", Any).Invoke(grid, new object[] {
-						new DataGridViewCellEventArgs(grid.Columns["Column_Access"].Index, grid.SelectedRows[0].Index) });
-				});
+				graph = Open<Form3>(app, f => typeof(DataGridView).GetMethod("OnCellContentDoubleClick", Any)
+					.Invoke(Get(f, "dataGridView1"), new object[] { app.Press("x100000001", "Column_Access") }));
 				Assert.Equal(3, graph.plots.Count);
 				app.CloseDialog();
 			}
@@ -132,7 +118,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				// The search runs on opening (eva_c2).
 				app.Ui(f =>
 				{
-					Press(f, "x100000001", "Column_Bidder");
+					app.Press("x100000001", "Column_Bidder");
 					((ContextMenuStrip)Get(f, "contextMenuStrip2")).Show(f, 0, 0);
 					Click(Get(f, "評価を検索するToolStripMenuItem"));
 				});

@@ -18,14 +18,6 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
 		static readonly Encoding Sjis = Encoding.GetEncoding("Shift_JIS");
 
-		static void LoginAndRefresh(AppRunner app)
-		{
-			app.Start();
-			app.Login();
-			app.Ui(f => app.Field<Button>("button3").PerformClick());
-			AppRunner.WaitUntil(() => app.Field<DataGridView>("dataGridView1").Rows.Count >= 3 && !app.Field<bool>("lockFlag"), 60000);
-		}
-
 		static void Select(AppRunner app, params string[] ids)
 		{
 			app.Ui(f =>
@@ -58,7 +50,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		{
 			using (AppRunner app = new AppRunner())
 			{
-				LoginAndRefresh(app);
+				app.LoginAndRefresh();
 				Select(app, "x100000001", "x100000005");
 				app.Click("取り消しするToolStripMenuItem");
 				Assert.Contains("2 件のオークションを取り消し", app.CloseDialog(DialogResult.Yes));
@@ -186,7 +178,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			{
 				try
 				{
-					LoginAndRefresh(app);
+					app.LoginAndRefresh();
 					Properties.Settings.Default.tma_path = script;
 					Select(app, "x100000001");
 					Assert.True(app.Ui(f =>

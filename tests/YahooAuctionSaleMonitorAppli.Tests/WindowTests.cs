@@ -18,31 +18,10 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 	{
 		const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance;
 
-		static void LoginAndRefresh(AppRunner app)
-		{
-			app.Start();
-			app.Login();
-			app.Refresh();
-		}
-
 		static string[] Ids(AppRunner app)
 		{
 			return app.Ui(f => app.Field<DataGridView>("dataGridView1").Rows.Cast<DataGridViewRow>()
 				.Select(r => ((DataClass)r.Cells["Column_Dummy"].Value).AuctionID).ToArray());
-		}
-
-		// Presses a cell with the right button, as before a context menu: the program selects the
-		// row and notes the column (dataGridView1_CellMouseDown).
-		static DataGridViewCellEventArgs Press(AppRunner app, string id, string column)
-		{
-			return app.Ui(f =>
-			{
-				DataGridView grid = app.Field<DataGridView>("dataGridView1");
-				DataGridViewCellEventArgs cell = new DataGridViewCellEventArgs(grid.Columns[column].Index, Array.IndexOf(Ids(app), id));
-				typeof(DataGridView).GetMethod("OnCellMouseDown", Any).Invoke(grid, new object[] { new DataGridViewCellMouseEventArgs(
-					cell.ColumnIndex, cell.RowIndex, 0, 0, new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0)) });
-				return cell;
-			});
 		}
 
 		// Opens the tray/window menu (its Opening shows the settings), clicks the items, closes it.
@@ -93,7 +72,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		{
 			using (AppRunner app = new AppRunner())
 			{
-				LoginAndRefresh(app);
+				app.LoginAndRefresh();
 				string file = Path.Combine(app.Ui(f => Application.StartupPath), "ヤフオク!出品監視アプリ出品リスト.csv");
 				File.Delete(file);
 				app.Click("オークション出品リストを出力するToolStripMenuItem");
@@ -116,8 +95,8 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		{
 			using (AppRunner app = new AppRunner())
 			{
-				LoginAndRefresh(app);
-				Press(app, "x100000001", "Column_Bidder");
+				app.LoginAndRefresh();
+				app.Press("x100000001", "Column_Bidder");
 				app.Ui(f => app.Field<ToolStripMenuItem>("uRLをコピーToolStripMenuItem").PerformClick());
 				Assert.Equal("https://auctions.yahoo.co.jp/jp/show/rating?userID=buyer_a", app.Ui(f => Clipboard.GetText()));
 			}
@@ -129,14 +108,14 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			string log = Path.Combine(Path.GetTempPath(), "watch2-browser.log");
 			using (AppRunner app = new AppRunner())
 			{
-				LoginAndRefresh(app);
+				app.LoginAndRefresh();
 				app.Field<string[]>("browserPaths")[1] = Recorder(log);
 				ViewMenu(app, "chromeToolStripMenuItem");
 				Assert.Equal(1, Settings.Default.BrowserIndex);
 
-				DataGridViewCellEventArgs cell = Press(app, "x100000001", "Column_Bidder");
+				DataGridViewCellEventArgs cell = app.Press("x100000001", "Column_Bidder");
 				app.Ui(f => typeof(DataGridView).GetMethod("OnCellContentDoubleClick", Any).Invoke(app.Field<DataGridView>("dataGridView1"), new object[] { cell }));
-				Press(app, "x100000004", "Column_Title");
+				app.Press("x100000004", "Column_Title");
 				app.Ui(f => app.Field<ToolStripMenuItem>("chromeで開くToolStripMenuItem").PerformClick());
 				AppRunner.WaitUntil(() => File.Exists(log) && File.ReadAllLines(log).Length == 2, 10000);
 				Assert.Equal(new[] { "https://auctions.yahoo.co.jp/jp/show/rating?userID=buyer_a", "https://page.auctions.yahoo.co.jp/jp/auction/x100000004" },
@@ -172,7 +151,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		{
 			using (AppRunner app = new AppRunner())
 			{
-				LoginAndRefresh(app);
+				app.LoginAndRefresh();
 				ViewMenu(app, "最小化したときにタスクバーに表示しないToolStripMenuItem");
 				Assert.True(Settings.Default.ShowInTaskbar);
 				Minimise(app);
@@ -192,7 +171,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			{
 				string[] ids = { "x100000001", "x100000004", "x100000005", "x200000001", "x200000002", "x200000003", "x200000004", "x200000005", "x200000006" };
 				foreach (string id in ids.Skip(3)) app.Admin("auction", "{\"id\":\"" + id + "\",\"seller\":\"seller01\",\"title\":\"" + id + "\",\"bids\":[{\"bidder\":\"buyer_a\",\"price\":500}]}");
-				LoginAndRefresh(app);
+				app.LoginAndRefresh();
 				// Items that end in the minute of the last refresh are passed over (end times have minutes only).
 				int minute = DateTime.Now.Minute;
 				AppRunner.WaitUntil(() => DateTime.Now.Minute != minute, 61000);
@@ -220,7 +199,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		{
 			using (AppRunner app = new AppRunner())
 			{
-				LoginAndRefresh(app);
+				app.LoginAndRefresh();
 				KeyDown(app, Keys.Control | Keys.Alt | Keys.L);
 				Assert.Contains("このアプリを使用したことによって生じたすべての障害", app.CloseDialog());
 				ViewMenu(app, "サムネイル画像を表示するToolStripMenuItem");
@@ -240,9 +219,9 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			string template = Path.Combine(Application.StartupPath, "Template"), xml = Path.ChangeExtension(Application.ExecutablePath, "xml");
 			using (AppRunner app = new AppRunner())
 			{
-				LoginAndRefresh(app);
+				app.LoginAndRefresh();
 				app.Field<string[]>("browserPaths")[3] = Path.GetTempFileName();   // there, but cannot be started
-				Press(app, "x100000004", "Column_Title");
+				app.Press("x100000004", "Column_Title");
 				app.Click("firefoxで開くToolStripMenuItem");
 				string box = app.CloseDialog().Trim().Split('\n').Last();
 				Assert.Matches("^-------OpenBrowser2------\n.*------------------\nMessage:" + System.Text.RegularExpressions.Regex.Escape(box) + "\n", app.Field<string>("error_text"));
