@@ -277,10 +277,9 @@ def top(st, r):
 
 
 def closed_row(st, a, winner):
-    cell1 = esc(a['winners'][0]['bidder']) if winner else a['id']
-    cell0 = a['id'] if winner else f'<img src="{IMG}{a["id"]}-1.jpg" width="60" height="45" alt="">'
+    cell0 = esc(a['winners'][0]['bidder']) if winner else f'<img src="{IMG}{a["id"]}-1.jpg" width="60" height="45" alt="">'
     relist = '-' if a['relisted_to'] else f'<a href="{AUC}/sell/jp/show/resubmit?aID={a["id"]}">再出品</a>'
-    return (f'<tr class="ListTable__row" valign="top">\n<td align="center">{cell0}</td>\n<td align="center">{cell1}</td>\n'
+    return (f'<tr class="ListTable__row" valign="top">\n<td align="center">{cell0}</td>\n<td align="center">{a["id"]}</td>\n'
             f'<td align="left"><a href="{item_url(a["id"])}">{esc(a["title"])}</a></td>\n'
             f'<td align="right">{st.price(a):,}円</td>\n<td align="center">{mdhm(a["end"])}</td>\n'
             f'<td align="center">\n{relist}\n</td>\n</tr>\n')
@@ -310,7 +309,7 @@ def mystatus(st, r):
     rows = sorted((a for a in mine if a['status'] != 'open' and bool(a['winners']) == winner), key=lambda a: a['end'],
                   reverse=True)
     rows = ''.join(closed_row(st, a, winner) for a in rows[(pg - 1) * size:pg * size])
-    head = '<th>オークションID</th><th>落札者</th>' if winner else '<th>画像</th><th>オークションID</th>'
+    head = f'<th>{"落札者" if winner else "画像"}</th><th>オークションID</th>'
     return page('マイ・オークション - 出品終了分（落札者%s）' % ('あり' if winner else 'なし'),
                 f'<!--\nSORT DATA HEAD AND LISTING\n-->\n<table class="ListTable">\n<tr>\n{head}<th>商品名</th><th>価格</th>'
                 f'<th>終了日時</th><th>操作</th>\n</tr>\n{rows}</table>\n<!--\n/SORT DATA HEAD AND LISTING\n-->\n', r.user)

@@ -424,6 +424,18 @@ namespace YahooAuctionSaleMonitorAppli
         }
 
         /// <summary>
+        /// The closed lists give end times to the minute. An item that ended in the minute of the last
+        /// read time is new unless the refresh of that time (dataList) already saw it ended.
+        /// </summary>
+        private bool EndedAfterRead(DateTime endtime, string auctionID)
+        {
+            if (notifyTime < endtime) { return true; }
+            if (notifyTime >= endtime.AddMinutes(1)) { return false; }
+            int index = dataList.LastIndexOf(auctionID);
+            return index == -1 || ((DataClass)dataList[index]).RemainTime.IndexOf("終了") == -1;
+        }
+
+        /// <summary>
         /// GetTmpClass2
         /// </summary>
         /// <param name="data">比較元データ</param>
@@ -656,7 +668,7 @@ namespace YahooAuctionSaleMonitorAppli
                             string auctionURL = aryWinner[5];
                             // Only items that ended after the last read time are fetched in full
                             // and announced. Older ones only update their history.
-                            if (notifyTime.CompareTo(endtime) < 0)
+                            if (EndedAfterRead(endtime, auctionID))
                             {
                                 DataClass data = GetDataClass(auctionURL, show_error_msgbox);
                                 DataClass tmp = GetTmpClass1(data);
@@ -742,7 +754,7 @@ namespace YahooAuctionSaleMonitorAppli
                             DateTime endtime = Convert.ToDateTime(aryCloased[4]);
                             string auctionID = aryCloased[0];
                             string auctionURL = aryCloased[5];
-                            if (notifyTime.CompareTo(endtime) < 0)
+                            if (EndedAfterRead(endtime, auctionID))
                             {
                                 DataClass data = GetDataClass(auctionURL, show_error_msgbox);
                                 DataClass tmp = GetTmpClass1(data);

@@ -891,11 +891,11 @@ namespace YahooAuctionSaleMonitorAppli
                         dt = dt.AddYears(-1);
                     }
                     start = dt.ToString("G");
-                    // When cleaning, the first row older than notifyTime ends this page's loop, so
-                    // later rows on the page are skipped too.
-                    if (cleanFlag && notifyTime > dt)
+                    // When cleaning, the first row that ended before notifyTime's minute ends this
+                    // page's loop, so later rows on the page are skipped too.
+                    if (cleanFlag && notifyTime >= dt.AddMinutes(1))
                         break;
-                    // Row layout: [0] bidder, [4] formatted date, [5] item link.
+                    // Row layout: [0] auction ID (cell 1), [4] formatted date, [5] item link.
                     dataList.Add(new string[] { bidder, null, null, null, start, url0 });
                 }
             } catch (Exception e) {

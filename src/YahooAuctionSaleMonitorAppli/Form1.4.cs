@@ -48,9 +48,9 @@ namespace YahooAuctionSaleMonitorAppli
 
                text = date.ToString( "G" );
 
-               // With cleanFlag set, rows older than notifyTime end the scan, so the page must
-               // list the newest closings first for this early break to hold.
-               if( cleanFlag && notifyTime > date ) break;
+               // With cleanFlag set, rows that ended before notifyTime's minute end the scan, so the
+               // page must list the newest closings first for this early break to hold.
+               if( cleanFlag && notifyTime >= date.AddMinutes( 1 ) ) break;
 
                // Slots 1 to 3 stay null here and are filled by whoever reads the details later;
                // slot 4 is the end time in "G" format and slot 5 the link.

@@ -177,9 +177,6 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 						.Select(id => ((DataClass)Row(grid, id).Cells["Column_Dummy"].Value).ReSubmit)));
 					Assert.Equal("落札者なしの場合のみ", Row(grid, "x100000001").Cells["Column_ReSubmit"].ToolTipText);
 				});
-				// Items that end in the minute of the last refresh are passed over (end times have minutes only).
-				int minute = DateTime.Now.Minute;
-				AppRunner.WaitUntil(() => DateTime.Now.Minute != minute, 61000);
 				foreach (string id in new[] { "x100000001", "x100000004", "x100000005" }) app.Admin("end", "{\"aid\": \"" + id + "\"}");
 				app.Ui(f => app.Field<Button>("button3").PerformClick());
 				string balloon = null;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -76,6 +77,45 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 					// A second pass finds our message on the 取引ナビ page and sends nothing.
 					app.Ui(f => SendNavi(f, "x100000004"));
 					Assert.Equal(1, SellerMessages(app));
+				}
+				finally
+				{
+					foreach (string file in files) File.Delete(file);
+				}
+			}
+		}
+
+		// Jobs 10, 23 and 26: the closed lists give end times to the minute. An item bought out after a
+		// refresh, in that refresh's minute, is announced, messaged and relisted once at the next refresh.
+		[Fact]
+		public void ItemEndedInTheMinuteOfTheLastRefreshIsAnnouncedMessagedAndRelistedOnce()
+		{
+			using (AppRunner app = new AppRunner())
+			{
+				string[] files = CopyTemplate();
+				try
+				{
+					// The stand-in's clock, which the program takes at start, stands 3 seconds into a minute.
+					DateTime now = DateTime.Now;
+					double offset = (now.Date.AddHours(now.Hour).AddMinutes(now.Minute + 1).AddSeconds(3) - now).TotalSeconds;
+					app.Admin("clock", "{\"offset\": " + offset.ToString(System.Globalization.CultureInfo.InvariantCulture) + "}");
+					app.Start();
+					AppRunner.WaitUntil(() => Math.Abs(Utilities.NtpDateTime.Span.TotalSeconds - offset) < 1, 10000);
+					app.Login();
+					app.Refresh();
+					DataGridView grid = app.Field<DataGridView>("dataGridView1");
+					app.Ui(f => grid.Rows.Cast<DataGridViewRow>().First(r => "x100000004".Equals(r.Cells["Column_ID"].Value)).Cells["Column_ReSubmit"].Value = "あり");
+					Func<string> balloons = () => app.Ui(f => string.Join("\n", app.Field<ArrayList>("balloonTipList").Cast<ArrayList>().SelectMany(b => b.Cast<string>())));
+					for (int i = 0; i < 2; i++)
+					{
+						app.Ui(f => app.Field<Button>("button4").PerformClick());
+						if (i == 0) app.Admin("bid", "{\"aid\": \"x100000004\", \"bidder\": \"buyer_d\", \"price\": 3000}");
+						app.Refresh();
+						AppRunner.WaitUntil(() => app.Ui(f => !app.Field<System.ComponentModel.BackgroundWorker>("worker2").IsBusy));
+						Assert.Equal(i == 0, balloons().Contains("「テスト商品4」" + Environment.NewLine + " ・終了(落札者あり)"));
+						Assert.Equal(1, SellerMessages(app));
+						Assert.Single(Regex.Matches(app.Admin("state"), "\"relisted_from\": \"x100000004\"").Cast<Match>());
+					}
 				}
 				finally
 				{

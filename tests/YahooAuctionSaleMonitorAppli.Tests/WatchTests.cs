@@ -222,6 +222,25 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			Directory.Delete(dir, true);
 		}
 
+		// Job 9: the history of an item sold before the last read time is found by the winner list's ID
+		// cell and gets its end point.
+		[Fact]
+		public void HistoryOfAnItemSoldBeforeTheLastReadGetsItsEndPoint()
+		{
+			using (AppRunner app = new AppRunner())
+			{
+				Start(app);
+				app.Login();
+				app.Set("license_level", 1);
+				QueueClass history = new QueueClass();
+				history.Enqueue(DateTime.Now.AddDays(-2), new DataClass { AuctionID = "x100000002", RemainTime = "1 日" });
+				app.Ui(f => app.Field<ArrayList>("queueList").Add(history));
+				app.Refresh();
+				Assert.Equal(2, history.Count);
+				Assert.Equal("終了", history.Data.RemainTime);
+			}
+		}
+
 		[Fact]
 		public void PlotdataIsBackedUpOnTimer3SavedOnExitAndReadAtTheNextStart()
 		{
