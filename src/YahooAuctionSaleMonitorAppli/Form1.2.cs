@@ -108,6 +108,9 @@ namespace YahooAuctionSaleMonitorAppli
                 case 7: pollingInterval = new TimeSpan(3, 0, 0); if (debug_flag) { pollingInterval = new TimeSpan(0, 1, 0); } break;     //3時間
                 case 8: pollingInterval = new TimeSpan(6, 0, 0); if (debug_flag) { pollingInterval = new TimeSpan(0, 3, 0); } break;     //6時間
             }
+            // The choice is written to the bound Interval setting here: Mono's DropDownList raises no
+            // TextChanged when the selection changes, so the binding would not write it back.
+            comboBox1.DataBindings["Text"].WriteValue();
             // The new interval applies from now. It does not wait for the poll already scheduled.
             UpdateNextPoll();
         }

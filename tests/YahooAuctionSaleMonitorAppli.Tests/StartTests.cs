@@ -37,8 +37,16 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 
 					Field<ToolStripMenuItem>(form, "アプリケーションの終了ToolStripMenuItem").PerformClick();
 					Assert.True(form.IsDisposed);
+
+					// The chosen interval is saved and shown at the next start.
+					Properties.Settings.Default.Reload();
+					form = new Form1();
+					form.Show();
+					Assert.Equal("2.5分", Field<ComboBox>(form, "comboBox1").Text);
+					Field<ToolStripMenuItem>(form, "アプリケーションの終了ToolStripMenuItem").PerformClick();
 				}
 				catch (Exception ex) { error = ex; }
+				finally { Properties.Settings.Default.Reset(); }
 			});
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.Start();
