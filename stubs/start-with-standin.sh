@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Starts the Yahoo! JAPAN / NTP stand-in (stubs/yahoo_standin.py) and the program pointed at it:
 # appSettings YahooServer and NtpServer of the built exe.config are set to the stand-in's ports.
+# The program runs under the Japanese culture its users have (LANG=ja_JP.UTF-8): prices in yen, dates in Japanese order.
 # Usage: stubs/start-with-standin.sh [http-port] [ntp-port]   (run under xvfb-run where there is no display)
 set -e
 cd "$(dirname "$0")/.."
@@ -11,4 +12,4 @@ python3 stubs/yahoo_standin.py --port $port --ntp-port $ntp --seed stubs/yahoo_s
 standin=$!
 trap 'kill $standin' EXIT
 sed -i -E "s/(key=\"YahooServer\" value=)\"[^\"]*\"/\1\"127.0.0.1:$port\"/; s/(key=\"NtpServer\" value=)\"[^\"]*\"/\1\"127.0.0.1:$ntp\"/" $bin/YahooAuctionSaleMonitorAppli.exe.config
-MONO_IOMAP=all mono $bin/YahooAuctionSaleMonitorAppli.exe
+LANG=ja_JP.UTF-8 MONO_IOMAP=all mono $bin/YahooAuctionSaleMonitorAppli.exe
