@@ -149,6 +149,16 @@ namespace YahooAuctionSaleMonitorAppli
 		private void ok_Click(object sender, EventArgs e)
 		{
 			bool showImage = Settings.Default.ShowImage;
+			Save(binds);
+			if (Settings.Default.ShowImage != showImage) owner.ShowImageVisibleChanged(Settings.Default.ShowImage);
+			owner.SetLicenseLevel(new LicenseClass().Certificate()[0]);
+		}
+
+		/// <summary>
+		/// binds の各コントロールの値を、その Name の設定に書き込んで保存します（Form4 も使います）。
+		/// </summary>
+		internal static void Save(List<Control> binds)
+		{
 			foreach (Control c in binds)
 			{
 				object value = c is CheckBox ? ((CheckBox)c).Checked
@@ -159,14 +169,17 @@ namespace YahooAuctionSaleMonitorAppli
 				Settings.Default[c.Name] = Convert.ChangeType(value, Settings.Default[c.Name].GetType());
 			}
 			Settings.Default.Save();
-			if (Settings.Default.ShowImage != showImage) owner.ShowImageVisibleChanged(Settings.Default.ShowImage);
-			owner.SetLicenseLevel(new LicenseClass().Certificate()[0]);
 		}
 
 		/// <summary>
 		/// コントロールに設定値を表示し、OK で書き込む対象に加えます。
 		/// </summary>
-		private Control Bind(string name, Control c)
+		private Control Bind(string name, Control c) { return Bind(binds, name, c); }
+
+		/// <summary>
+		/// コントロールに設定値を表示し、Save で書き込む対象 binds に加えます（Form4 も使います）。
+		/// </summary>
+		internal static Control Bind(List<Control> binds, string name, Control c)
 		{
 			object value = Settings.Default[name];
 			c.Name = name;
@@ -196,11 +209,11 @@ namespace YahooAuctionSaleMonitorAppli
 			page.Controls[0].Controls.Add(row);
 		}
 
-		private static Label L(string text) { return new Label { Text = text, AutoSize = true, Margin = new Padding(3, 6, 3, 0) }; }
+		internal static Label L(string text) { return new Label { Text = text, AutoSize = true, Margin = new Padding(3, 6, 3, 0) }; }
 
-		private static CheckBox Chk(string text) { return new CheckBox { Text = text, AutoSize = true }; }
+		internal static CheckBox Chk(string text) { return new CheckBox { Text = text, AutoSize = true }; }
 
-		private static NumericUpDown Num(decimal min, decimal max, int decimals)
+		internal static NumericUpDown Num(decimal min, decimal max, int decimals)
 		{
 			return new NumericUpDown { Minimum = min, Maximum = max, DecimalPlaces = decimals, Increment = decimals == 0 ? 1 : 0.5m, Width = 60 };
 		}

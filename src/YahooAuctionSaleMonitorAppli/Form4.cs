@@ -31,14 +31,16 @@ namespace YahooAuctionSaleMonitorAppli
 		private ProgressBar progressBar1 = new ProgressBar();
 		private Label label1 = new Label();
 		private TextBox textBox1 = new TextBox();
+		private FlowLayoutPanel panel1 = new FlowLayoutPanel();
+		private List<Control> binds = new List<Control>();
 
 		public Form4(ExWebClient client, string user, bool auto)
 		{
 			this.exWebClient = client;
 			this.user = user;
 			this.auto = auto;
-			// 予定の実行は開始した時点で済みとする（同じ予定時刻では一度だけ。保存は Form1 の終了時）
-			if (auto) Settings.Default.draft_date = NtpDateTime.Now;
+			// 予定の実行は開始した時点で済みとする（同じ予定時刻では一度だけ）。ログイン前は済みとせず、下書きを読まずに閉じる
+			if (auto && !string.IsNullOrEmpty(user)) Settings.Default.draft_date = NtpDateTime.Now;
 			StatsData.PreLen = (int)Settings.Default.draft_prefix;
 			StatsData.NumLen = (int)Settings.Default.draft_number;
 
@@ -61,13 +63,28 @@ namespace YahooAuctionSaleMonitorAppli
 			textBox1.SetBounds(12, 292, 660, 120);
 			textBox1.Multiline = textBox1.ReadOnly = true;
 			textBox1.ScrollBars = ScrollBars.Vertical;
-			Controls.AddRange(new Control[] { dataGridView1, button1, progressBar1, label1, textBox1 });
+			// 予定と出品の設定。Form2 と同じく Name は設定名で、閉じるときに書き込む
+			Func<string, Control, Control> bind = (name, c) => Form2.Bind(binds, name, c);
+			panel1.SetBounds(12, 420, 660, 64);
+			panel1.Controls.Add(Form2.L("予定"));
+			string[] days = { "sun", "mon", "tue", "wed", "thu", "fri", "sat" };
+			for (int i = 0; i < days.Length; i++) panel1.Controls.Add(bind("draft_" + days[i], Form2.Chk("日月火水木金土".Substring(i, 1))));
+			panel1.Controls.AddRange(new Control[] { bind("draft_hour", Form2.Num(0, 23, 0)), Form2.L("時"), bind("draft_min", Form2.Num(0, 59, 0)), Form2.L("分"),
+				bind("draft_close", Form2.Chk("終了後に閉じる")), bind("draft_blank", Form2.Chk("空き番号を使う")),
+				Form2.L("同時出品数"), bind("draft_thread", Form2.Num(1, 100, 0)), Form2.L("制限時間(分)"), bind("draft_timeout", Form2.Num(1, 1440, 0)),
+				Form2.L("頭文字の桁数"), bind("draft_prefix", Form2.Num(0, 10, 0)), Form2.L("番号の桁数"), bind("draft_number", Form2.Num(1, 10, 0)) });
+			Controls.AddRange(new Control[] { dataGridView1, button1, progressBar1, label1, textBox1, panel1 });
 			Text = "下書きから新規出品 - " + user;
-			ClientSize = new Size(684, 424);
+			ClientSize = new Size(684, 496);
 			FormBorderStyle = FormBorderStyle.FixedSingle;
 			MaximizeBox = false;
 			StartPosition = FormStartPosition.CenterParent;
-			Shown += (s, e) => { LoadDrafts(); if (this.auto) Start(); };
+			Shown += (s, e) =>
+			{
+				if (this.auto && string.IsNullOrEmpty(this.user)) { Close(); return; }
+				LoadDrafts();
+				if (this.auto) Start();
+			};
 			FormClosing += Form4_FormClosing;
 		}
 
@@ -238,6 +255,7 @@ namespace YahooAuctionSaleMonitorAppli
 				return;
 			}
 			if (drafts != null) DraftData.WriteFile(others.Concat(drafts).ToList());
+			Form2.Save(binds);
 		}
 	}
 }

@@ -36,10 +36,11 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			}
 		}
 
-		// Job 29: when the schedule is due (every day from 0:00), timer6 opens Form4 in auto mode, which lists
-		// draft idx 3 "A001 テスト下書き" of seller01 up to MaxNum 2 (A001, A002) and closes; later ticks list none.
+		// Job 29: the drafts window opened from the menu sets today's schedule, due now. timer6's run before
+		// login closes at once and does not spend the day's run; after login it opens Form4 in auto mode,
+		// which lists draft idx 3 "A001 テスト下書き" of seller01 up to MaxNum 2 (A001, A002) and closes.
 		[Fact]
-		public void TimerListsFromTheDraftOnceWhenDue()
+		public void ScheduleSetInTheWindowListsFromTheDraftOnceLoggedIn()
 		{
 			// The files lie beside Application.StartupPath, which under dotnet test is the test host's folder.
 			bool made = !Directory.Exists(DraftData.FileDir);
@@ -51,16 +52,28 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				using (AppRunner app = new AppRunner())
 				{
 					app.Start();
-					app.Login();
-					foreach (string day in "sun mon tue wed thu fri sat".Split(' ')) Settings.Default["draft_" + day] = true;
 					app.Ui(f =>
 					{
 						typeof(Form1).GetField("license_level", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, 2);
 						app.Field<Timer>("timer6").Interval = 200;
 					});
+					app.Click("下書きから新規出品ToolStripMenuItem");
+					Form4 form = null;
+					AppRunner.WaitUntil(() => (form = app.Ui(f => Application.OpenForms.OfType<Form4>().FirstOrDefault(d => d.Visible))) != null);
+					DateTime now = NtpDateTime.Now;
+					app.Ui(f =>
+					{
+						((CheckBox)form.Controls.Find("draft_" + now.DayOfWeek.ToString().Substring(0, 3).ToLower(), true)[0]).Checked = true;
+						((NumericUpDown)form.Controls.Find("draft_hour", true)[0]).Value = now.Hour;
+						((NumericUpDown)form.Controls.Find("draft_min", true)[0]).Value = now.Minute;
+						form.Close();
+					});
+					System.Threading.Thread.Sleep(1000);
+					Assert.Equal(new DateTime(2000, 1, 1), Settings.Default.draft_date);
+					app.Login();
 					AppRunner.WaitUntil(() => File.Exists(StatsData.FileName) && !app.Ui(f => Application.OpenForms.OfType<Form4>().Any()));
 					System.Threading.Thread.Sleep(1000);
-					Assert.Single(Regex.Matches(app.Admin("log"), "/show/topsubmit").Cast<Match>());
+					Assert.Equal(2, Regex.Matches(app.Admin("log"), "/show/topsubmit").Count);
 					var stats = StatsData.ReadFile();
 					Assert.Equal(new[] { "A001 テスト下書き", "A002 テスト下書き" }, stats.Select(x => x.Title).OrderBy(x => x));
 					string state = app.Admin("state");
