@@ -172,9 +172,6 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				string[] ids = { "x100000001", "x100000004", "x100000005", "x200000001", "x200000002", "x200000003", "x200000004", "x200000005", "x200000006" };
 				foreach (string id in ids.Skip(3)) app.Admin("auction", "{\"id\":\"" + id + "\",\"seller\":\"seller01\",\"title\":\"" + id + "\",\"bids\":[{\"bidder\":\"buyer_a\",\"price\":500}]}");
 				app.LoginAndRefresh();
-				// Items that end in the minute of the last refresh are passed over (end times have minutes only).
-				int minute = DateTime.Now.Minute;
-				AppRunner.WaitUntil(() => DateTime.Now.Minute != minute, 61000);
 				// Ended items with a winner are fetched with a pause of 0.5 to 2.5 s each, which keeps the refresh running.
 				foreach (string id in ids) app.Admin("end", "{\"aid\":\"" + id + "\"}");
 				app.Ui(f => app.Field<Button>("button3").PerformClick());
@@ -224,6 +221,8 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				app.Press("x100000004", "Column_Title");
 				app.Click("firefoxで開くToolStripMenuItem");
 				string box = app.CloseDialog().Trim().Split('\n').Last();
+				// The text is added once the box has returned (Mono's closing modal loop still runs posted calls).
+				AppRunner.WaitUntil(() => app.Field<string>("error_text").Length > 0);
 				Assert.Matches("^-------OpenBrowser2------\n.*------------------\nMessage:" + System.Text.RegularExpressions.Regex.Escape(box) + "\n", app.Field<string>("error_text"));
 
 				Directory.CreateDirectory(template);
