@@ -81,7 +81,8 @@ namespace YahooAuctionSaleMonitorAppli
 			StartPosition = FormStartPosition.CenterParent;
 			Shown += (s, e) =>
 			{
-				if (this.auto && string.IsNullOrEmpty(this.user)) { Close(); return; }
+				// 閉じるのは Shown の後（Mono は Shown の中の Close では閉じないことがある）
+				if (this.auto && string.IsNullOrEmpty(this.user)) { BeginInvoke((Action)Close); return; }
 				LoadDrafts();
 				if (this.auto) Start();
 			};
