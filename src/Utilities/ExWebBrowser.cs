@@ -170,12 +170,14 @@ namespace Utilities
 		protected override void OnNewWindow(CancelEventArgs e)
 		{
 			// Cancels the new window when NewWindowEnabled is false, and then, when
-			// NewProcessEnabled is set, opens the last clicked link outside the control.
+			// NewProcessEnabled is set, opens the last clicked link outside the control. The link
+			// is used by this new window only.
 			if ( (e.Cancel = !this.newWindow) ) {
 				if ( newProcess ) {
 					if(!string.IsNullOrEmpty(newUrl) ) RunProcess(newUrl);
 				}
 			}
+			newUrl = string.Empty;
 			base.OnNewWindow(e);
 		}
 
@@ -204,13 +206,16 @@ namespace Utilities
 		/// <summary>
 		/// 指定したURLで新しいプロセスを開始します。
 		/// </summary>
-		/// <param name="url">start URL/path</param>
+		/// <param name="url">start URL (http or https)</param>
 		void RunProcess(string url)
 		{
 			try {
+				// Only a web address is opened; anything else (a path, a program) is not started.
+				var uri = new Uri(url);
+				if ( uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps ) return;
 				var task = new System.Diagnostics.Process{StartInfo = new System.Diagnostics.ProcessStartInfo{
-					FileName = File.Exists(EXFILE) ? EXFILE : url,
-					Arguments = File.Exists(EXFILE) ? url : string.Empty,
+					FileName = File.Exists(EXFILE) ? EXFILE : uri.AbsoluteUri,
+					Arguments = File.Exists(EXFILE) ? uri.AbsoluteUri : string.Empty,
 				}};
 				task.Start();
 			} catch {
