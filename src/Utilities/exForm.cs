@@ -99,7 +99,7 @@ namespace Utilities
             // exact text.
             button.Text = "閉じる";
             label.ForeColor = Color.Red;
-            label.Text = "【Error】 " + Regex.Replace(error, @"(?<pre>.*?)\s*(?<msg>'.+?')?\s*(?<post>.*?)", "${pre}${post}");
+            label.Text = "【Error】 " + Regex.Replace(error, @"(?<pre>.*?)\s*(?<msg>'.+?')\s*(?<post>.*?)", "${pre}${post}");
         }
 
         new public void Close()

@@ -76,6 +76,9 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				Utilities.ExForm progress = null;
 				AppRunner.WaitUntil(() => (progress = app.Field<Utilities.ExForm>("exForm")) != null && app.Ui(f => progress.button.Text == "閉じる"));
 				Assert.Equal("【Error】 指定されたオークションは再出品できません。", app.Ui(f => progress.label.Text));
+				// A failure's own message, as the worker passes it, keeps the spaces between its words.
+				app.Ui(f => progress.SetError(new System.Net.WebException("The remote server returned an error: (404) Not Found.")));
+				Assert.Equal("【Error】 The remote server returned an error: (404) Not Found.", app.Ui(f => progress.label.Text));
 				app.Ui(f => progress.button.PerformClick());
 				app.Ui(f => { grid.ClearSelection(); Row(grid, "x100000003").Selected = true; });
 				Click(app, "再出品するToolStripMenuItem_Click");
