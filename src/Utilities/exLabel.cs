@@ -28,7 +28,7 @@ namespace Utilities
 
         public void SetText(String text)
         {
-            this.text = text;
+            this.text = text ?? string.Empty;
             SetText();
         }
 
@@ -37,7 +37,7 @@ namespace Utilities
 			base.Text = text;
 
 			// Drops one character per pass and stops at one character plus "...", which may still
-			// overflow. A null text throws here.
+			// overflow.
 			for (int i = text.Length - 1; i > 0 && PreferredWidth > this.Width; i--)
 			{
 				base.Text = text.Substring(0, i) + "...";
