@@ -83,7 +83,7 @@ namespace Utilities {
                     // Low word holds key flags, and the high word holds the signed delta. The
                     // delta is clamped to one notch of 120, so a fast spin of 360 becomes 120.
                     long wordLow = 0xFFFFL & m.WParam.ToInt64();
-                    long wordHigh = m.WParam.ToInt64() >> 16;
+                    long wordHigh = (short)(m.WParam.ToInt64() >> 16);
                     if (wordHigh > 0)
                         wordHigh = 0x780000L; // 120 times
                     else if (wordHigh < 0)

@@ -28,6 +28,12 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				typeof(ReSubmitForm).GetMethod("GetValues", Flags).Invoke(form, null);
 				var dict = Get<Dictionary<string, string>>(form, "dict");
 				Assert.Equal(new[] { "9", "7", "3", "20", "47" }, new[] { dict["itemsize"], dict["itemweight"], dict["numResubmit"], dict["markdown_ratio"], dict["loc_cd"] });
+				// One notch down with the cursor over the box, in the wParam of a 64-bit process (delta -120 in
+				// the high word, not sign-extended), selects the next entry.
+				size.SelectedIndex = 0;
+				typeof(Control).GetMethod("OnMouseMove", Flags).Invoke(size, new object[] { new MouseEventArgs(MouseButtons.None, 0, 1, 1, 0) });
+				typeof(Control).GetMethod("WndProc", Flags).Invoke(size, new object[] { Message.Create(size.Handle, 0x20A, new System.IntPtr(0xFF880000L), System.IntPtr.Zero) });
+				Assert.Equal(1, size.SelectedIndex);
 			}
 		}
 
