@@ -77,8 +77,8 @@ namespace EvaSearch
             try
             {
                 // The page is split into three groups: summary, recent breakdown and overall
-                // breakdown. If there is no match every group is empty, the indexing below throws,
-                // and the catch leaves Count at zero.
+                // breakdown. If there is no match every group is empty, and the indexing below
+                // throws to the caller.
                 var m = Regex.Match(html, "<!--\nTITLE\n-->((?:.|\n)+?)<b><small>直近の評価の内訳</small></b>((?:.|\n)+?)<b>総合評価の内訳</b>((?:.|\n)+?)<!--\nTITLE\n-->");
 
                 // The square brackets form a character class, not alternation, so any one of those
@@ -86,7 +86,7 @@ namespace EvaSearch
                 // on match position.
                 var m2 = Regex.Matches(m.Groups[1].Value, @"[<td align=""center"">|<font size=""5"">](\n)?([0-9.,\-]+)\s?%?(\n\s+)?(</font>)?</td>");
                 // The match positions are fixed. Any change in page layout shifts them, and the
-                // constructor stops at the first failure with earlier fields already set.
+                // constructor throws at the first failure.
                 Count[0, 2, 0] = Convert.ToInt32(m2[1].Groups[2].Value.Replace(",", ""));
                 Count[1, 2, 0] = Convert.ToInt32(m2[2].Groups[2].Value.Replace(",", ""));
 
@@ -113,6 +113,7 @@ namespace EvaSearch
             }
             catch
             {
+                throw;
             }
         }
 
