@@ -697,16 +697,16 @@ namespace YahooAuctionSaleMonitorAppli
 			// loginUser when a real time exists. The same rule is applied in Serialize.
 			if (!this.tmpTime.Equals(DateTime.MinValue)) this.idDict[this.loginUser] = this.tmpTime;
 			// SaveQueueList signals failure with a negative return value. Zero or more counts as
-			// success.
+			// success. A failure always stops here, so the live file is kept.
 			if (QueueClass.SaveQueueList(tempFile, this.queueList, this.idDict) < 0)
 			{
 				if (this.monitorStatus.CheckStatus())
 				{
 					string msg = string.Format(@"""plotdata.csv"" のバックアップに失敗しました。({0:HH:mm})", Utilities.NtpDateTime.Now);
 					ShowBalloonTip(msg, true);
-					this.lockFlag = false;
-					return;
 				}
+				this.lockFlag = false;
+				return;
 			}
 
 			try
