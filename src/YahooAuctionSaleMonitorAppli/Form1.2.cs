@@ -392,9 +392,9 @@ namespace YahooAuctionSaleMonitorAppli
             {
                 data.FirstDate = data.StartDate;
             }
-            // The bidder is taken only when the bidder list is new or its length changed.
-            // Otherwise the values parsed earlier are kept.
-            if ((tmp == null && data.Bidders.Count != 0) || (tmp != null && tmp.Bidders.Count != data.Bidders.Count))
+            // The bidder is taken only when the bidder list is new or its length changed, and is
+            // not empty. Otherwise the values parsed earlier are kept.
+            if ((tmp == null && data.Bidders.Count != 0) || (tmp != null && tmp.Bidders.Count != data.Bidders.Count && data.Bidders.Count != 0))
             {
                 // The last entry is the latest bidder. Index 0 is the name, 1 the link and 3 the
                 // price with thousands commas.

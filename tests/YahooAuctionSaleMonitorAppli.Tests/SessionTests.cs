@@ -76,6 +76,12 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				Assert.Equal(DateTime.MinValue, app.Field<DateTime>("tmpTime"));
 				Refresh(app);
 				Assert.Equal(new[] { "x100000004 3,000 1 buyer_d 終了", "x100000005 1,000 0  終了", "x100000001 1,000 3 buyer_a 1 日" }, Rows(app));
+
+				// The winner's bid is cancelled: the item, read again while unread, has no bidders now.
+				app.Admin("auction", "{\"id\": \"x100000004\", \"seller\": \"seller01\", \"title\": \"テスト商品4\", \"category\": \"2084005404\", \"start_price\": 3000, \"buynow_price\": 3000, \"start\": \"-2d\", \"end\": \"-1m\", \"status\": \"closed\", \"winners\": []}");
+				Refresh(app);
+				Assert.Equal("", app.Field<string>("error_text"));
+				Assert.Contains("x100000004 3,000 0  終了", Rows(app));
 			}
 		}
 
