@@ -140,7 +140,7 @@ namespace YahooAuctionSaleMonitorAppli {
                     // オークション終了
                     if (!string.IsNullOrEmpty(wData1.Bidder)) {
                         // 入札者あり
-                        if (!this.endList.Contains(wData1)) this.endList.Add(wData1);
+                        lock (this.endList) if (!this.endList.Contains(wData1)) this.endList.Add(wData1);
 
                         //終了時の通知用設定
                         this.SetBalloonText1(wData1, wData0);
@@ -148,21 +148,21 @@ namespace YahooAuctionSaleMonitorAppli {
                         // A sold item is queued for relisting only when its ReSubmit setting is 両方
                         // or あり. The Contains check keeps the same item from being pushed twice.
                         if (wData1.ReSubmit == "両方" || wData1.ReSubmit == "あり") {
-                            if (!this.reSubmit1.Contains(wData1)) this.reSubmit1.Push(wData1);
+                            lock (this.reSubmit1) if (!this.reSubmit1.Contains(wData1)) this.reSubmit1.Push(wData1);
                         }
 
                         //取引ナビ
                         this.SendNavi(wData1);
                     } else if (wData2 != null && wData2.RemainTime.IndexOf("終了") != -1) {
                         // オークション終了
-                        if (!this.endList.Contains(wData1)) this.endList.Add(wData1);
+                        lock (this.endList) if (!this.endList.Contains(wData1)) this.endList.Add(wData1);
 
                         //終了時の通知用設定
                         this.SetBalloonText2(wData1, wData0);
 
                         // An unsold ended item is queued only when ReSubmit is 両方 or なし, the
                         // mirror of the sold case.
-                        if ((wData1.ReSubmit == "両方" || wData1.ReSubmit == "なし") && !this.reSubmit1.Contains(wData1)) {
+                        lock (this.reSubmit1) if ((wData1.ReSubmit == "両方" || wData1.ReSubmit == "なし") && !this.reSubmit1.Contains(wData1)) {
                             this.reSubmit1.Push(wData1);
                         }
                     }
@@ -507,7 +507,7 @@ namespace YahooAuctionSaleMonitorAppli {
             // up again.
             if (check) {
                 //成功したら終了リストから除外
-                this.endList.Remove(data);
+                lock (this.endList) this.endList.Remove(data);
             }
             e.Result = new object[] { data, item, check };
             System.Threading.Thread.Sleep(100);
@@ -535,7 +535,7 @@ namespace YahooAuctionSaleMonitorAppli {
                     }
                 }
                 //１件処理終了後
-                if (this.reSubmit1.Count > 0) {
+                lock (this.reSubmit1) if (this.reSubmit1.Count > 0) {
                     this.worker2.RunWorkerAsync(new object[] { this.reSubmit1.Pop(), true });
                 }
             } catch (Exception ex) {
@@ -652,7 +652,7 @@ namespace YahooAuctionSaleMonitorAppli {
             foreach (System.Text.RegularExpressions.Match m in matches) {
                 ec.Add(m.Groups["name"].Value, m.Groups["value"].Value);
             }
-            byte[] bytes = this.exWebClient.UploadValues(match.Groups["url"].Value, "post", ec);
+            byte[] bytes = client.UploadValues(match.Groups["url"].Value, "post", ec);
             doc = System.Text.Encoding.UTF8.GetString(bytes);
 
             //入札を取り消した場合と同一判定
@@ -752,7 +752,7 @@ namespace YahooAuctionSaleMonitorAppli {
             }
             ec.Add("body", msg);
             string mUrl = "https://contact.auctions.yahoo.co.jp/message/submit";
-            byte[] bytes = this.exWebClient.UploadValues(mUrl, "post", ec);
+            byte[] bytes = client.UploadValues(mUrl, "post", ec);
             doc = System.Text.Encoding.UTF8.GetString(bytes);
             //送信失敗の判定
             if (System.Text.RegularExpressions.Regex.Match(doc, "{\"@attributes\":{\"totalResultsAvailable\":\"0\"").Success) {
