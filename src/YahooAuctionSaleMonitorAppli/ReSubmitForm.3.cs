@@ -344,7 +344,7 @@ namespace YahooAuctionSaleMonitorAppli
         public bool ReSubmit(Form form, ItemData data)
         {
             itemDelegate del = ReSubmit;
-            return (bool)form.Invoke(del);
+            return (bool)form.Invoke(del, data);
         }
 
         /// <summary>

@@ -158,7 +158,8 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 		}
 
 		// Jobs 24 and 23: the relist mode of all rows, of the selected rows and of one cell; when the
-		// items end, only an unsold one marked なし is relisted (through ExhibitClass), with the balloon.
+		// items end, only an unsold one marked なし is relisted (through ExhibitClass), with the balloon;
+		// one item is then relisted through the relist form's form-based overload.
 		[Fact]
 		public void EndedItemsAreRelistedByTheirMode()
 		{
@@ -186,6 +187,10 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				string state = app.Admin("state");
 				Assert.Equal(new[] { "x100000005" }, Regex.Matches(state, "\"relisted_from\": \"(x\\d+)\"").Cast<Match>().Select(m => m.Groups[1].Value));
 				Assert.Matches("\"title\": \"テスト商品5（入札なし）\", \"description\": \"ご覧いただき、", state);
+				// The form-based overload relists one item, the ended x100000003 marked 無効, on the window's thread.
+				ReSubmitForm form = app.Ui(f => new ReSubmitForm(app.Field<Utilities.ExWebClient>("exWebClient"), true));
+				Assert.True(form.ReSubmit(app.Form, new ItemData(0) { ID = "x100000003", Title = "テスト商品3" }));
+				Assert.Contains("\"relisted_from\": \"x100000003\"", app.Admin("state"));
 			});
 		}
 
