@@ -627,9 +627,8 @@ namespace YahooAuctionSaleMonitorAppli
                 Title = Regex.Match(html, "<p style=\"word-break:break-all;\">(?<value>.+?)</p>").Groups["value"].Value,
                 URL = Regex.Match(html, "<a href=\"(?<value>.+?)\">このオークションの商品ページを見る</a>").Groups["value"].Value
             };
-            // The ID needs a quote or slash after it. A URL ending right after the ID gives an
-            // empty string.
-            data.AuctionID = Regex.Match(data.URL, "/auction/(?<value>.+?)[\"/]").Groups["value"].Value;
+            // The ID runs to a quote, a slash or the end of the URL.
+            data.AuctionID = Regex.Match(data.URL, "/auction/(?<value>.+?)([\"/]|$)").Groups["value"].Value;
             int val;
             // A missing or non-numeric category leaves val at 0.
             int.TryParse(Regex.Match(html, "\"productCategoryID\": \"(?<value>.+?)\"").Groups["value"].Value, out val);

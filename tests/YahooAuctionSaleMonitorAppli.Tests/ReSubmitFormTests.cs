@@ -31,6 +31,18 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			}
 		}
 
+		// The completion page of a listing, as Yahoo! gives it: the item link ends with the new auction's ID.
+		[Fact]
+		public void CompletionPageGivesTheNewAuction()
+		{
+			string html = "<div class=\"decCnfWr\"><strong>出品：完了</strong></div>\n<p style=\"word-break:break-all;\">テスト商品3</p>\n"
+				+ "<p><a href=\"https://page.auctions.yahoo.co.jp/jp/auction/x100000010\">このオークションの商品ページを見る</a></p>\n";
+			using (var form = new ReSubmitForm(new Utilities.ExWebClient(), new ItemData(1), true)) {
+				Utilities.StatsData data = form.GetStatsData(html);
+				Assert.Equal(new[] { "テスト商品3", "x100000010" }, new[] { data.Title, data.AuctionID });
+			}
+		}
+
 		static T Get<T>(ReSubmitForm form, string name)
 		{
 			return (T)typeof(ReSubmitForm).GetField(name, Flags).GetValue(form);
