@@ -119,9 +119,8 @@ namespace YahooAuctionSaleMonitorAppli {
             //システム通知（値下がり通知）
             index = GetNumber("markdown_ratio") / 5 - 1;
             this.exComboBox4.SelectedIndex = (index <= 0 ? 0 : index);
-            // This line indexes markdown_ratio directly, without the ContainsKey check used
-            // elsewhere, so the key has to be present in dict.
-            this.checkBox1.Checked = !string.IsNullOrEmpty(this.dict["markdown_ratio"]);
+            // A missing, empty or zero ratio leaves the notice unchecked.
+            this.checkBox1.Checked = GetNumber("markdown_ratio") > 0;
 
             //商品の状態
             if (dict.ContainsKey("istatus")) {
@@ -525,7 +524,7 @@ namespace YahooAuctionSaleMonitorAppli {
             this.dict["numResubmit"] = this.exComboBox3.SelectedIndex.ToString();
 
             //システム通知（値下がり通知）
-            this.dict["markdown_ratio"] = ((this.exComboBox4.SelectedIndex + 1) * 5).ToString();
+            this.dict["markdown_ratio"] = (this.checkBox1.Checked ? (this.exComboBox4.SelectedIndex + 1) * 5 : 0).ToString();
 
             if (this.checkBox1.Checked) {
                 this.dict["markdown"] = checkBox1.Tag.ToString();
@@ -874,11 +873,12 @@ namespace YahooAuctionSaleMonitorAppli {
             //ゆうちょ銀行からの支払い
             if (this.checkBox11.Checked) {
                 // When checked, the form writes dskPayment and ypmOK. When unchecked, it removes
-                // auc_payment_ypmOK and ypmOK. SetValues reads auc_payment_ypmOK, so the key
-                // written here differs from the one read back.
+                // dskPayment, auc_payment_ypmOK and ypmOK. SetValues reads auc_payment_ypmOK, so
+                // the key written here differs from the one read back.
                 this.dict["dskPayment"] = "ypmOK";
                 this.dict["ypmOK"] = "1";
             } else {
+                this.dict.Remove("dskPayment");
                 this.dict.Remove("auc_payment_ypmOK");
                 this.dict.Remove("ypmOK");
             }

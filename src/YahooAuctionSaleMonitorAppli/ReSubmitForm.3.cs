@@ -550,13 +550,13 @@ namespace YahooAuctionSaleMonitorAppli
             string link = mcCategory[index * 2 + 1].Groups[1].Value + "/show/submit";
             string draftIndex = Regex.Match(html, "onClick=\"openDraft\\(" + index + ", (.+?)\\);").Groups[1].Value;
             // Every input in the draft form is taken, not only hidden ones. Their values are
-            // HTML-encoded before posting.
+            // posted as the page writes them.
             MatchCollection mc = Regex.Matches(Regex.Match(html, "<form id=\"draft\" name=\"draft\" method=\"post\">(?:.|\n)+?</form>").Groups[0].Value, "<input.*?name=\"(?<name>.*?)\".*?value=\"(?<value>(?:.|\n)*?)\".*?>");
             NameValueCollection data = new NameValueCollection();
             foreach (Match m in mc)
             {
                 string name = m.Groups["name"].Value;
-                string value = HttpUtility.HtmlEncode(m.Groups["value"].Value);
+                string value = m.Groups["value"].Value;
                 data.Add(name, value);
             }
             // A non-empty category argument overrides the one stored with the draft.
@@ -828,21 +828,29 @@ namespace YahooAuctionSaleMonitorAppli
             Rectangle rect = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
             ExComboBox combo = (ExComboBox)sender;
 
-            StringFormat format = new StringFormat();
-            format.Alignment = StringAlignment.Near;
-            // Only the selected item gets the combo's back colour. The rest use the window colour.
-            Color backColor = (e.Index != combo.SelectedIndex ? SystemColors.Window : combo.BackColor);
-
-            e.Graphics.FillRectangle(new SolidBrush(backColor), rect);
-
-            // The background is still filled when there is no item, so an empty selection draws
-            // blank.
-            if (e.Index < 0)
+            using (StringFormat format = new StringFormat())
             {
-                return;
+                format.Alignment = StringAlignment.Near;
+                // Only the selected item gets the combo's back colour. The rest use the window colour.
+                Color backColor = (e.Index != combo.SelectedIndex ? SystemColors.Window : combo.BackColor);
+
+                using (SolidBrush brush = new SolidBrush(backColor))
+                {
+                    e.Graphics.FillRectangle(brush, rect);
+                }
+
+                // The background is still filled when there is no item, so an empty selection draws
+                // blank.
+                if (e.Index < 0)
+                {
+                    return;
+                }
+                string text = combo.Items[e.Index].ToString();
+                using (SolidBrush brush = new SolidBrush(Color.Black))
+                {
+                    e.Graphics.DrawString(text, Font, brush, rect, format);
+                }
             }
-            string text = combo.Items[e.Index].ToString();
-            e.Graphics.DrawString(text, Font, new SolidBrush(Color.Black), rect, format);
         }
 
         private void numericUpDownA_ValueChanged(object sender, EventArgs e)

@@ -588,8 +588,11 @@ namespace YahooAuctionSaleMonitorAppli {
 					if(itemData.Type == 1) {
 						itemData.IsOpened = true;
 						itemData.Date = Utilities.NtpDateTime.Today;
-						itemData.Title = textBox1.Text;
-						itemData.Price = (radioButton1.Checked) ? (int)numericUpDown1.Value : (int)numericUpDown2.Value;
+						// The controls are read on the UI thread, as SetValues is.
+						this.Invoke((voidDelegate)(() => {
+							itemData.Title = textBox1.Text;
+							itemData.Price = (radioButton1.Checked) ? (int)numericUpDown1.Value : (int)numericUpDown2.Value;
+						}));
 					}
 
 					infoFlag = true;
