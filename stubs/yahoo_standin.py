@@ -1,6 +1,7 @@
 #!/usr/bin/env python3
 """Stand-in for Yahoo! JAPAN (auctions, page.auctions, contact.auctions, login.yahoo.co.jp and the
-image host auctions.c.yimg.jp) and for the NTP server, for YahooAuctionSaleMonitorAppli.
+image host auctions.c.yimg.jp, also on its own address for description images fetched without the proxy)
+and for the NTP server, for YahooAuctionSaleMonitorAppli.
 
 An HTTP server on 127.0.0.1 that answers proxy-form requests (the app sends every request through
 appSettings YahooServer as an HTTP proxy, https:// rewritten to http://), building every page from
@@ -336,7 +337,8 @@ def procedure(f):
     pays = ''.join(f'<li class="ProductProcedure__item"><span class="ProductProcedure__bullet">・</span>{esc(f[k])}</li>\n'
                    for k in (f'paymethod{i}' for i in range(1, 11)) if f.get(k))
     ways = ''.join(f'<li><span class="ProductProcedure__bullet">：</span>{esc(f[f"shipname{i}"])}'
-                   + (f'：{esc(f[f"shipfee{i}"])}円' if f.get(f'shipfee{i}') else '') + '</li>' for i in range(1, 11) if f.get(f'shipname{i}'))
+                   + (f'<dl><dt class="ProductProcedure__rowHead">全国一律</dt><dd class="ProductProcedure__rowBody">{esc(f[f"shipfee{i}"])}円</dd></dl>'
+                      if f.get(f'shipfee{i}') else '') + '</li>' for i in range(1, 11) if f.get(f'shipname{i}'))
     return ('<!--\nPAYMENT\n-->\n<div class="ProductProcedure ProductProcedure__payment">\n<div class="ProductProcedure__body">\n'
             f'<div class="ProductProcedure__items">\n<ul>\n{pays}</ul>\n</div>\n</div>\n</div><!-- /.ProductProcedure.ProductProcedure__payment -->\n'
             f'<ul>\n<li class="ProductProcedure__item">送料負担：{"出品者" if f["shipping"] == "seller" else "落札者"}</li>\n'
@@ -452,6 +454,7 @@ DETAIL
 
 
 @route(IMGH, '/images.auctions.yahoo.co.jp/image/', auth=False, prefix=True)
+@route('127.0.0.1', '/images.auctions.yahoo.co.jp/image/', auth=False, prefix=True)
 def image(st, r):
     return resp(PNG, 'image/png')
 

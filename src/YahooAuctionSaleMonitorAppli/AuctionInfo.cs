@@ -21,7 +21,9 @@ public class AuctionInfo
       ((HttpWebRequest) req).Referer = "https://auctions.yahoo.co.jp/";
       req.Timeout = 500;
 
-      string strLen = req.GetResponse().Headers["Content-Length"];
+      WebResponse res = req.GetResponse();
+      string strLen = res.Headers["Content-Length"];
+      res.Close();
       int len = 0;
       int.TryParse(strLen, out len);
 
@@ -35,7 +37,7 @@ public class AuctionInfo
 
   private string GetNoImageExp(string explain)
   {
-    MatchCollection mc = Regex.Matches(explain, "(?<tag><img.*?src\\s*=\\s*(\")?(?<src>.+?)(\")?(\\s|>).*?)", RegexOptions.IgnoreCase);
+    MatchCollection mc = Regex.Matches(explain, "(?<tag><img.*?src\\s*=\\s*(\")?(?<src>.+?)(\")?(\\s[^>]*)?>)", RegexOptions.IgnoreCase);
     foreach (Match m in mc)
     {
       Match mWidth = Regex.Match(m.Groups["tag"].Value, "width\\s*=\\s*\"(?<value>.*?)(?<per>%)?\\s*\"", RegexOptions.IgnoreCase);
@@ -136,7 +138,7 @@ public class AuctionInfo
           p = "<B>" + p + "</B>";
         }
         string n = string.Format("{0:#,0} 円 × {1:#,0} 個 = {2:#,0} 円", price, number, subtotal);
-        if (percent != 100)
+        if (percent != 1)
         {
           n += string.Format("&nbsp;&nbsp;<SMALL>(税込 @{0:#,0} 円)</SMALL>", Math.Floor(price * percent));
         }
@@ -163,7 +165,7 @@ public class AuctionInfo
       }
 
       string total2 = string.Format("{0:#,0} 円（{1:#,0} 個）", valuePrice, valueNumber);
-      if (percent != 100)
+      if (percent != 1)
       {
         total2 += string.Format("&nbsp;&nbsp;<small>（税込 {0:#,0} 円）</small>", Math.Floor(valuePrice * percent));
       }
@@ -253,7 +255,7 @@ public class AuctionInfo
                                  @"-->");
 
     //状態（変数に入れておく：後処理のため）
-    string status = Regex.Replace(m1.Groups["商品の状態"].Value, "[<span>|</span>]", "");
+    string status = Regex.Replace(m1.Groups["商品の状態"].Value, "<span>|</span>", "");
     //値のセット
     Table                   = Table.Replace("<&タイトル>", m1.Groups["タイトル"].Value);
 
@@ -364,7 +366,7 @@ public class AuctionInfo
     MatchCollection mrMethod = Regex.Matches(mr.Groups["方法種類"].Value, @"<td.*?property=""auction:PaymentMethod"".*?>(?<支払い方法>.*?)<.*?>");
 
     //PayPayかんたん決済
-    MatchCollection mr2 = Regex.Matches(mr.Groups["方法種類"].Value, @"-&nbsp;(?<支払い種類>.*?)[-&nbsp|\n]");
+    MatchCollection mr2 = Regex.Matches(mr.Groups["方法種類"].Value, @"-&nbsp;(?<支払い種類>.*?)(?=-&nbsp|\n)");
 
     //銀行振込
     MatchCollection mr3 = Regex.Matches(mr.Groups["方法種類"].Value, @"<td.*?property=""auction:PaymentBankName"".*?>(?<支払い種類>.*?)</td>");
@@ -701,7 +703,7 @@ public class AuctionInfo
       {
         tag2 += " 他...";
       }
-      else
+      else if (string.IsNullOrEmpty(tag2))
       {
         tag2 = extend;
       }

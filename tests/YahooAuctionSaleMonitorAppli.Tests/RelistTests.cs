@@ -23,11 +23,15 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 
 		static void Click(AppRunner app, string handler) { Post(app, () => Call(app.Form, handler, null, EventArgs.Empty)); }
 
+		// Description images on the stand-in: one too large for the info tab, and three without a size, whose length is asked.
+		const string Image = "<img src=\"http://127.0.0.1:28380/images.auctions.yahoo.co.jp/image/x100000003-{0}.jpg\"{1}>";
+		static readonly string Large = string.Format(Image, 1, " width=\"640\" height=\"480\""), Small = string.Format(Image, 2, "") + string.Format(Image, 3, "") + string.Format(Image, 4, "");
+
 		// Logs in and refreshes; x100000003 ends now, after the last read time the program keeps, so it shows in the grid.
 		static DataGridView Grid(AppRunner app)
 		{
-			app.Admin("auction", "{\"id\":\"x100000003\",\"seller\":\"seller01\",\"title\":\"テスト商品3\",\"category\":\"2084005404\","
-				+ "\"description\":\"<div>テスト用の商品説明です。</div>\",\"start_price\":500,\"start\":\"-3d\",\"end\":\"+1d\"}");
+			app.Admin("auction", "{\"id\":\"x100000003\",\"seller\":\"seller01\",\"title\":\"テスト商品3\",\"category\":\"2084005404\",\"description\":\""
+				+ ("<div>テスト用の商品説明です。</div>" + Large + Small).Replace("\"", "\\\"") + "\",\"start_price\":500,\"start\":\"-3d\",\"end\":\"+1d\"}");
 			app.Admin("end", "{\"aid\": \"x100000003\"}");
 			app.Start();
 			app.Login();
@@ -128,7 +132,8 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				Post(app, () => Get<TabControl>(rf, "tabControl1").SelectedIndex = 5);
 				AppRunner.WaitUntil(() => app.Ui(f => Get<AuctionInfo>(rf, "info").Table.Contains("x100000003") && !Get<System.ComponentModel.BackgroundWorker>(rf, "backgroundWorker1").IsBusy));
 				Assert.Contains("Yahoo!かんたん決済</SMALL>", app.Ui(f => Get<AuctionInfo>(rf, "info").Table));
-				Assert.Contains("<td>定形外郵便</td><td>120円</td>", app.Ui(f => Get<AuctionInfo>(rf, "info").Table));
+				Assert.Contains("<td>定形外郵便</td><td>全国一律120円</td>", app.Ui(f => Get<AuctionInfo>(rf, "info").Table));
+				Assert.Contains("<div>テスト用の商品説明です。</div>" + Small + "</body>", app.Ui(f => Get<AuctionInfo>(rf, "info").Explain));
 				app.Ui(f => Get<TabControl>(rf, "tabControl1").SelectedIndex = 0);
 				Post(app, () => Get<Button>(rf, "button1").PerformClick());
 				// On Mono the window is still open then, showing 閉じる.
