@@ -438,7 +438,7 @@ DETAIL
 {details}</ul>
 </div><!-- /.ProductDetail -->
 {procedure(f)}<table class="Section__table">
-{section("開始日時", ymd(a["start"]))}{section("終了日時", ymd(a["end"]))}{section("オークションID", aid)}</table>
+{section("オークションID", aid)}</table>
 <div class="ProductExplanation">
 <div class="ProductExplanation__body">
 <div class="adoc">

@@ -221,7 +221,7 @@ namespace YahooAuctionSaleMonitorAppli
             }
          }
 
-         var note = "< li class=\"ProductNote__item\"><span.*?>※</span>この商品は<a.*?> 取引ナビ（メッセージ版）</a>でのお取引になります。</li>";
+         var note = "<li class=\"ProductNote__item\"><span.*?>※</span>この商品は<a.*?>取引ナビ（メッセージ版）</a>でのお取引になります。</li>";
          data.BetaFlag = !Regex.Match(html, note).Success;
 
          // Style 0 is bidding only, 1 adds a buy-now price, 2 is buy-now with no current price,
@@ -339,8 +339,7 @@ namespace YahooAuctionSaleMonitorAppli
          if (string.IsNullOrEmpty(data.RemainTime)) data.RemainTime = "終了";
 
          // Start and end dates are read a second time from the section table; when found they
-         // replace the values parsed from the detail block above, and when not found TryParse sets
-         // them to MinValue.
+         // replace the values parsed from the detail block above, and when not found those stay.
          var startraw = Regex.Match(Regex.Match(html, @"<th.*?class=""Section__tableHead"".*?>.*?開始日時.*?</th>((?:.|\n)+?)</td>").Groups[0].Value, @"<td.*?>\s*\n*\s*(.+?)\s*\n*\s*</td>");
          var endraw = Regex.Match(Regex.Match(html, @"<th.*?class=""Section__tableHead"".*?>.*?終了日時.*?</th>((?:.|\n)+?)</td>").Groups[0].Value, @"<td.*?>\s*\n*\s*(.+?)\s*\n*\s*</td>");
          // Full-width brackets hold the weekday and are dropped, and dots become slashes;
@@ -349,8 +348,8 @@ namespace YahooAuctionSaleMonitorAppli
          var endRawText = Regex.Replace(endraw.Groups[1].Value, @"\（.*?\）", " ");
          startRawText = Regex.Replace(startRawText, @"\.", "/").Trim();
          endRawText = Regex.Replace(endRawText, @"\.", "/").Trim();
-         DateTime.TryParse(startRawText, out data.StartDate);
-         DateTime.TryParse(endRawText, out data.EndDate);
+         if (startraw.Success) DateTime.TryParse(startRawText, out data.StartDate);
+         if (endraw.Success) DateTime.TryParse(endRawText, out data.EndDate);
 
          var rest2 = Regex.Replace(Regex.Match(html, @"</li>\s*\n*\s*<li.*?class=""Count__count"".*?>((?:.|\n)+?)詳細</a>").Groups[1].Value, @"<(?:.|\n)+?>", "").Trim();
          // This overwrites the remaining time read above; an empty value means the listing has
@@ -358,7 +357,7 @@ namespace YahooAuctionSaleMonitorAppli
          data.RemainTime = string.IsNullOrEmpty(rest2) ? "終了" : rest2;
 
          var auctionID = Regex.Match(Regex.Match(html, @"<th.*?class=""Section__tableHead"".*?>.*?オークションID.*?</th>((?:.|\n)+?)</td>").Groups[0].Value, @"<td.*?>\s*\n*\s*(.+?)\s*\n*\s*</td>");
-         data.AuctionID = auctionID.Groups[1].Value.Trim();
+         if (auctionID.Success) data.AuctionID = auctionID.Groups[1].Value.Trim();
 
          int.TryParse(Regex.Replace(current.Groups[1].Value, @"\s|,|円", ""), out data.NowPrice);
          int.TryParse(Regex.Replace(buynow.Groups[1].Value, @"\s|,|円", ""), out data.BidPrice);

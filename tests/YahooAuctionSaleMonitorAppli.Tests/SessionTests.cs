@@ -3,6 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Utilities;
@@ -150,6 +151,9 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				app.Start();
 				app.Login();
 				Refresh(app);
+				// The end time is read from the item page's detail block.
+				Assert.Equal(DateTime.Parse(Regex.Match(app.Admin("state"), "\"id\": \"x100000006\", [^{}]*?\"end\": \"([^\"]+)\"").Groups[1].Value),
+					app.Field<ArrayList>("tmpList").Cast<DataClass>().Single(d => d.AuctionID == "x100000006").EndDate);
 				app.Admin("bid", "{\"aid\": \"x100000006\", \"bidder\": \"buyer_e\", \"price\": 900}");
 				app.Ui(f => app.Field<Timer>("timer5").Interval = 100);
 				AppRunner.WaitUntil(() => Rows(app).Any(r => r.StartsWith("x100000006 900 1 buyer_e")) && !app.Field<BackgroundWorker>("backgroundWorker2").IsBusy);
