@@ -89,7 +89,7 @@ namespace Utilities
         {
             string[] arr = fullName.Split('>');
             string ok = string.Empty;
-            for (int i = arr.Length - 3; (i >= 0) && (i < arr.Length); i++)
+            for (int i = Math.Max(0, arr.Length - 3); i < arr.Length; i++)
             {
                 ok += string.Format(">{0}", arr[i]);
             }

@@ -152,7 +152,7 @@ namespace Utilities
             }
         }
 
-        static public void WriteFile(List<DraftData> list)
+        static public bool WriteFile(List<DraftData> list)
         {
             try
             {
@@ -160,9 +160,11 @@ namespace Utilities
                 string file = DraftData.FileName;
                 string header = string.Empty;  // empty = none, other = header
                 CsvData.WriteFile(objs, file, header);
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 

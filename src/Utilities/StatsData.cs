@@ -106,9 +106,9 @@ namespace Utilities
 				foreach (var item in CsvData.ReadFile(type, fileName, limit)) lst.Add(item as StatsData);
 				return lst;
 			}
-			catch { return new List<StatsData>(); }
+			catch (System.IO.FileNotFoundException) { return new List<StatsData>(); }
 		}
-		public static void WriteFile(List<StatsData> list)
+		public static bool WriteFile(List<StatsData> list)
 		{
 			try
 			{
@@ -116,8 +116,9 @@ namespace Utilities
 				var fileName = FileName;
 				var mode = string.Empty;
 				CsvData.WriteFile(lst, fileName, mode);
+				return true;
 			}
-			catch { }
+			catch { return false; }
 		}
 	}
 	public class StatsItem : IComparable

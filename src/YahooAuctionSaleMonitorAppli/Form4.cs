@@ -146,7 +146,9 @@ namespace YahooAuctionSaleMonitorAppli
 		private void CountStats()
 		{
 			DateTime now = DateTime.Now;
-			stats = StatsData.ReadFile();
+			// 読めないときは出品しない（出品後の保存で stats.csv を上書きしないため）
+			try { stats = StatsData.ReadFile(); }
+			catch (Exception ex) { stats = null; AddLog("stats.csv を読めませんでした。" + ex.Message); return; }
 			counts.Clear();
 			foreach (DraftData d in drafts)
 			{
@@ -172,6 +174,7 @@ namespace YahooAuctionSaleMonitorAppli
 		{
 			dataGridView1.EndEdit();
 			CountStats();
+			if (stats == null) return;
 			List<DraftData> jobs = new List<DraftData>();
 			foreach (DataGridViewRow row in dataGridView1.Rows)
 			{
@@ -203,7 +206,7 @@ namespace YahooAuctionSaleMonitorAppli
 				{
 					AddLog("中止しました（中止ボタンまたは draft_timeout 分の時間切れ）。");
 				}
-				StatsData.WriteFile(stats);
+				if (!StatsData.WriteFile(stats)) AddLog("stats.csv を保存できませんでした。");
 				AddLog(string.Format("終了しました（成功 {0}件、失敗 {1}件）。", success, done - success));
 				BeginInvoke((Action)(() =>
 				{
@@ -255,7 +258,8 @@ namespace YahooAuctionSaleMonitorAppli
 				cancel.Cancel();
 				return;
 			}
-			if (drafts != null) DraftData.WriteFile(others.Concat(drafts).ToList());
+			if (drafts != null && !DraftData.WriteFile(others.Concat(drafts).ToList()))
+				MessageBox.Show(this, "下書きの設定を " + DraftData.FileName + " に保存できませんでした。", "ヤフオク!出品監視アプリ", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			Form2.Save(binds);
 		}
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -47,6 +48,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 			Directory.CreateDirectory(DraftData.FileDir);
 			File.WriteAllText(DraftData.FileName, "\"seller01\",\"3\",\"A001 テスト下書き\",\"2084005404\",\"\",\"1\",\"3\",\"21\",\"2\"\r\n", CsvData.Encoding);
 			File.Delete(StatsData.FileName);
+			CategoryData.Serialize(CategoryData.FileName, new List<CategoryData> { new CategoryData { ID = 2084005404, FullName = "本、雑誌>雑誌" } });
 			try
 			{
 				using (AppRunner app = new AppRunner())
@@ -78,12 +80,43 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 					Assert.Equal(new[] { "A001 テスト下書き", "A002 テスト下書き" }, stats.Select(x => x.Title).OrderBy(x => x));
 					string state = app.Admin("state");
 					Assert.All(stats, x => Assert.Contains("\"id\": \"" + x.AuctionID + "\", \"seller\": \"seller01\", \"title\": \"" + x.Title + "\"", state));
+					Assert.Equal(">本、雑誌>雑誌", DraftData.ReadFile().Single(d => d.DraftIndex == 3).CategoryName);
+
+					// The files held open by another program (a spreadsheet): stats.csv unreadable lists nothing;
+					// stats.csv and DraftSubmit.csv read-only to others, their failed saves are told.
+					Func<string> log = () => app.Ui(f => form.Controls.OfType<TextBox>().Single().Text);
+					Button start = null;
+					using (new FileStream(StatsData.FileName, FileMode.Open, FileAccess.Read, FileShare.None))
+					{
+						app.Click("下書きから新規出品ToolStripMenuItem");
+						AppRunner.WaitUntil(() => (form = app.Ui(f => Application.OpenForms.OfType<Form4>().FirstOrDefault(d => d.Visible))) != null);
+						start = app.Ui(f => form.Controls.OfType<Button>().Single());
+						AppRunner.WaitUntil(() => log().Contains("stats.csv を読めませんでした"));
+						app.Ui(f => start.PerformClick());
+						Assert.DoesNotContain("出品を開始します", log());
+					}
+					using (new FileStream(StatsData.FileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+					{
+						app.Ui(f => start.PerformClick());
+						AppRunner.WaitUntil(() => log().Contains("終了しました") && app.Ui(f => start.Text) == "開始");
+						Assert.Contains("出品を開始します（0件）。", log());
+						Assert.Contains("stats.csv を保存できませんでした。", log());
+					}
+					using (new FileStream(DraftData.FileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+					{
+						form.BeginInvoke((Action)form.Close);
+						Form box = null;
+						AppRunner.WaitUntil(() => (box = app.Ui(f => Application.OpenForms.Cast<Form>().FirstOrDefault(d => d.GetType().Name == "MessageBoxForm"))) != null);
+						Assert.Contains("保存できませんでした", app.Ui(f => (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box)));
+						app.Ui(f => box.Close());
+					}
 				}
 			}
 			finally
 			{
 				File.Delete(StatsData.FileName);
 				File.Delete(DraftData.FileName);
+				File.Delete(CategoryData.FileName);
 				if (made) Directory.Delete(DraftData.FileDir);
 			}
 		}
