@@ -36,7 +36,7 @@ namespace Utilities
 
 				// The Cookies value is already a JSON array and is written without quotes. Other
 				// values are quoted.
-				var kome = info.GetType().Equals( typeof( bool ) ) || string.Equals( "Cookies", name ) ?
+				var kome = info.PropertyType.Equals( typeof( bool ) ) || string.Equals( "Cookies", name ) ?
 					string.Empty : @"""";
 
 				value = string.Format( @"{0}{1}{0}", kome, value );
@@ -138,6 +138,7 @@ namespace Utilities
 				}
 
 				var info = type.GetProperty( name );
+				if( info == null ) continue;
 
 				if( info.PropertyType.Equals( typeof( DateTime ) ) )
 				{

@@ -89,6 +89,8 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				app.Ui(f => typeof(Form1).GetMethod("アプリケーションの終了ToolStripMenuItem_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { f, EventArgs.Empty }));
 				AppRunner.WaitUntil(() => app.Form.IsDisposed);
 				Properties.Settings.Default.Reload();
+				// a field this version lacks (as another version may have saved) is passed over
+				Properties.Settings.Default.Users[0] = Properties.Settings.Default.Users[0].Replace("{\"ID\"", "{\"Mail\":\"\",\"ID\"");
 				app.Start();
 				Assert.Equal("pass01", app.Ui(f => app.Field<TextBox>("textBox2").Text));
 				app.Ui(f => app.Field<Button>("button1").PerformClick());
