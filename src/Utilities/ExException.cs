@@ -35,7 +35,8 @@ namespace Utilities
 			if (ex.Data != null)
 			{
 				// XmlSerializer can't handle IDictionary, so the entries are copied into an array.
-				Data = ex.Data.Cast<DictionaryEntry>().Select(x => new KeyValuePair<object, object>(x.Key, x.Value)).ToArray();
+				// Keys and values are kept as text, which the serializer writes whatever their type.
+				Data = ex.Data.Cast<DictionaryEntry>().Select(x => new DictionaryEntry(x.Key.ToString(), Convert.ToString(x.Value))).ToArray();
 			}
 			if (ex.InnerException != null)
 			{
@@ -52,8 +53,8 @@ namespace Utilities
 		public string Source { get; set; } = string.Empty;
 		public string StackTrace { get; set; } = string.Empty;
 		public string HelpLink { get; set; } = string.Empty;
-		// Dictionaryはシリアライズ不可。KeyValuePair配列を使用
-		public KeyValuePair<object, object>[] Data { get; set; } = new KeyValuePair<object, object>[0];
+		// Dictionaryはシリアライズ不可。Key と Value に set のある DictionaryEntry の配列を使用
+		public DictionaryEntry[] Data { get; set; } = new DictionaryEntry[0];
 
 
 		/// <summary>例外ログに追加する</summary>

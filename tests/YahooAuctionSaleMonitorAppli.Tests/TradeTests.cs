@@ -139,6 +139,11 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 					app.Start();
 					app.Ui(f => SendNavi(f, "x100000099"));
 					Assert.Contains("(404) Not Found", File.ReadAllText(xml, Sjis));
+					Exception ex = new Exception("data");
+					ex.Data["AuctionID"] = "x100000099";
+					new Utilities.ExException(ex).Append();
+					Utilities.ExException.Deserialize();
+					Assert.Equal("x100000099", Utilities.ExException.Exceptions.Last().Data.Single().Value);
 				}
 				finally
 				{
