@@ -73,7 +73,7 @@ namespace Utilities
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.ID.GetHashCode();
         }
 
         public override string ToString()

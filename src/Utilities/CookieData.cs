@@ -76,7 +76,7 @@ namespace Utilities
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return Name.GetHashCode();
 		}
 
 

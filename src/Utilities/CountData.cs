@@ -15,7 +15,7 @@ namespace Utilities
     {
         public static string FileName { get { return Path.Combine(Application.StartupPath, "counts.csv"); } }
 
-        public static string HeaderNames { get { return "Prefix, MaxNumber, UnUsed, Duplicate"; } }
+        public static string HeaderNames { get { return "Prefix, MaxNumber, Blank, Duplicate"; } }
 
         public static string SortNames { get { return "Prefix"; } }
 
@@ -34,11 +34,10 @@ namespace Utilities
         public CountData() { }
 
         /// <summary>
-        /// This constructor uses StatsData's header, not this class's HeaderNames, so the CSV
-        /// columns map by that header's names.
+        /// The CSV columns map by this class's HeaderNames, in the order GetTextLine writes them.
         /// </summary>
         public CountData(string line)
-            : base(StatsData.HeaderNames, line)
+            : base(HeaderNames, line)
         {
         }
 
@@ -107,14 +106,13 @@ namespace Utilities
             {
                 return false;
             }
-            // Equality is by Prefix only, while GetHashCode is per instance, so equal objects can
-            // hash differently.
+            // Equality is by Prefix only, and GetHashCode hashes the Prefix alone.
             return (this.CompareTo(data) == 0);
         }
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Prefix.GetHashCode();
         }
 
         public override string ToString()
@@ -142,7 +140,7 @@ namespace Utilities
             }
         }
 
-        static public void WriteFile(List<CountData> list)
+        static public bool WriteFile(List<CountData> list)
         {
             try
             {
@@ -150,9 +148,11 @@ namespace Utilities
                 string file = CountData.FileName;
                 string header = string.Empty;  // empty = none, other = header
                 CsvData.WriteFile(objs, file, header);
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 

@@ -124,7 +124,7 @@ namespace Utilities
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Prefix.GetHashCode() ^ CategoryID ^ (Span << 8) ^ (Hour << 16);
         }
 
         public override string ToString()

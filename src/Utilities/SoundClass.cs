@@ -121,6 +121,7 @@ namespace Utilities
 			// Zero or less means no timer, so the file plays to its end.
 			if( milliseconds > 0 )
 			{
+				timer.Tick      -= new EventHandler( timer_Tick );
 				timer.Tick      += new EventHandler( timer_Tick );
 
 				timer.Interval = milliseconds;

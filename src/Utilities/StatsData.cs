@@ -78,7 +78,7 @@ namespace Utilities
 			var other = obj as StatsData;
 			return (other == null) ? false : CompareTo(other) == 0;
 		}
-		public override int GetHashCode() { return base.GetHashCode(); }
+		public override int GetHashCode() { return AuctionID.GetHashCode(); }
 		public override string ToString() { return $"[{CategoryID}]{Title}({AuctionID})"; }
 
 		public static string GetPrefix(string text) { return GetString(text, 0, PreLen); }

@@ -117,7 +117,7 @@ namespace Utilities
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return StringComparer.CurrentCultureIgnoreCase.GetHashCode( Name );
 		}
 
 

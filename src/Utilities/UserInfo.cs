@@ -163,7 +163,7 @@ namespace Utilities
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return StringComparer.CurrentCultureIgnoreCase.GetHashCode( ID );
 		}
 
 	}//end of UserInfo
