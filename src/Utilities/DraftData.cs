@@ -146,7 +146,7 @@ namespace Utilities
                 }
                 return list;
             }
-            catch
+            catch (FileNotFoundException)
             {
                 return new List<DraftData>();
             }

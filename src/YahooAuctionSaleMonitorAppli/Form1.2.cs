@@ -680,13 +680,13 @@ namespace YahooAuctionSaleMonitorAppli
                                 nowList.Add(data);
                                 // endList and reSubmit1 are checked first, so an item is added at
                                 // most once.
-                                if (!endList.Contains(data))
+                                lock (endList) if (!endList.Contains(data))
                                 {
                                     endList.Add(data);
                                 }
                                 if (data.ReSubmit == "両方" || data.ReSubmit == "あり")
                                 {
-                                    if (!reSubmit1.Contains(data))
+                                    lock (reSubmit1) if (!reSubmit1.Contains(data))
                                     {
                                         reSubmit1.Push(data);
                                     }
@@ -764,11 +764,11 @@ namespace YahooAuctionSaleMonitorAppli
                                 SetBalloonText2(data, tmp);
                                 backgroundWorker1.ReportProgress(0, new DataClass[] { data, tmp });
                                 nowList.Add(data);
-                                if (!endList.Contains(data))
+                                lock (endList) if (!endList.Contains(data))
                                 {
                                     endList.Add(data);
                                 }
-                                if ((data.ReSubmit == "両方" || data.ReSubmit == "なし") && !reSubmit1.Contains(data))
+                                lock (reSubmit1) if ((data.ReSubmit == "両方" || data.ReSubmit == "なし") && !reSubmit1.Contains(data))
                                 {
                                     reSubmit1.Push(data);
                                 }
@@ -879,7 +879,7 @@ namespace YahooAuctionSaleMonitorAppli
                     cleanFlag = true;
                 }
                 // Only one resubmit job is started per refresh. The others stay on the stack.
-                if (!worker2.IsBusy && reSubmit1.Count != 0)
+                lock (reSubmit1) if (!worker2.IsBusy && reSubmit1.Count != 0)
                 {
                     worker2.RunWorkerAsync(new object[] { reSubmit1.Pop(), true });
                 }

@@ -229,7 +229,7 @@ namespace YahooAuctionSaleMonitorAppli {
             }
 
             //自分の１件処理終了後
-            if (this.worker2.IsBusy == false && this.reSubmit1.Count > 0) {
+            lock (this.reSubmit1) if (this.worker2.IsBusy == false && this.reSubmit1.Count > 0) {
                 // The true flag marks this as an automatic relist, so items already in reSubmit2
                 // are skipped.
                 this.worker2.RunWorkerAsync(new object[] { this.reSubmit1.Pop(), true });

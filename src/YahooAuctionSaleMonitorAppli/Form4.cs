@@ -105,9 +105,12 @@ namespace YahooAuctionSaleMonitorAppli
 		/// </summary>
 		private void LoadDrafts()
 		{
-			List<DraftData> all = DraftData.ReadFile();
-			others = all.Where(d => d.UserName != user).ToList();
-			drafts = all.Where(d => d.UserName == user).ToList();
+			// 読めないときは他の行を持たず、閉じるときに上書きしない
+			List<DraftData> all = null;
+			try { all = DraftData.ReadFile(); }
+			catch (Exception ex) { AddLog("DraftSubmit.csv を読めませんでした。" + ex.Message); }
+			others = all?.Where(d => d.UserName != user).ToList();
+			drafts = (all ?? new List<DraftData>()).Where(d => d.UserName == user).ToList();
 			try
 			{
 				string html = exWebClient.DownloadText("https://auctions.yahoo.co.jp/sell/jp/show/topsubmit?select=old&category=0");
@@ -258,7 +261,7 @@ namespace YahooAuctionSaleMonitorAppli
 				cancel.Cancel();
 				return;
 			}
-			if (drafts != null && !DraftData.WriteFile(others.Concat(drafts).ToList()))
+			if (drafts != null && others != null && !DraftData.WriteFile(others.Concat(drafts).ToList()))
 				MessageBox.Show(this, "下書きの設定を " + DraftData.FileName + " に保存できませんでした。", "ヤフオク!出品監視アプリ", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			Form2.Save(binds);
 		}

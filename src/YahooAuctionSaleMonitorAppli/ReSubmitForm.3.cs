@@ -828,29 +828,21 @@ namespace YahooAuctionSaleMonitorAppli
             Rectangle rect = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
             ExComboBox combo = (ExComboBox)sender;
 
-            using (StringFormat format = new StringFormat())
+            using StringFormat format = new StringFormat();
+            format.Alignment = StringAlignment.Near;
+            // Only the selected item gets the combo's back colour. The rest use the window colour.
+            Color backColor = (e.Index != combo.SelectedIndex ? SystemColors.Window : combo.BackColor);
+
+            using (SolidBrush brush = new SolidBrush(backColor)) e.Graphics.FillRectangle(brush, rect);
+
+            // The background is still filled when there is no item, so an empty selection draws
+            // blank.
+            if (e.Index < 0)
             {
-                format.Alignment = StringAlignment.Near;
-                // Only the selected item gets the combo's back colour. The rest use the window colour.
-                Color backColor = (e.Index != combo.SelectedIndex ? SystemColors.Window : combo.BackColor);
-
-                using (SolidBrush brush = new SolidBrush(backColor))
-                {
-                    e.Graphics.FillRectangle(brush, rect);
-                }
-
-                // The background is still filled when there is no item, so an empty selection draws
-                // blank.
-                if (e.Index < 0)
-                {
-                    return;
-                }
-                string text = combo.Items[e.Index].ToString();
-                using (SolidBrush brush = new SolidBrush(Color.Black))
-                {
-                    e.Graphics.DrawString(text, Font, brush, rect, format);
-                }
+                return;
             }
+            string text = combo.Items[e.Index].ToString();
+            e.Graphics.DrawString(text, Font, Brushes.Black, rect, format);
         }
 
         private void numericUpDownA_ValueChanged(object sender, EventArgs e)
