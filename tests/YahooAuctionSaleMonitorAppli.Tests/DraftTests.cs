@@ -72,7 +72,11 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 					});
 					System.Threading.Thread.Sleep(1000);
 					Assert.Equal(new DateTime(2000, 1, 1), Settings.Default.draft_date);
+					// The login button is pressed while no run's window holds the main window disabled.
+					app.Ui(f => app.Field<Timer>("timer6").Stop());
+					AppRunner.WaitUntil(() => !app.Ui(f => Application.OpenForms.OfType<Form4>().Any()));
 					app.Login();
+					app.Ui(f => app.Field<Timer>("timer6").Start());
 					AppRunner.WaitUntil(() => File.Exists(StatsData.FileName) && !app.Ui(f => Application.OpenForms.OfType<Form4>().Any()));
 					System.Threading.Thread.Sleep(1000);
 					Assert.Equal(2, Regex.Matches(app.Admin("log"), "/show/topsubmit").Count);
@@ -110,6 +114,17 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 						Assert.Contains("保存できませんでした", app.Ui(f => (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box)));
 						app.Ui(f => box.Close());
 					}
+					// DraftSubmit.csv unreadable when the window opens: it is told, and closing leaves the file as it was.
+					string saved = File.ReadAllText(DraftData.FileName, CsvData.Encoding);
+					AppRunner.WaitUntil(() => app.Ui(f => form.IsDisposed));
+					using (new FileStream(DraftData.FileName, FileMode.Open, FileAccess.Read, FileShare.None))
+					{
+						app.Click("下書きから新規出品ToolStripMenuItem");
+						AppRunner.WaitUntil(() => (form = app.Ui(f => Application.OpenForms.OfType<Form4>().FirstOrDefault(d => d.Visible))) != null);
+						AppRunner.WaitUntil(() => log().Contains("DraftSubmit.csv を読めませんでした"));
+					}
+					app.Ui(f => form.Close());
+					Assert.Equal(saved, File.ReadAllText(DraftData.FileName, CsvData.Encoding));
 				}
 			}
 			finally
