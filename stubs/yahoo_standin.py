@@ -773,7 +773,11 @@ class Handler(BaseHTTPRequestHandler):
                 self.st.log = self.st.log[-1999:] + [{'time': self.st.now(), 'method': r.method, 'url': r.url,
                                                       'form': form, 'user': r.user, 'status': code}]
         if code >= 404:
-            print(f'yahoo stand-in: {code} {r.method} {r.url}', file=sys.stderr)
+            # The answer goes out even when nobody reads stderr any more (a closed pipe).
+            try:
+                print(f'yahoo stand-in: {code} {r.method} {r.url}', file=sys.stderr)
+            except OSError:
+                pass
         self.send_response(code)
         # One request a connection: a client's kept-alive connection would outlive a restarted stand-in
         # (Mono reads Proxy-Connection for a request through a proxy).
