@@ -59,9 +59,14 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 						typeof(Form1).GetField("license_level", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, 2);
 						app.Field<Timer>("timer6").Interval = 200;
 					});
-					app.Click("下書きから新規出品ToolStripMenuItem");
+					// Opens the window from the menu and waits until it shows.
 					Form4 form = null;
-					AppRunner.WaitUntil(() => (form = app.Ui(f => Application.OpenForms.OfType<Form4>().FirstOrDefault(d => d.Visible))) != null);
+					Action open = () =>
+					{
+						app.Click("下書きから新規出品ToolStripMenuItem");
+						AppRunner.WaitUntil(() => (form = app.Ui(f => Application.OpenForms.OfType<Form4>().FirstOrDefault(d => d.Visible))) != null);
+					};
+					open();
 					DateTime now = NtpDateTime.Now;
 					app.Ui(f =>
 					{
@@ -92,8 +97,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 					Button start = null;
 					using (new FileStream(StatsData.FileName, FileMode.Open, FileAccess.Read, FileShare.None))
 					{
-						app.Click("下書きから新規出品ToolStripMenuItem");
-						AppRunner.WaitUntil(() => (form = app.Ui(f => Application.OpenForms.OfType<Form4>().FirstOrDefault(d => d.Visible))) != null);
+						open();
 						start = app.Ui(f => form.Controls.OfType<Button>().Single());
 						AppRunner.WaitUntil(() => log().Contains("stats.csv を読めませんでした"));
 						app.Ui(f => start.PerformClick());
@@ -119,8 +123,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 					AppRunner.WaitUntil(() => app.Ui(f => form.IsDisposed));
 					using (new FileStream(DraftData.FileName, FileMode.Open, FileAccess.Read, FileShare.None))
 					{
-						app.Click("下書きから新規出品ToolStripMenuItem");
-						AppRunner.WaitUntil(() => (form = app.Ui(f => Application.OpenForms.OfType<Form4>().FirstOrDefault(d => d.Visible))) != null);
+						open();
 						AppRunner.WaitUntil(() => log().Contains("DraftSubmit.csv を読めませんでした"));
 					}
 					app.Ui(f => form.Close());
