@@ -167,7 +167,7 @@ namespace EvaSearch
 
         public string GetHtml1(int page)
         {
-            var ok = Resources.eva1;
+            var html = Resources.eva1;
 
             try
             {
@@ -175,32 +175,32 @@ namespace EvaSearch
                 // page-limited view. Otherwise the link offers the full view.
                 if (rate[0] != -1)
                 {
-                    ok = ok.Replace("[[page1]]", string.Format("(すべて)"));
-                    ok = ok.Replace("[[page2]]", string.Format("<a href=\"./page\">({0:#,0} ページまで)</a>", page));
+                    html = html.Replace("[[page1]]", string.Format("(すべて)"));
+                    html = html.Replace("[[page2]]", string.Format("<a href=\"./page\">({0:#,0} ページまで)</a>", page));
                 }
                 else
                 {
-                    ok = ok.Replace("[[page1]]", string.Format("({0:#,0} ページまで)", page));
-                    ok = ok.Replace("[[page2]]", string.Format("<a href=\"./all\">(すべて)</a>"));
+                    html = html.Replace("[[page1]]", string.Format("({0:#,0} ページまで)", page));
+                    html = html.Replace("[[page2]]", string.Format("<a href=\"./all\">(すべて)</a>"));
                 }
-                ok = ok.Replace("[[eva]]", Eva.ToString("#,0"));
-                ok = ok.Replace("[[eva1]]", Eva1.ToString("#,0"));
-                ok = ok.Replace("[[eva2]]", Eva2.ToString("#,0"));
-                ok = ok.Replace("[[rate]]", Rate.ToString("0.0"));
-                ok = ok.Replace("[[rate1]]", Rate1.ToString("0.0"));
-                ok = ok.Replace("[[rate2]]", Rate2.ToString("0.0"));
-                ok = ok.Replace("[[good1]]", Good1.ToString("#,0"));
-                ok = ok.Replace("[[good2]]", Good2.ToString("#,0"));
-                ok = ok.Replace("[[nor1]]", Nor1.ToString("#,0"));
-                ok = ok.Replace("[[nor2]]", Nor2.ToString("#,0"));
-                ok = ok.Replace("[[bad1]]", Bad1.ToString("#,0"));
-                ok = ok.Replace("[[bad2]]", Bad2.ToString("#,0"));
+                html = html.Replace("[[eva]]", Eva.ToString("#,0"));
+                html = html.Replace("[[eva1]]", Eva1.ToString("#,0"));
+                html = html.Replace("[[eva2]]", Eva2.ToString("#,0"));
+                html = html.Replace("[[rate]]", Rate.ToString("0.0"));
+                html = html.Replace("[[rate1]]", Rate1.ToString("0.0"));
+                html = html.Replace("[[rate2]]", Rate2.ToString("0.0"));
+                html = html.Replace("[[good1]]", Good1.ToString("#,0"));
+                html = html.Replace("[[good2]]", Good2.ToString("#,0"));
+                html = html.Replace("[[nor1]]", Nor1.ToString("#,0"));
+                html = html.Replace("[[nor2]]", Nor2.ToString("#,0"));
+                html = html.Replace("[[bad1]]", Bad1.ToString("#,0"));
+                html = html.Replace("[[bad2]]", Bad2.ToString("#,0"));
             }
             catch
             {
             }
 
-            return ok;
+            return html;
         }
 
         public static string GetHtml2(int page)
