@@ -175,13 +175,13 @@ namespace EvaSearch
                 // page-limited view. Otherwise the link offers the full view.
                 if (rate[0] != -1)
                 {
-                    html = html.Replace("[[page1]]", string.Format("(すべて)"));
+                    html = html.Replace("[[page1]]", "(すべて)");
                     html = html.Replace("[[page2]]", string.Format("<a href=\"./page\">({0:#,0} ページまで)</a>", page));
                 }
                 else
                 {
                     html = html.Replace("[[page1]]", string.Format("({0:#,0} ページまで)", page));
-                    html = html.Replace("[[page2]]", string.Format("<a href=\"./all\">(すべて)</a>"));
+                    html = html.Replace("[[page2]]", "<a href=\"./all\">(すべて)</a>");
                 }
                 html = html.Replace("[[eva]]", Eva.ToString("#,0"));
                 html = html.Replace("[[eva1]]", Eva1.ToString("#,0"));
