@@ -35,9 +35,9 @@ namespace EvaSearch
         /// Denominator for the rates. Category 2 is left out, so rate is share of (0+1) among
         /// (0+1+3+4).
         /// </summary>
-        int don1 { get { return Count[0, 2, 0] + Count[0, 2, 1] + Count[0, 2, 3] + Count[0, 2, 4]; } }
+        int Denominator1 { get { return Count[0, 2, 0] + Count[0, 2, 1] + Count[0, 2, 3] + Count[0, 2, 4]; } }
 
-        int don2 { get { return Count[1, 2, 0] + Count[1, 2, 1] + Count[1, 2, 3] + Count[1, 2, 4]; } }
+        int Denominator2 { get { return Count[1, 2, 0] + Count[1, 2, 1] + Count[1, 2, 3] + Count[1, 2, 4]; } }
 
         /// <summary>
         /// A value of -1 means not read from a page, so the Rate getters compute from Count
@@ -49,15 +49,15 @@ namespace EvaSearch
         {
             // A rate taken from the page wins over the computed one. A zero denominator gives 0,
             // never NaN. For example, 9 in categories 0+1 out of 12 gives 75.0.
-            get { return (rate[0] != -1) ? rate[0] : ((don1 + don2) == 0) ? 0 : (Count[0, 2, 0] + Count[0, 2, 1] + Count[1, 2, 0] + Count[1, 2, 1]) * 100.0 / (don1 + don2); }
+            get { return (rate[0] != -1) ? rate[0] : ((Denominator1 + Denominator2) == 0) ? 0 : (Count[0, 2, 0] + Count[0, 2, 1] + Count[1, 2, 0] + Count[1, 2, 1]) * 100.0 / (Denominator1 + Denominator2); }
         }
         public double Rate1
         {
-            get { return (rate[1] != -1) ? rate[1] : (don1 == 0) ? 0 : (Count[0, 2, 0] + Count[0, 2, 1]) * 100.0 / don1; }
+            get { return (rate[1] != -1) ? rate[1] : (Denominator1 == 0) ? 0 : (Count[0, 2, 0] + Count[0, 2, 1]) * 100.0 / Denominator1; }
         }
         public double Rate2
         {
-            get { return (rate[2] != -1) ? rate[2] : (don2 == 0) ? 0 : (Count[1, 2, 0] + Count[1, 2, 1]) * 100.0 / don2; }
+            get { return (rate[2] != -1) ? rate[2] : (Denominator2 == 0) ? 0 : (Count[1, 2, 0] + Count[1, 2, 1]) * 100.0 / Denominator2; }
         }
 
         public int Good1 { get { return Count[0, 0, 0] + Count[0, 0, 1] + Count[1, 0, 0] + Count[1, 0, 1]; } }
