@@ -134,8 +134,8 @@ namespace EvaSearch
                 int page = 0;
                 foreach (EvaData eva in list)
                 {
-                    var k1 = ((eva.Flag & 1) == 1) ? 0 : 1;
-                    var k2 = indexes[eva.Flag];
+                    var side = ((eva.Flag & 1) == 1) ? 0 : 1;
+                    var category = indexes[eva.Flag];
 
                     // 重複チェック
                     var flag = false;
@@ -149,15 +149,15 @@ namespace EvaSearch
                     {
                         // page counts only the entries that were tallied, so windows 0 and 1 hold
                         // the first 100 and 1000 unique entries.
-                        if (page < 100) ++Count[k1, 0, k2];
-                        if (page < 1000) ++Count[k1, 1, k2];
-                        ++Count[k1, 2, k2];
+                        if (page < 100) ++Count[side, 0, category];
+                        if (page < 1000) ++Count[side, 1, category];
+                        ++Count[side, 2, category];
                         ids.Add(eva.ID);
                         ++page;
                     }
 
                     // 出品者情報
-                    ++Count[k1, 3, k2];
+                    ++Count[side, 3, category];
                 }
             }
             catch
