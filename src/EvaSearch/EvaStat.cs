@@ -131,7 +131,7 @@ namespace EvaSearch
                 // The IDs already counted, compared case-insensitively, so each ID is tallied once
                 // in windows 0 to 2. The linear scan makes the loop quadratic in the list size.
                 var ids = new ArrayList();
-                int page = 0;
+                int counted = 0;
                 foreach (EvaData eva in list)
                 {
                     var side = ((eva.Flag & 1) == 1) ? 0 : 1;
@@ -147,13 +147,13 @@ namespace EvaSearch
                     // 重複なしの場合にカウント
                     if (!flag || eva.ID.Equals("auction_master"))
                     {
-                        // page counts only the entries that were tallied, so windows 0 and 1 hold
+                        // counted goes up only for the entries that were tallied, so windows 0 and 1 hold
                         // the first 100 and 1000 unique entries.
-                        if (page < 100) ++Count[side, 0, category];
-                        if (page < 1000) ++Count[side, 1, category];
+                        if (counted < 100) ++Count[side, 0, category];
+                        if (counted < 1000) ++Count[side, 1, category];
                         ++Count[side, 2, category];
                         ids.Add(eva.ID);
-                        ++page;
+                        ++counted;
                     }
 
                     // 出品者情報
