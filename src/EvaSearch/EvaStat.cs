@@ -74,47 +74,40 @@ namespace EvaSearch
 
         public EvaStat(string html)
         {
-            try
-            {
-                // The page is split into three groups: summary, recent breakdown and overall
-                // breakdown. If there is no match every group is empty, and the indexing below
-                // throws to the caller.
-                var m = Regex.Match(html, "<!--\nTITLE\n-->((?:.|\n)+?)<b><small>直近の評価の内訳</small></b>((?:.|\n)+?)<b>総合評価の内訳</b>((?:.|\n)+?)<!--\nTITLE\n-->");
+            // The page is split into three groups: summary, recent breakdown and overall
+            // breakdown. If there is no match every group is empty, and the indexing below
+            // throws to the caller.
+            var m = Regex.Match(html, "<!--\nTITLE\n-->((?:.|\n)+?)<b><small>直近の評価の内訳</small></b>((?:.|\n)+?)<b>総合評価の内訳</b>((?:.|\n)+?)<!--\nTITLE\n-->");
 
-                // The square brackets form a character class, not alternation, so any one of those
-                // characters may precede the number. Which numbers end up where therefore depends
-                // on match position.
-                var m2 = Regex.Matches(m.Groups[1].Value, @"[<td align=""center"">|<font size=""5"">](\n)?([0-9.,\-]+)\s?%?(\n\s+)?(</font>)?</td>");
-                // The match positions are fixed. Any change in page layout shifts them, and the
-                // constructor throws at the first failure.
-                Count[0, 2, 0] = Convert.ToInt32(m2[1].Groups[2].Value.Replace(",", ""));
-                Count[1, 2, 0] = Convert.ToInt32(m2[2].Groups[2].Value.Replace(",", ""));
+            // The square brackets form a character class, not alternation, so any one of those
+            // characters may precede the number. Which numbers end up where therefore depends
+            // on match position.
+            var m2 = Regex.Matches(m.Groups[1].Value, @"[<td align=""center"">|<font size=""5"">](\n)?([0-9.,\-]+)\s?%?(\n\s+)?(</font>)?</td>");
+            // The match positions are fixed. Any change in page layout shifts them, and the
+            // constructor throws at the first failure.
+            Count[0, 2, 0] = Convert.ToInt32(m2[1].Groups[2].Value.Replace(",", ""));
+            Count[1, 2, 0] = Convert.ToInt32(m2[2].Groups[2].Value.Replace(",", ""));
 
-                // A failed TryParse writes 0 into the slot, not -1, so that rate then reads as 0
-                // instead of being computed.
-                double.TryParse(m2[3].Groups[2].Value.Replace(",", ""), out rate[0]);
-                double.TryParse(m2[4].Groups[2].Value.Replace(",", ""), out rate[1]);
-                double.TryParse(m2[5].Groups[2].Value.Replace(",", ""), out rate[2]);
+            // A failed TryParse writes 0 into the slot, not -1, so that rate then reads as 0
+            // instead of being computed.
+            double.TryParse(m2[3].Groups[2].Value.Replace(",", ""), out rate[0]);
+            double.TryParse(m2[4].Groups[2].Value.Replace(",", ""), out rate[1]);
+            double.TryParse(m2[5].Groups[2].Value.Replace(",", ""), out rate[2]);
 
-                // 直近の評価の内訳
-                var m3 = Regex.Matches(m.Groups[2].Value, @"[<small>|<font color=""#FF0000"">]([0-9.,]+)(</font>)?</small>");
-                Count[0, 0, 0] = Convert.ToInt32(m3[3].Groups[1].Value.Replace(",", ""));
-                Count[0, 1, 0] = Convert.ToInt32(m3[4].Groups[1].Value.Replace(",", ""));
-                Count[0, 0, 2] = Convert.ToInt32(m3[8].Groups[1].Value.Replace(",", ""));
-                Count[0, 1, 2] = Convert.ToInt32(m3[9].Groups[1].Value.Replace(",", ""));
-                Count[0, 0, 4] = Convert.ToInt32(m3[13].Groups[1].Value.Replace(",", ""));
-                Count[0, 1, 4] = Convert.ToInt32(m3[14].Groups[1].Value.Replace(",", ""));
+            // 直近の評価の内訳
+            var m3 = Regex.Matches(m.Groups[2].Value, @"[<small>|<font color=""#FF0000"">]([0-9.,]+)(</font>)?</small>");
+            Count[0, 0, 0] = Convert.ToInt32(m3[3].Groups[1].Value.Replace(",", ""));
+            Count[0, 1, 0] = Convert.ToInt32(m3[4].Groups[1].Value.Replace(",", ""));
+            Count[0, 0, 2] = Convert.ToInt32(m3[8].Groups[1].Value.Replace(",", ""));
+            Count[0, 1, 2] = Convert.ToInt32(m3[9].Groups[1].Value.Replace(",", ""));
+            Count[0, 0, 4] = Convert.ToInt32(m3[13].Groups[1].Value.Replace(",", ""));
+            Count[0, 1, 4] = Convert.ToInt32(m3[14].Groups[1].Value.Replace(",", ""));
 
-                // 出品者情報
-                var m4 = Regex.Matches(m.Groups[3].Value, @"[：|（]([0-9.,]+)[人|件]");
-                Count[0, 3, 0] = Convert.ToInt32(m4[1].Groups[1].Value.Replace(",", ""));
-                Count[0, 3, 2] = Convert.ToInt32(m4[3].Groups[1].Value.Replace(",", ""));
-                Count[0, 3, 4] = Convert.ToInt32(m4[5].Groups[1].Value.Replace(",", ""));
-            }
-            catch
-            {
-                throw;
-            }
+            // 出品者情報
+            var m4 = Regex.Matches(m.Groups[3].Value, @"[：|（]([0-9.,]+)[人|件]");
+            Count[0, 3, 0] = Convert.ToInt32(m4[1].Groups[1].Value.Replace(",", ""));
+            Count[0, 3, 2] = Convert.ToInt32(m4[3].Groups[1].Value.Replace(",", ""));
+            Count[0, 3, 4] = Convert.ToInt32(m4[5].Groups[1].Value.Replace(",", ""));
         }
 
         /// <summary>
