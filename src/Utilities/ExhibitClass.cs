@@ -32,12 +32,12 @@ namespace Utilities {
 		/// </summary>
 		static ExhibitClass() {
 			QueryNames = new Dictionary<string,string>();
-			const int MY_OPTION = 268435457;
-			const string MY_UAStr = "Mozilla/5.0 (Windows NT 6.3; WOW64; Trident/7.0; Touch; rv:11.0) like Gecko";
+			const int URLMON_OPTION_USERAGENT = 268435457;
+			const string USER_AGENT = "Mozilla/5.0 (Windows NT 6.3; WOW64; Trident/7.0; Touch; rv:11.0) like Gecko";
 
 			// Applies process-wide to urlmon, so it runs once in the static constructor, before
 			// any instance sends a request.
-			UrlMkSetSessionOption(MY_OPTION, MY_UAStr, MY_UAStr.Length, 0);
+			UrlMkSetSessionOption(URLMON_OPTION_USERAGENT, USER_AGENT, USER_AGENT.Length, 0);
 			QueryNames["Description"] = "Description";
 			QueryNames["Category"] = "category";
 			QueryNames["ExhibitCategory"] = "exhibitcategory";
