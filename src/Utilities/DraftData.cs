@@ -79,7 +79,7 @@ namespace Utilities
         /// <summary>
         /// Returns the text before the first space, or the whole name when there is none.
         /// </summary>
-        public string GetPrifix()
+        public string GetPrefix()
         {
             var idx = DraftName.IndexOf(' ');
             return (idx != -1) ? DraftName.Substring(0, idx) : DraftName;
