@@ -43,7 +43,7 @@ namespace Utilities {
 			if (e.IsAvailable && !NtpDateTime.timer.Enabled && NtpDateTime.status != 0) {
 				// Reset to 1 so a reconnect gets fresh attempts: failures count 2, 3, 4, 5, and
 				// reaching retry_max ends retries with a failed TimeChanged.
-				NtpDateTime.status = (1);
+				NtpDateTime.status = 1;
 				NtpDateTime.timer.Interval = 2500;
 				NtpDateTime.timer.Start();
 			} else if (!e.IsAvailable) {
@@ -55,7 +55,7 @@ namespace Utilities {
 			// A system clock change makes the stored offset stale, so re-sync even after an
 			// earlier success.
 			if (!NtpDateTime.timer.Enabled && System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable()) {
-				NtpDateTime.status = (1);
+				NtpDateTime.status = 1;
 				NtpDateTime.timer.Interval = 2500;
 				NtpDateTime.timer.Start();
 			}
@@ -93,7 +93,7 @@ namespace Utilities {
 		public static DateTime GetDateTime() {
 			try {
 				DateTime dt = NtpClient.GetNow();
-				NtpDateTime.status = (0);
+				NtpDateTime.status = 0;
 				return dt;
 			} catch {
 				NtpDateTime.status++;
