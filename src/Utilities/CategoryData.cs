@@ -88,12 +88,12 @@ namespace Utilities
         static public string GetShortName(string fullName)
         {
             string[] arr = fullName.Split('>');
-            string ok = string.Empty;
+            string shortName = string.Empty;
             for (int i = Math.Max(0, arr.Length - 3); i < arr.Length; i++)
             {
-                ok += string.Format(">{0}", arr[i]);
+                shortName += string.Format(">{0}", arr[i]);
             }
-            return ok;
+            return shortName;
         }
 
         static public void Serialize(string file, List<CategoryData> list)

@@ -91,46 +91,46 @@ namespace Utilities
             {
                 // A null or empty value becomes the type's default. DateTime becomes MinValue and
                 // bool becomes false.
-                var obj = (value == null) || string.IsNullOrEmpty(value.ToString());
+                var isEmpty = (value == null) || string.IsNullOrEmpty(value.ToString());
                 if (object.Equals(type, typeof(bool)))
                 {
-                    return (!obj) && Convert.ToBoolean(value);
+                    return (!isEmpty) && Convert.ToBoolean(value);
                 }
                 if (object.Equals(type, typeof(DateTime)))
                 {
-                    return (obj) ? DateTime.MinValue : Convert.ToDateTime(value);
+                    return (isEmpty) ? DateTime.MinValue : Convert.ToDateTime(value);
                 }
                 if (object.Equals(type, typeof(short)))
                 {
-                    return (!obj) ? Convert.ToInt16(value) : 0;
+                    return (!isEmpty) ? Convert.ToInt16(value) : 0;
                 }
                 if (object.Equals(type, typeof(int)))
                 {
-                    return (obj) ? 0 : Convert.ToInt32(value);
+                    return (isEmpty) ? 0 : Convert.ToInt32(value);
                 }
                 if (object.Equals(type, typeof(long)))
                 {
-                    return (obj) ? 0L : Convert.ToInt64(value);
+                    return (isEmpty) ? 0L : Convert.ToInt64(value);
                 }
                 if (object.Equals(type, typeof(ushort)))
                 {
-                    return (!obj) ? Convert.ToUInt16(value) : 0;
+                    return (!isEmpty) ? Convert.ToUInt16(value) : 0;
                 }
                 if (object.Equals(type, typeof(uint)))
                 {
-                    return (obj) ? 0U : Convert.ToUInt32(value);
+                    return (isEmpty) ? 0U : Convert.ToUInt32(value);
                 }
                 if (object.Equals(type, typeof(ulong)))
                 {
-                    return (obj) ? 0UL : Convert.ToUInt64(value);
+                    return (isEmpty) ? 0UL : Convert.ToUInt64(value);
                 }
                 if (object.Equals(type, typeof(float)))
                 {
-                    return (obj) ? 0.0f : (float)Convert.ToDouble(value);
+                    return (isEmpty) ? 0.0f : (float)Convert.ToDouble(value);
                 }
                 if (object.Equals(type, typeof(double)))
                 {
-                    return (obj) ? 0.0 : Convert.ToDouble(value);
+                    return (isEmpty) ? 0.0 : Convert.ToDouble(value);
                 }
                 return value.ToString();
             }

@@ -27,12 +27,12 @@ namespace Utilities
         /// </summary>
         public DraftItem(int index, string name, string idx)
         {
-            int index2;
-            int.TryParse(idx, out index2);
+            int draftIndex;
+            int.TryParse(idx, out draftIndex);
 
             this.Name = name;
             this.Index = index;
-            this.Idx = index2;
+            this.Idx = draftIndex;
         }
 
         /// <summary>

@@ -63,13 +63,13 @@ namespace Utilities
         /// <summary>
         /// Stays true until Close() runs, so only that method can end the dialog.
         /// </summary>
-        private bool flag = true;
+        private bool blockUserClose = true;
 
         private void ExForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Blocks user closes such as Alt+F4 while flag holds. Closes by the owner, Task
+            // Blocks user closes such as Alt+F4 while blockUserClose holds. Closes by the owner, Task
             // Manager, shutdown or Application.Exit still go through.
-            if (flag &&
+            if (blockUserClose &&
                 e.CloseReason != CloseReason.FormOwnerClosing &&
                 e.CloseReason != CloseReason.TaskManagerClosing &&
                 e.CloseReason != CloseReason.WindowsShutDown &&
@@ -106,7 +106,7 @@ namespace Utilities
         {
             button.Enabled = true;
             MinimumSize = MaximumSize = Size = new Size(320, 140);
-            flag = false;
+            blockUserClose = false;
             base.Close();
         }
 

@@ -213,11 +213,11 @@ namespace Utilities
 				// Only a web address is opened; anything else (a path, a program) is not started.
 				var uri = new Uri(url);
 				if ( uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps ) return;
-				var task = new System.Diagnostics.Process{StartInfo = new System.Diagnostics.ProcessStartInfo{
+				var process = new System.Diagnostics.Process{StartInfo = new System.Diagnostics.ProcessStartInfo{
 					FileName = File.Exists(EXFILE) ? EXFILE : uri.AbsoluteUri,
 					Arguments = File.Exists(EXFILE) ? uri.AbsoluteUri : string.Empty,
 				}};
-				task.Start();
+				process.Start();
 			} catch {
 			}
 		}

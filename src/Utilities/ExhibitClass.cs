@@ -148,7 +148,7 @@ namespace Utilities {
 			// unless the later value is empty.
 			var matches = new System.Collections.ArrayList();
 			const RegexOptions options = RegexOptions.IgnoreCase;
-			var start = Regex.Match(html, @"<form method=""post"" id=""auction"" name=""auction"" action=""(?<url>.*?)"">(?<form>(?:.|\n)+?)</form>").Groups["form"].Value;
+			var form = Regex.Match(html, @"<form method=""post"" id=""auction"" name=""auction"" action=""(?<url>.*?)"">(?<form>(?:.|\n)+?)</form>").Groups["form"].Value;
 
 			// All 24 orders of the four attribute slots, so an attribute regex matches whatever
 			// order the page writes them in. Index 0 is 1,2,3,4.
@@ -178,7 +178,7 @@ namespace Utilities {
 						// An empty slot gives the same pattern for different orders; skipping a
 						// pattern already run keeps the same match from being added twice.
 						if( !checkStack.Contains(pattern) ) {
-							matches.AddRange( Regex.Matches(start, pattern, options).Cast<Match>().ToArray() );
+							matches.AddRange( Regex.Matches(form, pattern, options).Cast<Match>().ToArray() );
 							checkStack.Add(pattern);
 						}
 					}
@@ -189,11 +189,11 @@ namespace Utilities {
 			// the reverse order. A select with no selected option still matches, with an empty
 			// value.
 			var pattern1 = @"<select.*?name=""(?<name>.+?)"".*?>(?:.|\n)+?(<option.*?value=""(?<value>.*?)"".*?selected.*?>(?:.|\n)+?)?</select>";
-			(from Match m in Regex.Matches(start, pattern1, RegexOptions.IgnoreCase)
+			(from Match m in Regex.Matches(form, pattern1, RegexOptions.IgnoreCase)
 				select m).ToList().ForEach(m => matches.Add(m));
 
 			var pattern2 = @"<select.*?name=""(?<name>.+?)"".*?>(?:.|\n)+?(<option.*?selected.*?value=""(?<value>.*?)"".*?>(?:.|\n)+?)?</select>";
-			(from Match m in Regex.Matches(start, pattern2, RegexOptions.IgnoreCase)
+			(from Match m in Regex.Matches(form, pattern2, RegexOptions.IgnoreCase)
 				select m).ToList().ForEach(m => matches.Add(m));
 
 			foreach(Match m in matches) {
@@ -224,7 +224,7 @@ namespace Utilities {
 			}
 			// Taken again from the raw form because the generic patterns stop at the first quote.
 			// The value is HTML-decoded and lone LF becomes CRLF, so "a\nb" is posted as "a\r\nb".
-			var descriptions = Regex.Match(start, @"<input type=""hidden"" name=""Description"" id=""Description"" value=""(?<description>(?:.|\n)+?)""").Groups["description"].Value;
+			var descriptions = Regex.Match(form, @"<input type=""hidden"" name=""Description"" id=""Description"" value=""(?<description>(?:.|\n)+?)""").Groups["description"].Value;
 			descriptions = Regex.Replace(HttpUtility.HtmlDecode(descriptions), @"(?<!\r)\n", "\r\n");
 			QueryData["Description"] = descriptions;
 			QueryData["Description_plain_work"] = string.Empty;

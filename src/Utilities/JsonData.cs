@@ -12,7 +12,7 @@ namespace Utilities
 		/// Property names are tested with Contains against this text, so "Pass" and "Value" are the
 		/// fields that get encrypted on write and decrypted on read.
 		/// </summary>
-		private static string encryp = "Pass,Value";
+		private static string encryptedNames = "Pass,Value";
 
 		public JsonData()
 		{
@@ -29,17 +29,17 @@ namespace Utilities
 			{
 				var  name = info.Name;
 				var value = info.GetValue( this ).ToString();
-				if( encryp.Contains( name ) )
+				if( encryptedNames.Contains( name ) )
 				{
 					value = CipherClass.Encrypt( value );
 				}
 
 				// The Cookies value is already a JSON array and is written without quotes. Other
 				// values are quoted.
-				var kome = info.PropertyType.Equals( typeof( bool ) ) || string.Equals( "Cookies", name ) ?
+				var quote = info.PropertyType.Equals( typeof( bool ) ) || string.Equals( "Cookies", name ) ?
 					string.Empty : @"""";
 
-				value = string.Format( @"{0}{1}{0}", kome, value );
+				value = string.Format( @"{0}{1}{0}", quote, value );
 
 				list.Add( string.Format( @"""{0}"":{1}", name, value ) );
 			}
@@ -94,8 +94,8 @@ namespace Utilities
 			var match = reg.Match( json );
 			var part  = match.Value;
 
-			var text   = part.StartsWith( @"," ) && part.EndsWith( @"," ) ? @"," : string.Empty;
-			var newjson = reg.Replace( json, text );
+			var separator = part.StartsWith( @"," ) && part.EndsWith( @"," ) ? @"," : string.Empty;
+			var newjson = reg.Replace( json, separator );
 
 			var data = new UserData();
 
@@ -132,7 +132,7 @@ namespace Utilities
 				var name = m.Groups["name"].Value.Trim();
 				var value = m.Groups["value"].Value.Trim( new char[] { ' ', '"' } );
 
-				if( encryp.Contains( name ) )
+				if( encryptedNames.Contains( name ) )
 				{
 					value = CipherClass.Decrypt( value );
 				}

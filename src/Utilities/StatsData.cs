@@ -101,9 +101,9 @@ namespace Utilities
 			{
 				var type = typeof(StatsData);
 				var fileName = FileName;
-				var limit = -1;
+				var header = -1;
 				var lst = new List<StatsData>();
-				foreach (var item in CsvData.ReadFile(type, fileName, limit)) lst.Add(item as StatsData);
+				foreach (var item in CsvData.ReadFile(type, fileName, header)) lst.Add(item as StatsData);
 				return lst;
 			}
 			catch (System.IO.FileNotFoundException) { return new List<StatsData>(); }
@@ -114,8 +114,8 @@ namespace Utilities
 			{
 				var lst = new ArrayList(list);
 				var fileName = FileName;
-				var mode = string.Empty;
-				CsvData.WriteFile(lst, fileName, mode);
+				var header = string.Empty;
+				CsvData.WriteFile(lst, fileName, header);
 				return true;
 			}
 			catch { return false; }
