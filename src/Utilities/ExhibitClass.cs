@@ -369,7 +369,6 @@ namespace Utilities {
 		/// <returns></returns>
 		public bool LoadValue() {
 			// 1.設定ファイルを読み込む
-			const bool flag = true;
 			// The template list and description files are read as Shift_JIS.
 			var sjis = Encoding.GetEncoding("Shift_JIS");
 			var dir = Path.Combine(Application.StartupPath, "Template");
@@ -385,24 +384,24 @@ namespace Utilities {
 					// to match the title and as the pattern for the title replacement in column 1.
 					if(fields.Length < 3) continue;
 					if(!Regex.Match(GetText("Title"),fields[0]).Success) continue;
-					if(!string.IsNullOrEmpty( fields[1] )) { SetValue("Title", Regex.Replace(GetText("Title"), fields[0], fields[1])); ret |= flag; }
+					if(!string.IsNullOrEmpty( fields[1] )) { SetValue("Title", Regex.Replace(GetText("Title"), fields[0], fields[1])); ret = true; }
 					if(!string.IsNullOrEmpty( fields[2] )) {
 						var fileName = fields[2];
 						if(!Path.IsPathRooted(fileName)) fileName = Path.Combine(dir, fileName);
-						if(File.Exists(fileName)){ SetValue("Description", File.ReadAllText(fileName, sjis)); ret |= flag; }
+						if(File.Exists(fileName)){ SetValue("Description", File.ReadAllText(fileName, sjis)); ret = true; }
 					}
 					// Quantity and price columns apply only when they parse to a positive integer;
 					// 0, negatives or text leave the page value.
-					if(fields.Length >= 4 && !string.IsNullOrEmpty( fields[3] )) { int item; if(int.TryParse( fields[3], out item)) { if(item > 0) { SetValue("ItemNum", item); ret |= flag; } } }
-					if(fields.Length >= 5 && !string.IsNullOrEmpty( fields[4] )) { int item; if(int.TryParse( fields[4], out item)) { if(item > 0) { SetValue("StartPrice", item); ret |= flag; } } }
-					if(fields.Length >= 6 && !string.IsNullOrEmpty( fields[5] )) { int item; if(int.TryParse( fields[5], out item)) { if(item > 0) { SetValue("BidPrice", item); ret |= flag; } } }
-					if(fields.Length >= 7 && !string.IsNullOrEmpty( fields[6] )) { int item; if(int.TryParse( fields[6], out item)) { if(item > 0) { SetValue("ResPrice", item); ret |= flag; } } }
+					if(fields.Length >= 4 && !string.IsNullOrEmpty( fields[3] )) { int item; if(int.TryParse( fields[3], out item)) { if(item > 0) { SetValue("ItemNum", item); ret = true; } } }
+					if(fields.Length >= 5 && !string.IsNullOrEmpty( fields[4] )) { int item; if(int.TryParse( fields[4], out item)) { if(item > 0) { SetValue("StartPrice", item); ret = true; } } }
+					if(fields.Length >= 6 && !string.IsNullOrEmpty( fields[5] )) { int item; if(int.TryParse( fields[5], out item)) { if(item > 0) { SetValue("BidPrice", item); ret = true; } } }
+					if(fields.Length >= 7 && !string.IsNullOrEmpty( fields[6] )) { int item; if(int.TryParse( fields[6], out item)) { if(item > 0) { SetValue("ResPrice", item); ret = true; } } }
 					if(fields.Length >= 9 && !string.IsNullOrEmpty( fields[7] ) && !string.IsNullOrEmpty( fields[8] ) ) {
 						int day, hour;
 						if(int.TryParse( fields[7], out day ) && int.TryParse( fields[8], out hour ) ) {
 							// The span is applied only for a positive day; the hour is taken as
 							// given.
-							if(day > 0) { SetData(day, hour); ret |= flag; }
+							if(day > 0) { SetData(day, hour); ret = true; }
 						}
 					}
 					// Stops at the first matching row that changed something; a matching row that
