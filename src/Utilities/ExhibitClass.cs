@@ -123,8 +123,8 @@ namespace Utilities {
 		/// </summary>
 		public string OpenDraft(int index) {
 			var url = "https://auctions.yahoo.co.jp/sell/jp/show/submit?category=0";
-			var dl = exWebClient.DownloadText(url);
-			var form = Regex.Match(dl, @"<form method=""post"" id=""auction"".*?>(?<form>(?:.|\n)+?)</form>").Groups["form"].Value;
+			var html = exWebClient.DownloadText(url);
+			var form = Regex.Match(html, @"<form method=""post"" id=""auction"".*?>(?<form>(?:.|\n)+?)</form>").Groups["form"].Value;
 			var collection = Regex.Matches(form, @"<input.*?type=""hidden"".*?name=""(?<name>.*?)"".*?value=""(?<value>(?:.|\n)*?)"".*?>");
 			var ret = new System.Collections.Specialized.NameValueCollection();
 			foreach(Match m in collection) {
@@ -372,10 +372,10 @@ namespace Utilities {
 			// The template list and description files are read as Shift_JIS.
 			var sjis = Encoding.GetEncoding("Shift_JIS");
 			var dir = Path.Combine(Application.StartupPath, "Template");
-			var temp = Path.Combine(dir, "RegexList.csv");
+			var listFile = Path.Combine(dir, "RegexList.csv");
 			var ret = false;
-			if(!File.Exists(temp)) return ret;
-			using(var parser = new Microsoft.VisualBasic.FileIO.TextFieldParser(temp, sjis)) {
+			if(!File.Exists(listFile)) return ret;
+			using(var parser = new Microsoft.VisualBasic.FileIO.TextFieldParser(listFile, sjis)) {
 				parser.TextFieldType = FieldType.Delimited;
 				parser.SetDelimiters(",");
 				while(!parser.EndOfData) {
