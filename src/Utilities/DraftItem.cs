@@ -20,10 +20,10 @@ namespace Utilities
 
         public int Index { get; set; }
 
-        public int Idx { get; set; }
+        public int DraftIndex { get; set; }
 
         /// <summary>
-        /// An idx that is not numeric gives Idx 0.
+        /// An idx that is not numeric gives DraftIndex 0.
         /// </summary>
         public DraftItem(int index, string name, string idx)
         {
@@ -32,7 +32,7 @@ namespace Utilities
 
             this.Name = name;
             this.Index = index;
-            this.Idx = draftIndex;
+            this.DraftIndex = draftIndex;
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace Utilities
 
         public override string ToString()
         {
-            return string.Format("[{0:D2}] {1}", Idx, Name);
+            return string.Format("[{0:D2}] {1}", DraftIndex, Name);
         }
     }
 }

@@ -119,12 +119,12 @@ namespace YahooAuctionSaleMonitorAppli
 				foreach (Match m in Regex.Matches(html, "onClick=\"openDraft\\((\\d+), (.+?)\\);\">(.*?)</a>"))
 				{
 					DraftItem item = new DraftItem(int.Parse(m.Groups[1].Value), HttpUtility.HtmlDecode(m.Groups[3].Value), m.Groups[2].Value);
-					DraftData data = drafts.FirstOrDefault(d => d.DraftIndex == item.Idx);
+					DraftData data = drafts.FirstOrDefault(d => d.DraftIndex == item.DraftIndex);
 					if (data == null)
 					{
 						int category;
 						int.TryParse(server.ElementAtOrDefault(item.Index * 2), out category);
-						drafts.Add(data = new DraftData() { UserName = user, DraftIndex = item.Idx, CategoryID = category });
+						drafts.Add(data = new DraftData() { UserName = user, DraftIndex = item.DraftIndex, CategoryID = category });
 					}
 					data.DraftName = item.Name;
 				}
