@@ -2,7 +2,6 @@
 using System;
 using System.Text;
 using System.Runtime.InteropServices;
-using System.Collections;
 using System.Media;
 using System.Windows.Forms;
 
@@ -325,7 +324,7 @@ namespace Utilities
 			   "新着メールの通知"									// 35
 			};
 
-			return (string[])new ArrayList( list ).ToArray( typeof( string ) );
+			return list;
 		}
 
 
@@ -369,7 +368,7 @@ namespace Utilities
 				"CCSelect",
 			};
 
-			return (string[])new ArrayList( aliases ).ToArray( typeof( string ) );
+			return aliases;
 		}
 
 	}
