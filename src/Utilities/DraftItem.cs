@@ -20,19 +20,19 @@ namespace Utilities
 
         public int Index { get; set; }
 
-        public int Idx { get; set; }
+        public int DraftIndex { get; set; }
 
         /// <summary>
-        /// An idx that is not numeric gives Idx 0.
+        /// An idx that is not numeric gives DraftIndex 0.
         /// </summary>
         public DraftItem(int index, string name, string idx)
         {
-            int index2;
-            int.TryParse(idx, out index2);
+            int draftIndex;
+            int.TryParse(idx, out draftIndex);
 
             this.Name = name;
             this.Index = index;
-            this.Idx = index2;
+            this.DraftIndex = draftIndex;
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace Utilities
 
         public override string ToString()
         {
-            return string.Format("[{0:D2}] {1}", Idx, Name);
+            return string.Format("[{0:D2}] {1}", DraftIndex, Name);
         }
     }
 }

@@ -32,12 +32,12 @@ namespace Utilities {
 		/// </summary>
 		static ExhibitClass() {
 			QueryNames = new Dictionary<string,string>();
-			const int MY_OPTION = 268435457;
-			const string MY_UAStr = "Mozilla/5.0 (Windows NT 6.3; WOW64; Trident/7.0; Touch; rv:11.0) like Gecko";
+			const int URLMON_OPTION_USERAGENT = 268435457;
+			const string USER_AGENT = "Mozilla/5.0 (Windows NT 6.3; WOW64; Trident/7.0; Touch; rv:11.0) like Gecko";
 
 			// Applies process-wide to urlmon, so it runs once in the static constructor, before
 			// any instance sends a request.
-			UrlMkSetSessionOption(MY_OPTION, MY_UAStr, MY_UAStr.Length, 0);
+			UrlMkSetSessionOption(URLMON_OPTION_USERAGENT, USER_AGENT, USER_AGENT.Length, 0);
 			QueryNames["Description"] = "Description";
 			QueryNames["Category"] = "category";
 			QueryNames["ExhibitCategory"] = "exhibitcategory";
@@ -123,8 +123,8 @@ namespace Utilities {
 		/// </summary>
 		public string OpenDraft(int index) {
 			var url = "https://auctions.yahoo.co.jp/sell/jp/show/submit?category=0";
-			var dl = exWebClient.DownloadText(url);
-			var form = Regex.Match(dl, @"<form method=""post"" id=""auction"".*?>(?<form>(?:.|\n)+?)</form>").Groups["form"].Value;
+			var html = exWebClient.DownloadText(url);
+			var form = Regex.Match(html, @"<form method=""post"" id=""auction"".*?>(?<form>(?:.|\n)+?)</form>").Groups["form"].Value;
 			var collection = Regex.Matches(form, @"<input.*?type=""hidden"".*?name=""(?<name>.*?)"".*?value=""(?<value>(?:.|\n)*?)"".*?>");
 			var ret = new System.Collections.Specialized.NameValueCollection();
 			foreach(Match m in collection) {
@@ -148,7 +148,7 @@ namespace Utilities {
 			// unless the later value is empty.
 			var matches = new System.Collections.ArrayList();
 			const RegexOptions options = RegexOptions.IgnoreCase;
-			var start = Regex.Match(html, @"<form method=""post"" id=""auction"" name=""auction"" action=""(?<url>.*?)"">(?<form>(?:.|\n)+?)</form>").Groups["form"].Value;
+			var form = Regex.Match(html, @"<form method=""post"" id=""auction"" name=""auction"" action=""(?<url>.*?)"">(?<form>(?:.|\n)+?)</form>").Groups["form"].Value;
 
 			// All 24 orders of the four attribute slots, so an attribute regex matches whatever
 			// order the page writes them in. Index 0 is 1,2,3,4.
@@ -178,7 +178,7 @@ namespace Utilities {
 						// An empty slot gives the same pattern for different orders; skipping a
 						// pattern already run keeps the same match from being added twice.
 						if( !checkStack.Contains(pattern) ) {
-							matches.AddRange( Regex.Matches(start, pattern, options).Cast<Match>().ToArray() );
+							matches.AddRange( Regex.Matches(form, pattern, options).Cast<Match>().ToArray() );
 							checkStack.Add(pattern);
 						}
 					}
@@ -189,11 +189,11 @@ namespace Utilities {
 			// the reverse order. A select with no selected option still matches, with an empty
 			// value.
 			var pattern1 = @"<select.*?name=""(?<name>.+?)"".*?>(?:.|\n)+?(<option.*?value=""(?<value>.*?)"".*?selected.*?>(?:.|\n)+?)?</select>";
-			(from Match m in Regex.Matches(start, pattern1, RegexOptions.IgnoreCase)
+			(from Match m in Regex.Matches(form, pattern1, RegexOptions.IgnoreCase)
 				select m).ToList().ForEach(m => matches.Add(m));
 
 			var pattern2 = @"<select.*?name=""(?<name>.+?)"".*?>(?:.|\n)+?(<option.*?selected.*?value=""(?<value>.*?)"".*?>(?:.|\n)+?)?</select>";
-			(from Match m in Regex.Matches(start, pattern2, RegexOptions.IgnoreCase)
+			(from Match m in Regex.Matches(form, pattern2, RegexOptions.IgnoreCase)
 				select m).ToList().ForEach(m => matches.Add(m));
 
 			foreach(Match m in matches) {
@@ -224,7 +224,7 @@ namespace Utilities {
 			}
 			// Taken again from the raw form because the generic patterns stop at the first quote.
 			// The value is HTML-decoded and lone LF becomes CRLF, so "a\nb" is posted as "a\r\nb".
-			var descriptions = Regex.Match(start, @"<input type=""hidden"" name=""Description"" id=""Description"" value=""(?<description>(?:.|\n)+?)""").Groups["description"].Value;
+			var descriptions = Regex.Match(form, @"<input type=""hidden"" name=""Description"" id=""Description"" value=""(?<description>(?:.|\n)+?)""").Groups["description"].Value;
 			descriptions = Regex.Replace(HttpUtility.HtmlDecode(descriptions), @"(?<!\r)\n", "\r\n");
 			QueryData["Description"] = descriptions;
 			QueryData["Description_plain_work"] = string.Empty;
@@ -369,14 +369,13 @@ namespace Utilities {
 		/// <returns></returns>
 		public bool LoadValue() {
 			// 1.設定ファイルを読み込む
-			const bool flag = true;
 			// The template list and description files are read as Shift_JIS.
 			var sjis = Encoding.GetEncoding("Shift_JIS");
 			var dir = Path.Combine(Application.StartupPath, "Template");
-			var temp = Path.Combine(dir, "RegexList.csv");
+			var listFile = Path.Combine(dir, "RegexList.csv");
 			var ret = false;
-			if(!File.Exists(temp)) return ret;
-			using(var parser = new Microsoft.VisualBasic.FileIO.TextFieldParser(temp, sjis)) {
+			if(!File.Exists(listFile)) return ret;
+			using(var parser = new Microsoft.VisualBasic.FileIO.TextFieldParser(listFile, sjis)) {
 				parser.TextFieldType = FieldType.Delimited;
 				parser.SetDelimiters(",");
 				while(!parser.EndOfData) {
@@ -385,24 +384,24 @@ namespace Utilities {
 					// to match the title and as the pattern for the title replacement in column 1.
 					if(fields.Length < 3) continue;
 					if(!Regex.Match(GetText("Title"),fields[0]).Success) continue;
-					if(!string.IsNullOrEmpty( fields[1] )) { SetValue("Title", Regex.Replace(GetText("Title"), fields[0], fields[1])); ret |= flag; }
+					if(!string.IsNullOrEmpty( fields[1] )) { SetValue("Title", Regex.Replace(GetText("Title"), fields[0], fields[1])); ret = true; }
 					if(!string.IsNullOrEmpty( fields[2] )) {
 						var fileName = fields[2];
 						if(!Path.IsPathRooted(fileName)) fileName = Path.Combine(dir, fileName);
-						if(File.Exists(fileName)){ SetValue("Description", File.ReadAllText(fileName, sjis)); ret |= flag; }
+						if(File.Exists(fileName)){ SetValue("Description", File.ReadAllText(fileName, sjis)); ret = true; }
 					}
 					// Quantity and price columns apply only when they parse to a positive integer;
 					// 0, negatives or text leave the page value.
-					if(fields.Length >= 4 && !string.IsNullOrEmpty( fields[3] )) { int item; if(int.TryParse( fields[3], out item)) { if(item > 0) { SetValue("ItemNum", item); ret |= flag; } } }
-					if(fields.Length >= 5 && !string.IsNullOrEmpty( fields[4] )) { int item; if(int.TryParse( fields[4], out item)) { if(item > 0) { SetValue("StartPrice", item); ret |= flag; } } }
-					if(fields.Length >= 6 && !string.IsNullOrEmpty( fields[5] )) { int item; if(int.TryParse( fields[5], out item)) { if(item > 0) { SetValue("BidPrice", item); ret |= flag; } } }
-					if(fields.Length >= 7 && !string.IsNullOrEmpty( fields[6] )) { int item; if(int.TryParse( fields[6], out item)) { if(item > 0) { SetValue("ResPrice", item); ret |= flag; } } }
+					if(fields.Length >= 4 && !string.IsNullOrEmpty( fields[3] )) { int item; if(int.TryParse( fields[3], out item)) { if(item > 0) { SetValue("ItemNum", item); ret = true; } } }
+					if(fields.Length >= 5 && !string.IsNullOrEmpty( fields[4] )) { int item; if(int.TryParse( fields[4], out item)) { if(item > 0) { SetValue("StartPrice", item); ret = true; } } }
+					if(fields.Length >= 6 && !string.IsNullOrEmpty( fields[5] )) { int item; if(int.TryParse( fields[5], out item)) { if(item > 0) { SetValue("BidPrice", item); ret = true; } } }
+					if(fields.Length >= 7 && !string.IsNullOrEmpty( fields[6] )) { int item; if(int.TryParse( fields[6], out item)) { if(item > 0) { SetValue("ResPrice", item); ret = true; } } }
 					if(fields.Length >= 9 && !string.IsNullOrEmpty( fields[7] ) && !string.IsNullOrEmpty( fields[8] ) ) {
 						int day, hour;
 						if(int.TryParse( fields[7], out day ) && int.TryParse( fields[8], out hour ) ) {
 							// The span is applied only for a positive day; the hour is taken as
 							// given.
-							if(day > 0) { SetData(day, hour); ret |= flag; }
+							if(day > 0) { SetData(day, hour); ret = true; }
 						}
 					}
 					// Stops at the first matching row that changed something; a matching row that
