@@ -10,10 +10,10 @@ namespace YahooAuctionSaleMonitorAppli {
         private static string[] escapes = {
             "!", "\"", "#", "$", "%", "&", "\'", "(", ")*", "+", ",", "-", ".", "/"
         };
-        private static int[] indexes = {
+        private static int[] itemWeights = {
             0, 1, 9, 2, 10, 11, 3, 12, 13, 14, 4, 15, 16, 5, 17, 6, 7, 8
         };
-        private static int[] items = {
+        private static int[] deliverySizes = {
             0, 1, 3, 4, 5, 7, 8, 9
         };
         private static Color paleOrange = Color.FromArgb(255, 224, 192);

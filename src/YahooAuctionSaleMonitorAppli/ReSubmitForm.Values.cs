@@ -198,16 +198,16 @@ namespace YahooAuctionSaleMonitorAppli {
             }
 
             // In the other mode, size is used as a combo index directly, while weight is looked up
-            // in indexes so that its position becomes the combo index. The first mode sets both
+            // in itemWeights so that its position becomes the combo index. The first mode sets both
             // from delivery_* further down.
             if (!isBeta) {
                 //配送の注意
                 index = GetNumber("itemsize");
                 this.exComboBox9.SelectedIndex = (index <= 0 ? 0 : index);
 
-                // Array.IndexOf returns -1 for a weight that is not in indexes, and that is
+                // Array.IndexOf returns -1 for a weight that is not in itemWeights, and that is
                 // clamped to the first entry.
-                index = Array.IndexOf(indexes, GetNumber("itemweight"));
+                index = Array.IndexOf(itemWeights, GetNumber("itemweight"));
 
                 this.exComboBox10.SelectedIndex = (index <= 0 ? 0 : index);
             }
@@ -265,7 +265,7 @@ namespace YahooAuctionSaleMonitorAppli {
             if (isBeta) {
                 // In the first mode, the delivery_size and delivery_weight values saved by a
                 // previous submit take precedence over itemsize and itemweight. Size is looked up
-                // in items to get its position, while weight is used as the index itself.
+                // in deliverySizes to get its position, while weight is used as the index itself.
                 int SetSize = GetNumber("itemsize");
                 int SetWeight = GetNumber("itemweight");
 
@@ -277,7 +277,7 @@ namespace YahooAuctionSaleMonitorAppli {
                     SetWeight = GetNumber("delivery_weight");
                 }
 
-                index = Array.IndexOf(items, SetSize);
+                index = Array.IndexOf(deliverySizes, SetSize);
                 this.exComboBox9.SelectedIndex = (index < 0 || index >= exComboBox9.Items.Count ? 0 : index);
 
                 this.exComboBox10.SelectedIndex = (SetWeight < 0 || SetWeight >= exComboBox10.Items.Count ? 0 : SetWeight);
@@ -673,7 +673,7 @@ namespace YahooAuctionSaleMonitorAppli {
             }
 
             if (this.exComboBox10.SelectedIndex > 0) {
-                this.dict["itemweight"] = indexes[this.exComboBox10.SelectedIndex].ToString();
+                this.dict["itemweight"] = itemWeights[this.exComboBox10.SelectedIndex].ToString();
             } else {
                 this.dict.Remove("itemweight");
             }
@@ -692,8 +692,8 @@ namespace YahooAuctionSaleMonitorAppli {
                 this.dict["shippinginput"] = this.radioButton20.Tag.ToString();
             }
 
-            // items is indexed by the size combo position. A SelectedIndex of -1 would throw here.
-            int delivery_size = items[this.exComboBox9.SelectedIndex];
+            // deliverySizes is indexed by the size combo position. A SelectedIndex of -1 would throw here.
+            int delivery_size = deliverySizes[this.exComboBox9.SelectedIndex];
             int delivery_weight = this.exComboBox10.SelectedIndex;
 
             if( this.isBeta ) { 
