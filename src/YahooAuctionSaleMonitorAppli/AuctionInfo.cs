@@ -69,18 +69,18 @@ public class AuctionInfo
     //new
     if (Regex.Match(html, @"<h1 class=""ProductTitle__text"">(.*?)\n").Success)
     {
-      DoWork2(html);
+      ConvertNewPage(html);
     }
     else
     {
-      DoWork1(html, false);
+      ConvertOldPage(html, false);
     }
   }
 
   /// <summary>
   /// タイプ2用テンプレートへ変換
   /// </summary>
-  private void DoWork1(string html, bool local)
+  private void ConvertOldPage(string html, bool local)
   {
     #region 基本情報置換
 
@@ -95,11 +95,11 @@ public class AuctionInfo
 
     //本体価格と税込み価格
     Match mPrice                  = Regex.Match(html, @"<p property=""auction:.*?Price"">(?<price1>[\d,]+)円</p><p class=.*?>（税込(?<price2>[\d,]+)円）</p>");
-    int tax1, tax2;
-    int.TryParse(mPrice.Groups["price1"].Value.Replace(",", ""), out tax1);
-    int.TryParse(mPrice.Groups["price2"].Value.Replace(",", ""), out tax2);
+    int priceExTax, priceInTax;
+    int.TryParse(mPrice.Groups["price1"].Value.Replace(",", ""), out priceExTax);
+    int.TryParse(mPrice.Groups["price2"].Value.Replace(",", ""), out priceInTax);
 
-    float percent = tax1 == 0 ? 1 : (tax2 * 100f) / tax1;
+    float percent = priceExTax == 0 ? 1 : (priceInTax * 100f) / priceExTax;
     if (percent != 1)
     {
       percent = (float) Math.Ceiling(percent);
@@ -164,13 +164,13 @@ public class AuctionInfo
         Table = Table.Replace("<!--<&落札情報>-->", strN);
       }
 
-      string total2 = string.Format("{0:#,0} 円（{1:#,0} 個）", valuePrice, valueNumber);
+      string total = string.Format("{0:#,0} 円（{1:#,0} 個）", valuePrice, valueNumber);
       if (percent != 1)
       {
-        total2 += string.Format("&nbsp;&nbsp;<small>（税込 {0:#,0} 円）</small>", Math.Floor(valuePrice * percent));
+        total += string.Format("&nbsp;&nbsp;<small>（税込 {0:#,0} 円）</small>", Math.Floor(valuePrice * percent));
       }
 
-      Table = Table.Replace("<&合計金額>", total2);
+      Table = Table.Replace("<&合計金額>", total);
       Table = Table.Replace("<&落札情報>", item.Type != 2 ? "落札者一覧" : "落札結果");
     }
     else
@@ -366,33 +366,33 @@ public class AuctionInfo
     MatchCollection mrMethod = Regex.Matches(mr.Groups["方法種類"].Value, @"<td.*?property=""auction:PaymentMethod"".*?>(?<支払い方法>.*?)<.*?>");
 
     //PayPayかんたん決済
-    MatchCollection mr2 = Regex.Matches(mr.Groups["方法種類"].Value, @"-&nbsp;(?<支払い種類>.*?)(?=-&nbsp|\n)");
+    MatchCollection mrEasyPay = Regex.Matches(mr.Groups["方法種類"].Value, @"-&nbsp;(?<支払い種類>.*?)(?=-&nbsp|\n)");
 
     //銀行振込
-    MatchCollection mr3 = Regex.Matches(mr.Groups["方法種類"].Value, @"<td.*?property=""auction:PaymentBankName"".*?>(?<支払い種類>.*?)</td>");
+    MatchCollection mrBank = Regex.Matches(mr.Groups["方法種類"].Value, @"<td.*?property=""auction:PaymentBankName"".*?>(?<支払い種類>.*?)</td>");
 
     Table = Table.Replace("<&先後払い>", mr.Groups["先後払い"].Value);
 
     int paymentCount = mrMethod.Count;
-    if (mr2.Count != 0)
+    if (mrEasyPay.Count != 0)
     {
-      paymentCount += mr2.Count - 1;
+      paymentCount += mrEasyPay.Count - 1;
     }
-    if (mr3.Count != 0)
+    if (mrBank.Count != 0)
     {
-      paymentCount += mr3.Count - 1;
+      paymentCount += mrBank.Count - 1;
     }
     Table = Table.Replace("<&決済数>", string.Format("ROWSPAN=\"{0}\"", paymentCount));
 
     string replacePaymentTable = string.Empty;
-    if (mr2.Count != 0)
+    if (mrEasyPay.Count != 0)
     {
-      replacePaymentTable += "<TD VALIGN=\"middle\" BGCOLOR=\"#EEEEEE\" WIDTH=\"1%\" ROWSPAN=\"" + mr2.Count + "\"><SMALL>Yahoo!かんたん決済</SMALL><BR>\n";
+      replacePaymentTable += "<TD VALIGN=\"middle\" BGCOLOR=\"#EEEEEE\" WIDTH=\"1%\" ROWSPAN=\"" + mrEasyPay.Count + "\"><SMALL>Yahoo!かんたん決済</SMALL><BR>\n";
       replacePaymentTable += "<IMG SRC=\"data:image/gif;base64,R0lGODlhAQABAID/AMDAwAAAACH5BAEAAAAALAAAAAABAAEAAAICRAEAOw==\" BORDER=\"0\" WIDTH=\"175\" HEIGHT=\"1\" ALT=\"\"></TD>\n";
 
-      for (int i = 0; i < mr2.Count; i++)
+      for (int i = 0; i < mrEasyPay.Count; i++)
       {
-        Match m = mr2[i];
+        Match m = mrEasyPay[i];
         if (i != 0)
         {
           replacePaymentTable += "<TR>";
@@ -401,14 +401,14 @@ public class AuctionInfo
       }
     }
 
-    if (mr3.Count != 0)
+    if (mrBank.Count != 0)
     {
-      replacePaymentTable += "<TD VALIGN=\"middle\" BGCOLOR=\"#EEEEEE\" WIDTH=\"1%\" ROWSPAN=\"" + mr3.Count + "\"><SMALL>銀行振込</SMALL><BR>\n";
+      replacePaymentTable += "<TD VALIGN=\"middle\" BGCOLOR=\"#EEEEEE\" WIDTH=\"1%\" ROWSPAN=\"" + mrBank.Count + "\"><SMALL>銀行振込</SMALL><BR>\n";
       replacePaymentTable += "<IMG SRC=\"data:image/gif;base64,R0lGODlhAQABAID/AMDAwAAAACH5BAEAAAAALAAAAAABAAEAAAICRAEAOw==\" BORDER=\"0\" WIDTH=\"175\" HEIGHT=\"1\" ALT=\"\"></TD>\n";
 
-      for (int i = 0; i < mr3.Count; i++)
+      for (int i = 0; i < mrBank.Count; i++)
       {
-        Match m = mr3[i];
+        Match m = mrBank[i];
         if (i != 0)
         {
           replacePaymentTable += "<TR>";
@@ -441,13 +441,13 @@ public class AuctionInfo
                                  @"<!--\n" +
                                  @"/SHIPPING&HANDLING\n" +
                                  @"-->");
-    string paymentType = string.Empty;
+    string shipRows = string.Empty;
 
-    MatchCollection maP2 = Regex.Matches(Regex.Replace(ma.Groups["配送方法"].Value, "\n", ""), @"<td.*?>.*?</td>");
-    for (int i = 0; i < maP2.Count; i += 2)
+    MatchCollection shipCells = Regex.Matches(Regex.Replace(ma.Groups["配送方法"].Value, "\n", ""), @"<td.*?>.*?</td>");
+    for (int i = 0; i < shipCells.Count; i += 2)
     {
-      string tag1 = Regex.Replace(HttpUtility.HtmlDecode(maP2[i].Value), @"<.*?>|（外部リンク）", "");
-      string tag2 = (i + 1) >= maP2.Count ? string.Empty : Regex.Replace(maP2[i + 1].Value, @"<.*?>|：|\s|&nbsp;|料金表ページ|（外部リンク）", "");
+      string tag1 = Regex.Replace(HttpUtility.HtmlDecode(shipCells[i].Value), @"<.*?>|（外部リンク）", "");
+      string tag2 = (i + 1) >= shipCells.Count ? string.Empty : Regex.Replace(shipCells[i + 1].Value, @"<.*?>|：|\s|&nbsp;|料金表ページ|（外部リンク）", "");
 
       if (i == 0)
       {
@@ -456,8 +456,8 @@ public class AuctionInfo
       }
       else
       {
-        paymentType += "<TD VALIGN=\"middle\" BGCOLOR=\"#EEEEEE\" WIDTH=\"1%\"><SMALL>" + tag1 + "</SMALL>\n";
-        paymentType += "<TD VALIGN=\"middle\" BGCOLOR=\"#EEEEEE\" WIDTH=\"98%\"><SMALL>" + tag2 + "</SMALL></TD></TR>\n";
+        shipRows += "<TD VALIGN=\"middle\" BGCOLOR=\"#EEEEEE\" WIDTH=\"1%\"><SMALL>" + tag1 + "</SMALL>\n";
+        shipRows += "<TD VALIGN=\"middle\" BGCOLOR=\"#EEEEEE\" WIDTH=\"98%\"><SMALL>" + tag2 + "</SMALL></TD></TR>\n";
       }
     }
 
@@ -467,15 +467,15 @@ public class AuctionInfo
     Table         = Table.Replace("<&寸法>", ma.Groups["寸法"].Value);
     Table         = Table.Replace("<&重さ>", ma.Groups["重さ"].Value);
 
-    Table         = Table.Replace("<&配送数>", string.Format("ROWSPAN=\"{0}\"", maP2.Count / 2));
-    if (maP2.Count == 0)
+    Table         = Table.Replace("<&配送数>", string.Format("ROWSPAN=\"{0}\"", shipCells.Count / 2));
+    if (shipCells.Count == 0)
     {
       Table = Table.Replace("<&配送方法1a>", " - ");
       Table = Table.Replace("<&配送方法1b>", " - ");
     }
-    else if (maP2.Count >= 4)
+    else if (shipCells.Count >= 4)
     {
-      Table = Table.Replace("<!--&配送方法2-->", paymentType);
+      Table = Table.Replace("<!--&配送方法2-->", shipRows);
     }
 
     #endregion
@@ -511,7 +511,7 @@ public class AuctionInfo
   /// <summary>
   /// タイプ1用テンプレートへ変換
   /// </summary>
-  private void DoWork2(string html)
+  private void ConvertNewPage(string html)
   {
     #region 基本情報置換
 
@@ -543,7 +543,7 @@ public class AuctionInfo
     Match id        = Regex.Match(mItem.Groups[1].Value, @"<dt class=""ProductDetail__title"">オークションID</dt>\n.*?</span>(.*?)</dd>");
     string status   = Regex.Match(html, @"<th.*?>状態</th>(?<value>(?:.|\n)+?)</li>").Groups["value"].Value;
     status          = Regex.Replace(status, "(<.+?>|\r|\n)", "").Trim();
-    Match safety    = Regex.Match(mItem.Groups[1].Value, @"<dt class=""ProductDetail__title"">返品</dt>\n.*?</span>(.*?)</dd>");
+    Match returnPolicy = Regex.Match(mItem.Groups[1].Value, @"<dt class=""ProductDetail__title"">返品</dt>\n.*?</span>(.*?)</dd>");
 
     #endregion
 
@@ -559,7 +559,7 @@ public class AuctionInfo
 
     Table = Table.Replace("<&オークションID>", id.Groups[1].Value);
     Table = Table.Replace("<&商品の状態>", status);
-    Table = Table.Replace("<&返品の可否>", safety.Groups[1].Value);
+    Table = Table.Replace("<&返品の可否>", returnPolicy.Groups[1].Value);
 
     Match mBit      = Regex.Match(html, @"<!--\n" +
                                         @"BIDINFO\n" +
@@ -615,9 +615,9 @@ public class AuctionInfo
       Table = Table.Replace("<&評価>", feedback.Groups[1].Value);
       Table = Table.Replace("<&良い>", good.Groups[1].Value);
 
-      double def;
-      double.TryParse(Regex.Replace(good.Groups[1].Value, "[%]", string.Empty), out def);
-      Table = Table.Replace("<&悪い>", string.Format("{0:f1}%", 100 - def));
+      double goodPercent;
+      double.TryParse(Regex.Replace(good.Groups[1].Value, "[%]", string.Empty), out goodPercent);
+      Table = Table.Replace("<&悪い>", string.Format("{0:f1}%", 100 - goodPercent));
     }
     else
     {
@@ -642,12 +642,12 @@ public class AuctionInfo
                                        @"/PAYMENT\n" +
                                        @"-->");
 
-    MatchCollection mr2 = Regex.Matches(Regex.Match(mr.Groups[1].Value, @"<div class=""ProductProcedure__items"">\n((?:.|\n)+?)\n</div><!-- /.ProductProcedure.ProductProcedure__payment -->").Groups[1].Value, @"<span class=""ProductProcedure__bullet"">・</span>(?<value>(?:.|\n)+?)(<li class=""ProductProcedure__item"">|</ul>\n</div>\n</div>)");
+    MatchCollection mrMethods = Regex.Matches(Regex.Match(mr.Groups[1].Value, @"<div class=""ProductProcedure__items"">\n((?:.|\n)+?)\n</div><!-- /.ProductProcedure.ProductProcedure__payment -->").Groups[1].Value, @"<span class=""ProductProcedure__bullet"">・</span>(?<value>(?:.|\n)+?)(<li class=""ProductProcedure__item"">|</ul>\n</div>\n</div>)");
     string payment     = string.Empty;
     int paymentcount = 0;
-    for (int j = 0; j < mr2.Count; j++)
+    for (int j = 0; j < mrMethods.Count; j++)
     {
-      Match match2     = Regex.Match(mr2[j].Groups["value"].Value, @"(?<name>(?:.|\n)+?)(<ul class=""ProductProcedure__subItems"">(?<items>(?:.|\n)+?)</ul>|</li>)");
+      Match match2     = Regex.Match(mrMethods[j].Groups["value"].Value, @"(?<name>(?:.|\n)+?)(<ul class=""ProductProcedure__subItems"">(?<items>(?:.|\n)+?)</ul>|</li>)");
 
       MatchCollection items = Regex.Matches(match2.Groups["items"].Value, @"</span>(?<item>.+?)<.*?>");
       string name      = Regex.Replace(match2.Groups["name"].Value, @"(<.*?>|\n)", "");
@@ -681,13 +681,13 @@ public class AuctionInfo
 
     Match postage = Regex.Match(mr.Groups[1].Value, @"<li class=""ProductProcedure__item"">送料負担：(.*?)</li>\n");
     Match place = Regex.Match(mr.Groups[1].Value, @"<li class=""ProductProcedure__item"">発送元：(.*?)</li>\n");
-    Match over  = Regex.Match(mr.Groups[1].Value, @"<li class=""ProductProcedure__item"">海外発送：(.*?)</li>\n");
+    Match overseas = Regex.Match(mr.Groups[1].Value, @"<li class=""ProductProcedure__item"">海外発送：(.*?)</li>\n");
     Match way   = Regex.Match(mr.Groups[1].Value, @"<li class=""ProductProcedure__item"">発送方法(.*?)</li>\n");
     Match size  = Regex.Match(mr.Groups[1].Value, @"<span class=""ProductProcedure__bullet"">：</span>縦、横、高さの合計：(.*?)</li>\n");
     Match weight= Regex.Match(mr.Groups[1].Value, @"<span class=""ProductProcedure__bullet"">：</span>重さ：(.*?)</li>\n");
 
     MatchCollection methods = Regex.Matches(way.Groups[1].Value, @"<span class=""ProductProcedure__bullet"">：</span>((?:.|\n)+?)(</li>|</ul>|<li.*?>)");
-    string replace2         = string.Empty;
+    string shipRows         = string.Empty;
     for (int i = 0; i < methods.Count; i++)
     {
       Match match3 = Regex.Match(methods[i].Groups[1].Value, @"^(?<name>.+?)(<.+?>|：)(<dt class=""ProductProcedure__rowHead"">(?<head>.+?)</dt><dd class=""ProductProcedure__rowBody"">(?<body>.+?)</dd>)?(?<etc>.*?)$");
@@ -715,8 +715,8 @@ public class AuctionInfo
       }
       else
       {
-        replace2 += "<TD VALIGN=\"middle\" BGCOLOR=\"#EEEEEE\" WIDTH=\"1%\"><SMALL>" + tag1 + "</SMALL>\n";
-        replace2 += "<TD VALIGN=\"middle\" BGCOLOR=\"#EEEEEE\" WIDTH=\"98%\"><SMALL>" + tag2 + "</SMALL></TD></TR>\n";
+        shipRows += "<TD VALIGN=\"middle\" BGCOLOR=\"#EEEEEE\" WIDTH=\"1%\"><SMALL>" + tag1 + "</SMALL>\n";
+        shipRows += "<TD VALIGN=\"middle\" BGCOLOR=\"#EEEEEE\" WIDTH=\"98%\"><SMALL>" + tag2 + "</SMALL></TD></TR>\n";
       }
     }
     Table = Table.Replace("<&配送数>", string.Format("ROWSPAN=\"{0}\"", methods.Count));
@@ -727,12 +727,12 @@ public class AuctionInfo
     }
     else if (methods.Count >= 2)
     {
-      Table = Table.Replace("<!--&配送方法2-->", replace2);
+      Table = Table.Replace("<!--&配送方法2-->", shipRows);
     }
 
     Table = Table.Replace("<&送料負担>", Regex.Replace(postage.Groups[1].Value, @"<.*?alt=""(?<alt>.*?)"".*?>", "(${alt})"));
     Table = Table.Replace("<&商品発送元地域>", place.Groups[1].Value);
-    Table = Table.Replace("<&海外発送>", over.Groups[1].Value);
+    Table = Table.Replace("<&海外発送>", overseas.Groups[1].Value);
     Table = Table.Replace("<&寸法>", size.Groups[1].Value);
     Table = Table.Replace("<&重さ>", weight.Groups[1].Value);
     #endregion
