@@ -415,7 +415,7 @@ namespace YahooAuctionSaleMonitorAppli {
 		
 		private void SetEnabled() {
 			var t = exComboBox11.Text;
-			var b = (string.Equals(t, "ヤフネコ!パック (ネコポス)") ||
+			var fixedRate = (string.Equals(t, "ヤフネコ!パック (ネコポス)") ||
 				string.Equals(t, "ヤフネコ!パック (宅急便ｺﾝﾊﾟｸﾄ)") ||
 				string.Equals(t, "ヤフネコ!パック (宅急便)") ||
 				string.Equals(t, "ゆうパケット (お手軽版)") ||
@@ -423,9 +423,9 @@ namespace YahooAuctionSaleMonitorAppli {
 				string.Equals(t, "はこBOON") ||
 				string.Equals(t, "はこBOON mini"));
 			
-			// For the fixed-rate methods listed in b, the cost fields stay disabled.
-			numericUpDown6.Enabled = labelNum6.Enabled = labelYen6.Enabled = radioButton18.Enabled && radioButton18.Checked && !b;
-			checkBox18.Enabled = radioButton18.Enabled && radioButton18.Checked && !b;
+			// For the fixed-rate methods named above, the cost fields stay disabled.
+			numericUpDown6.Enabled = labelNum6.Enabled = labelYen6.Enabled = radioButton18.Enabled && radioButton18.Checked && !fixedRate;
+			checkBox18.Enabled = radioButton18.Enabled && radioButton18.Checked && !fixedRate;
 			numericUpDown7.Enabled = labelNum7.Enabled = labelYen7.Enabled = numericUpDown8.Enabled = labelNum8.Enabled = labelYen8.Enabled =
 			numericUpDown9.Enabled = labelNum9.Enabled = labelYen9.Enabled =  radioButton18.Enabled && checkBox18.Enabled && checkBox18.Checked;
 			splitContainer1.Panel2Collapsed = !string.Equals(exComboBox11.Text, "はこBOON mini");
@@ -698,7 +698,7 @@ namespace YahooAuctionSaleMonitorAppli {
 			// from, or is missing in, the saved form. The second holds hidden fields of the saved
 			// form that were not posted, with their saved values. The third holds the saved values
 			// of the differing fields. Only the first saved value of a repeated name goes into the
-			// third, while a repeated name never posted would make dic2.Add throw.
+			// third, while a repeated name never posted would make notPosted.Add throw.
 			string value1, value2, name;
 			
 			var html = File.ReadAllText(Path.Combine(Application.StartupPath, "resubmit.html"), Encoding.GetEncoding("Shift-JIS"));
@@ -707,35 +707,35 @@ namespace YahooAuctionSaleMonitorAppli {
 				, "<input.*?type=\"hidden\".*?name=\"(?<name>.*?)\".*?value=\"(?<value>(?:.|\n)*?)\".*?>"
 			);
 
-			var temp = new Dictionary<string, string>();
-			var dic2 = new Dictionary<string, string>();
-			var dic3 = new Dictionary<string, string>();
+			var posted = new Dictionary<string, string>();
+			var notPosted = new Dictionary<string, string>();
+			var savedValues = new Dictionary<string, string>();
 			
 			foreach(string str in data) {
 				value1 = data[str];
 				
 				// A posted name that appears twice makes Add throw.
-				temp.Add(str, value1);
+				posted.Add(str, value1);
 			}
 
 			foreach(Match m in matches) {
 				name = m.Groups["name"].Value;
 				value1 = m.Groups["value"].Value;
 
-				if(temp.ContainsKey(name)) {
-					value2 = temp[name];
+				if(posted.ContainsKey(name)) {
+					value2 = posted[name];
 
 					if(string.Equals(value1, value2)) {
-						temp.Remove(name);
-					} else if(!dic3.ContainsKey(name)) {
-						dic3.Add(name, value1);
+						posted.Remove(name);
+					} else if(!savedValues.ContainsKey(name)) {
+						savedValues.Add(name, value1);
 					}
 				} else {
-					dic2.Add(name, value1);
+					notPosted.Add(name, value1);
 				}
 			}
 
-			return new Dictionary<string, string>[]{ temp, dic2, dic3 };
+			return new Dictionary<string, string>[]{ posted, notPosted, savedValues };
 		}
 
 		static long GetUnixTime(DateTime date) {
@@ -777,12 +777,12 @@ namespace YahooAuctionSaleMonitorAppli {
 					(int)numericUpDown8.Value, (int)numericUpDown9.Value)
 				: (object)cb.Text;
 
-			var sessionItem = contextMenuStrip1.Tag;
+			var shownItem = contextMenuStrip1.Tag;
 			
 			追加ToolStripMenuItem.Enabled = !string.IsNullOrEmpty(cb.Text) && !cb.Items.Contains(cb.Text);
 			// Editing needs a remembered index that is still in range and content that differs
 			// from the current selection.
-			修正ToolStripMenuItem.Enabled = !string.IsNullOrEmpty(cb.Text) && (id != -1) && (id < cb.Items.Count) && ((cb.SelectedIndex == -1) || !cb.SelectedItem.Equals(sessionItem));
+			修正ToolStripMenuItem.Enabled = !string.IsNullOrEmpty(cb.Text) && (id != -1) && (id < cb.Items.Count) && ((cb.SelectedIndex == -1) || !cb.SelectedItem.Equals(shownItem));
 			削除ToolStripMenuItem.Enabled = (index != -1);
 			上へToolStripMenuItem.Enabled = (index != -1) && (index > 0);
 			下へToolStripMenuItem.Enabled = (index != -1) && (index < cb.Items.Count-1);
@@ -804,15 +804,15 @@ namespace YahooAuctionSaleMonitorAppli {
 		}
 		
 		private void 修正ToolStripMenuItem_Click(object sender, EventArgs e) {
-			var item1 = (ToolStripDropDownItem)sender;
-			var cb = (ExComboBox)((ContextMenuStrip)item1.Owner).SourceControl;
+			var menuItem = (ToolStripDropDownItem)sender;
+			var cb = (ExComboBox)((ContextMenuStrip)menuItem.Owner).SourceControl;
 			
 			var item = contextMenuStrip1.Tag;
 
 			if(!CheckItem(cb, item, true))
 				return;
 			
-			int id = Convert.ToInt32(item1.Tag);
+			int id = Convert.ToInt32(menuItem.Tag);
 			
 			// The new item is inserted before the old one is removed, so the list never shrinks
 			// below the target index.
