@@ -302,8 +302,8 @@ namespace YahooAuctionSaleMonitorAppli {
                 string shipname = !dict.ContainsKey(name) ? string.Empty : dict[name];
 
                 if (!string.IsNullOrEmpty(shipname)) {
-                    string paythru = string.Format("shipratelink{0}", i);
-                    string shiporgURL = !dict.ContainsKey(paythru) ? string.Empty : dict[paythru];
+                    string ratelink = string.Format("shipratelink{0}", i);
+                    string shiporgURL = !dict.ContainsKey(ratelink) ? string.Empty : dict[ratelink];
 
                     string fee = string.Format("shipfee{0}", i);
                     string shiporgPrice = !dict.ContainsKey(fee) ? string.Empty : dict[fee];
@@ -765,7 +765,7 @@ namespace YahooAuctionSaleMonitorAppli {
                 }
 
                 string name = string.Format("shipname{0}", i);
-                string paythru = string.Format("shipratelink{0}", i);
+                string ratelink = string.Format("shipratelink{0}", i);
                 string fee = string.Format("shipfee{0}", i);
                 string longdist = string.Format("longdistshipping{0}", i);
                 string hokkaido = string.Format("hokkaidoshipping{0}", i);
@@ -778,9 +778,9 @@ namespace YahooAuctionSaleMonitorAppli {
                 dict["is_other_ship"] = "yes";
                 dict[name] = sitem.Name;
                 if (!isBeta && !string.IsNullOrEmpty(sitem.URL) && sitem.Price < 0) {
-                    dict[paythru] = sitem.URL;
+                    dict[ratelink] = sitem.URL;
                 } else {
-                    dict.Remove(paythru);
+                    dict.Remove(ratelink);
                 }
                 // A fee is sent only under the first shipping option and only when no link is
                 // present and the price is 0 or more. For example, a Price of -1 gives an empty
@@ -807,7 +807,7 @@ namespace YahooAuctionSaleMonitorAppli {
             // string unless the second or third burden option removes it completely.
             while (i <= 10) {
                 string name = string.Format("shipname{0}", i);
-                string paythru = string.Format("shipratelink{0}", i);
+                string ratelink = string.Format("shipratelink{0}", i);
                 string fee = string.Format("shipfee{0}", i);
                 string longdist = string.Format("longdistshipping{0}", i);
                 string hokkaido = string.Format("hokkaidoshipping{0}", i);
@@ -824,7 +824,7 @@ namespace YahooAuctionSaleMonitorAppli {
                 }
 
                 if (this.radioButton19.Checked || this.radioButton20.Checked) {
-                    dict.Remove(paythru);
+                    dict.Remove(ratelink);
                     dict.Remove(fee);
                     dict.Remove(longdist);
                     dict.Remove(hokkaido);
@@ -833,7 +833,7 @@ namespace YahooAuctionSaleMonitorAppli {
                 }
 
                 dict.Remove(name);
-                dict.Remove(paythru);
+                dict.Remove(ratelink);
                 i++;
             }
 
@@ -977,16 +977,16 @@ namespace YahooAuctionSaleMonitorAppli {
                 if (!Clipboard.ContainsText()) { return; }
                 string text = Clipboard.GetText();
 			
-	            string writer = string.Empty;
+	            string imgTags = string.Empty;
 	            // Only img tags are taken from the clipboard text, each followed by a br and a
 	            // line break. They replace the selected text, or are inserted at the caret when
 	            // nothing is selected.
 	            foreach (Match hit in Regex.Matches(text, "<(img|IMG).+?>")) {
-		            writer += hit.Value + "<br />\r\n";
+		            imgTags += hit.Value + "<br />\r\n";
 	            }
 
                 textBox2.Text = textBox2.Text.Substring(0, textBox2.SelectionStart)
-						    + writer
+						    + imgTags
 						 + textBox2.Text.Substring(textBox2.SelectionStart + textBox2.SelectionLength);
             }catch (Exception ex) {
                 ShowError(ex);
