@@ -330,8 +330,7 @@ namespace YahooAuctionSaleMonitorAppli
 
             exWebClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
             byte[] result = exWebClient.UploadValues(url, data);
-            Encoding e = Encoding.UTF8;
-            string text = e.GetString(result);
+            string text = Encoding.UTF8.GetString(result);
             // Success is judged only by this completion marker in the response. Any other page
             // counts as failure.
             return Regex.Match(text, "<strong>出品：完了</strong>").Success;
@@ -432,7 +431,6 @@ namespace YahooAuctionSaleMonitorAppli
         /// </summary>
         public bool LoadValue()
         {
-            bool localFlag = true;
             Encoding enc = Encoding.GetEncoding("Shift_JIS");
             // 置換データファイル(既定値)
             string basePath = Path.Combine(Application.StartupPath, "Template");
@@ -458,7 +456,7 @@ namespace YahooAuctionSaleMonitorAppli
                     if (!string.IsNullOrEmpty(col[1]))
                     {
                         textBox1.Text = Regex.Replace(textBox1.Text, col[0], col[1]);
-                        result |= localFlag;
+                        result = true;
                     }
                     if (!string.IsNullOrEmpty(col[2]))
                     {
@@ -472,7 +470,7 @@ namespace YahooAuctionSaleMonitorAppli
                         if (File.Exists(temp))
                         {
                             textBox2.Text = File.ReadAllText(temp, enc);
-                            result |= localFlag;
+                            result = true;
                         }
                     }
                     int val;
@@ -483,22 +481,22 @@ namespace YahooAuctionSaleMonitorAppli
                         // Assigning a Value outside the control's Minimum and Maximum throws
                         // ArgumentOutOfRangeException.
                         numericUpDown3.Value = val;
-                        result |= localFlag;
+                        result = true;
                     }
                     if (col.Length >= 5 && !string.IsNullOrEmpty(col[4]) && int.TryParse(col[4], out val) && val > 0)
                     {
                         numericUpDown1.Value = val;
-                        result |= localFlag;
+                        result = true;
                     }
                     if (col.Length >= 6 && !string.IsNullOrEmpty(col[5]) && int.TryParse(col[5], out val) && val > 0)
                     {
                         numericUpDown2.Value = val;
-                        result |= localFlag;
+                        result = true;
                     }
                     if (col.Length >= 7 && !string.IsNullOrEmpty(col[6]) && int.TryParse(col[6], out val) && val > 0)
                     {
                         numericUpDown4.Value = val;
-                        result |= localFlag;
+                        result = true;
                     }
                     // Stops at the first row that changed anything. Rows that match but change
                     // nothing let the scan continue.
@@ -533,9 +531,7 @@ namespace YahooAuctionSaleMonitorAppli
             string link = "https://auctions.yahoo.co.jp/sell/jp/show/submit/";
             exWebClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
             byte[] result = exWebClient.UploadValues(link, data);
-            Encoding e = Encoding.UTF8;
-            string text = e.GetString(result);
-            return text;
+            return Encoding.UTF8.GetString(result);
         }
 
         public string OpenDraft(int index, string category)
@@ -566,9 +562,7 @@ namespace YahooAuctionSaleMonitorAppli
             data.Add("draftOK", "1");
             exWebClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
             byte[] result = exWebClient.UploadValues(link, data);
-            Encoding e = Encoding.UTF8;
-            string text = e.GetString(result);
-            return text;
+            return Encoding.UTF8.GetString(result);
         }
 
         public bool OpenDraft(int index, ItemData item, bool load)
@@ -607,9 +601,7 @@ namespace YahooAuctionSaleMonitorAppli
 
             exWebClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
             byte[] result = exWebClient.UploadValues(url, data);
-            Encoding e = Encoding.UTF8;
-            string text = e.GetString(result);
-            return text;
+            return Encoding.UTF8.GetString(result);
         }
 
         public bool DraftSubmit()
