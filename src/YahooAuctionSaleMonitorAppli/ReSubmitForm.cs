@@ -258,7 +258,7 @@ namespace YahooAuctionSaleMonitorAppli
 			// Scales the layout from the designer size against the 620x395 base and keeps the
 			// larger factor, so nothing is clipped. Example: a 930x592 form gives max(1.5, 1.4987)
 			// = 1.5.
-			this.ratio = Math.Max((double)this.Width / (double)minSize.Width, (double)this.Height / (double)minSize.Height);
+			this.ratio = Math.Max((double)this.Width / minSize.Width, (double)this.Height / minSize.Height);
 			// Min, max and current size are set to the same value, which locks the form size.
 			// Example at ratio 1.5: 930x592, since 592.5 is truncated.
 			this.Size = this.MinimumSize = this.MaximumSize = new Size((int)(this.minSize.Width * this.ratio), (int)(this.minSize.Height * this.ratio));
