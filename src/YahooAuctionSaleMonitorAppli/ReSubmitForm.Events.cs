@@ -18,7 +18,6 @@ using System.Runtime.Serialization.Json;
 using Utilities;
 using YahooAuctionSaleMonitorAppli.Properties;
 using System.Web;
-using System.Text.RegularExpressions;
 
 namespace YahooAuctionSaleMonitorAppli {
 	public partial class ReSubmitForm : Form {
