@@ -198,16 +198,16 @@ namespace YahooAuctionSaleMonitorAppli {
             }
 
             // In the other mode, size is used as a combo index directly, while weight is looked up
-            // in indexes so that its position becomes the combo index. The first mode sets both
+            // in itemWeights so that its position becomes the combo index. The first mode sets both
             // from delivery_* further down.
             if (!isBeta) {
                 //配送の注意
                 index = GetNumber("itemsize");
                 this.exComboBox9.SelectedIndex = (index <= 0 ? 0 : index);
 
-                // Array.IndexOf returns -1 for a weight that is not in indexes, and that is
+                // Array.IndexOf returns -1 for a weight that is not in itemWeights, and that is
                 // clamped to the first entry.
-                index = Array.IndexOf(indexes, GetNumber("itemweight"));
+                index = Array.IndexOf(itemWeights, GetNumber("itemweight"));
 
                 this.exComboBox10.SelectedIndex = (index <= 0 ? 0 : index);
             }
@@ -265,7 +265,7 @@ namespace YahooAuctionSaleMonitorAppli {
             if (isBeta) {
                 // In the first mode, the delivery_size and delivery_weight values saved by a
                 // previous submit take precedence over itemsize and itemweight. Size is looked up
-                // in items to get its position, while weight is used as the index itself.
+                // in deliverySizes to get its position, while weight is used as the index itself.
                 int SetSize = GetNumber("itemsize");
                 int SetWeight = GetNumber("itemweight");
 
@@ -277,7 +277,7 @@ namespace YahooAuctionSaleMonitorAppli {
                     SetWeight = GetNumber("delivery_weight");
                 }
 
-                index = Array.IndexOf(items, SetSize);
+                index = Array.IndexOf(deliverySizes, SetSize);
                 this.exComboBox9.SelectedIndex = (index < 0 || index >= exComboBox9.Items.Count ? 0 : index);
 
                 this.exComboBox10.SelectedIndex = (SetWeight < 0 || SetWeight >= exComboBox10.Items.Count ? 0 : SetWeight);
@@ -302,8 +302,8 @@ namespace YahooAuctionSaleMonitorAppli {
                 string shipname = !dict.ContainsKey(name) ? string.Empty : dict[name];
 
                 if (!string.IsNullOrEmpty(shipname)) {
-                    string paythru = string.Format("shipratelink{0}", i);
-                    string shiporgURL = !dict.ContainsKey(paythru) ? string.Empty : dict[paythru];
+                    string ratelink = string.Format("shipratelink{0}", i);
+                    string shiporgURL = !dict.ContainsKey(ratelink) ? string.Empty : dict[ratelink];
 
                     string fee = string.Format("shipfee{0}", i);
                     string shiporgPrice = !dict.ContainsKey(fee) ? string.Empty : dict[fee];
@@ -673,7 +673,7 @@ namespace YahooAuctionSaleMonitorAppli {
             }
 
             if (this.exComboBox10.SelectedIndex > 0) {
-                this.dict["itemweight"] = indexes[this.exComboBox10.SelectedIndex].ToString();
+                this.dict["itemweight"] = itemWeights[this.exComboBox10.SelectedIndex].ToString();
             } else {
                 this.dict.Remove("itemweight");
             }
@@ -692,8 +692,8 @@ namespace YahooAuctionSaleMonitorAppli {
                 this.dict["shippinginput"] = this.radioButton20.Tag.ToString();
             }
 
-            // items is indexed by the size combo position. A SelectedIndex of -1 would throw here.
-            int delivery_size = items[this.exComboBox9.SelectedIndex];
+            // deliverySizes is indexed by the size combo position. A SelectedIndex of -1 would throw here.
+            int delivery_size = deliverySizes[this.exComboBox9.SelectedIndex];
             int delivery_weight = this.exComboBox10.SelectedIndex;
 
             if( this.isBeta ) { 
@@ -765,7 +765,7 @@ namespace YahooAuctionSaleMonitorAppli {
                 }
 
                 string name = string.Format("shipname{0}", i);
-                string paythru = string.Format("shipratelink{0}", i);
+                string ratelink = string.Format("shipratelink{0}", i);
                 string fee = string.Format("shipfee{0}", i);
                 string longdist = string.Format("longdistshipping{0}", i);
                 string hokkaido = string.Format("hokkaidoshipping{0}", i);
@@ -778,9 +778,9 @@ namespace YahooAuctionSaleMonitorAppli {
                 dict["is_other_ship"] = "yes";
                 dict[name] = sitem.Name;
                 if (!isBeta && !string.IsNullOrEmpty(sitem.URL) && sitem.Price < 0) {
-                    dict[paythru] = sitem.URL;
+                    dict[ratelink] = sitem.URL;
                 } else {
-                    dict.Remove(paythru);
+                    dict.Remove(ratelink);
                 }
                 // A fee is sent only under the first shipping option and only when no link is
                 // present and the price is 0 or more. For example, a Price of -1 gives an empty
@@ -807,7 +807,7 @@ namespace YahooAuctionSaleMonitorAppli {
             // string unless the second or third burden option removes it completely.
             while (i <= 10) {
                 string name = string.Format("shipname{0}", i);
-                string paythru = string.Format("shipratelink{0}", i);
+                string ratelink = string.Format("shipratelink{0}", i);
                 string fee = string.Format("shipfee{0}", i);
                 string longdist = string.Format("longdistshipping{0}", i);
                 string hokkaido = string.Format("hokkaidoshipping{0}", i);
@@ -824,7 +824,7 @@ namespace YahooAuctionSaleMonitorAppli {
                 }
 
                 if (this.radioButton19.Checked || this.radioButton20.Checked) {
-                    dict.Remove(paythru);
+                    dict.Remove(ratelink);
                     dict.Remove(fee);
                     dict.Remove(longdist);
                     dict.Remove(hokkaido);
@@ -833,7 +833,7 @@ namespace YahooAuctionSaleMonitorAppli {
                 }
 
                 dict.Remove(name);
-                dict.Remove(paythru);
+                dict.Remove(ratelink);
                 i++;
             }
 
@@ -977,16 +977,16 @@ namespace YahooAuctionSaleMonitorAppli {
                 if (!Clipboard.ContainsText()) { return; }
                 string text = Clipboard.GetText();
 			
-	            string writer = string.Empty;
+	            string imgTags = string.Empty;
 	            // Only img tags are taken from the clipboard text, each followed by a br and a
 	            // line break. They replace the selected text, or are inserted at the caret when
 	            // nothing is selected.
 	            foreach (Match hit in Regex.Matches(text, "<(img|IMG).+?>")) {
-		            writer += hit.Value + "<br />\r\n";
+		            imgTags += hit.Value + "<br />\r\n";
 	            }
 
                 textBox2.Text = textBox2.Text.Substring(0, textBox2.SelectionStart)
-						    + writer
+						    + imgTags
 						 + textBox2.Text.Substring(textBox2.SelectionStart + textBox2.SelectionLength);
             }catch (Exception ex) {
                 ShowError(ex);
