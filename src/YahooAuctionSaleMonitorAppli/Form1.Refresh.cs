@@ -372,7 +372,7 @@ namespace YahooAuctionSaleMonitorAppli
 		private DataClass GetDataClass(string url, int flag)
         {
             DataClass data = GetAuctionDetails(url, flag);
-            DataClass tmp = GetTmpClass2(data);
+            DataClass tmp = GetDataAtRefresh(data);
             // An image from the previous snapshot is reused, so it is not downloaded again.
             data.Image = GetImage(data.ImageURL, tmp);
             // The resubmit setting, save date and first-seen date carry over from the previous
@@ -413,11 +413,11 @@ namespace YahooAuctionSaleMonitorAppli
         }
 
         /// <summary>
-        /// GetTmpClass1
+        /// The item as it was at the last read time (dataList), or null.
         /// </summary>
         /// <param name="data">比較元データ</param>
         /// <returns></returns>
-        private DataClass GetTmpClass1(DataClass data)
+        private DataClass GetDataAtRead(DataClass data)
         {
             // The last match wins, so the newest entry for a listing is used when there are
             // duplicates.
@@ -439,11 +439,11 @@ namespace YahooAuctionSaleMonitorAppli
         }
 
         /// <summary>
-        /// GetTmpClass2
+        /// The item as it was at the last full refresh (tmpList), or null.
         /// </summary>
         /// <param name="data">比較元データ</param>
         /// <returns></returns>
-        private DataClass GetTmpClass2(DataClass data)
+        private DataClass GetDataAtRefresh(DataClass data)
         {
             int index = tmpList.LastIndexOf(data);
             if (index == -1) { return null; }
@@ -451,11 +451,11 @@ namespace YahooAuctionSaleMonitorAppli
         }
 
         /// <summary>
-        /// SetBalloonText1
+        /// SetBalloonTextWinner
         /// </summary>
         /// <param name="data"></param>
         /// <param name="tmp"></param>
-        private void SetBalloonText1(DataClass data, DataClass tmp)
+        private void SetBalloonTextWinner(DataClass data, DataClass tmp)
         {
             if (license_level >= 1)
             {
@@ -497,11 +497,11 @@ namespace YahooAuctionSaleMonitorAppli
         }
 
         /// <summary>
-        /// SetBalloonText2
+        /// SetBalloonTextClosed
         /// </summary>
         /// <param name="data"></param>
         /// <param name="tmp"></param>
-        private void SetBalloonText2(DataClass data, DataClass tmp)
+        private void SetBalloonTextClosed(DataClass data, DataClass tmp)
         {
             if (license_level >= 1)
             {
@@ -536,11 +536,11 @@ namespace YahooAuctionSaleMonitorAppli
         }
 
         /// <summary>
-        /// SetBalloonText3
+        /// SetBalloonTextSelling
         /// </summary>
         /// <param name="data"></param>
         /// <param name="tmp"></param>
-        private void SetBalloonText3(DataClass data, DataClass tmp)
+        private void SetBalloonTextSelling(DataClass data, DataClass tmp)
         {
             if (license_level >= 1)
             {
@@ -674,8 +674,8 @@ namespace YahooAuctionSaleMonitorAppli
                             if (EndedAfterRead(endtime, auctionID))
                             {
                                 DataClass data = GetDataClass(auctionURL, show_error_msgbox);
-                                DataClass tmp = GetTmpClass1(data);
-                                SetBalloonText1(data, tmp);
+                                DataClass tmp = GetDataAtRead(data);
+                                SetBalloonTextWinner(data, tmp);
                                 backgroundWorker1.ReportProgress(0, new DataClass[] { data, tmp });
                                 nowList.Add(data);
                                 // endList and reSubmit1 are checked first, so an item is added at
@@ -760,8 +760,8 @@ namespace YahooAuctionSaleMonitorAppli
                             if (EndedAfterRead(endtime, auctionID))
                             {
                                 DataClass data = GetDataClass(auctionURL, show_error_msgbox);
-                                DataClass tmp = GetTmpClass1(data);
-                                SetBalloonText2(data, tmp);
+                                DataClass tmp = GetDataAtRead(data);
+                                SetBalloonTextClosed(data, tmp);
                                 backgroundWorker1.ReportProgress(0, new DataClass[] { data, tmp });
                                 nowList.Add(data);
                                 lock (endList) if (!endList.Contains(data))
@@ -839,8 +839,8 @@ namespace YahooAuctionSaleMonitorAppli
                                 data.Bidder = s1[0];
                                 data.BidderURL = s1[1];
                             }
-                            DataClass tmp = GetTmpClass1(data);
-                            SetBalloonText3(data, tmp);
+                            DataClass tmp = GetDataAtRead(data);
+                            SetBalloonTextSelling(data, tmp);
                             backgroundWorker1.ReportProgress(0, new DataClass[] { data, tmp });
                             nowList.Add(data);
                         }

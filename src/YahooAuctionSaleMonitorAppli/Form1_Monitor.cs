@@ -119,12 +119,12 @@ namespace YahooAuctionSaleMonitorAppli {
             
             // アクセス
             foreach (string _auctionUrl in aIds) {
-                // wData0 is the earlier record matched through GetTmpClass1 and may be null.
-                // wData2 comes from GetTmpClass2 and may also be null, so both are null-checked
+                // wData0 is the earlier record matched through GetDataAtRead and may be null.
+                // wData2 comes from GetDataAtRefresh and may also be null, so both are null-checked
                 // before use.
                 DataClass wData1 = GetDataClass(_auctionUrl, -1);
-                DataClass wData0 = GetTmpClass1(wData1);
-                DataClass wData2 = GetTmpClass2(wData1);
+                DataClass wData0 = GetDataAtRead(wData1);
+                DataClass wData2 = GetDataAtRefresh(wData1);
 
                 // When the fresh page shows no bidder but the earlier record had one, the earlier
                 // bidder is kept so an ended auction is not taken for an unsold one.
@@ -143,7 +143,7 @@ namespace YahooAuctionSaleMonitorAppli {
                         lock (this.endList) if (!this.endList.Contains(wData1)) this.endList.Add(wData1);
 
                         //終了時の通知用設定
-                        this.SetBalloonText1(wData1, wData0);
+                        this.SetBalloonTextWinner(wData1, wData0);
 
                         // A sold item is queued for relisting only when its ReSubmit setting is 両方
                         // or あり. The Contains check keeps the same item from being pushed twice.
@@ -158,7 +158,7 @@ namespace YahooAuctionSaleMonitorAppli {
                         lock (this.endList) if (!this.endList.Contains(wData1)) this.endList.Add(wData1);
 
                         //終了時の通知用設定
-                        this.SetBalloonText2(wData1, wData0);
+                        this.SetBalloonTextClosed(wData1, wData0);
 
                         // An unsold ended item is queued only when ReSubmit is 両方 or なし, the
                         // mirror of the sold case.
@@ -168,7 +168,7 @@ namespace YahooAuctionSaleMonitorAppli {
                     }
                 } else {
                     //オークション継続
-                    this.SetBalloonText3(wData1, wData0);
+                    this.SetBalloonTextSelling(wData1, wData0);
                 }
 
                 // The old record is swapped for the fresh one (same AuctionID, so also when wData0
