@@ -60,7 +60,7 @@ namespace YahooAuctionSaleMonitorAppli {
                     //2.0.1.2
                     rdt = new TimeSpan(3, 0, 0);
                 }
-                ArrayList ar = new ArrayList();
+                ArrayList urls = new ArrayList();
                 // An auction is picked when it is not already in endList, ends after notifyTime,
                 // and ends within the window. An auction already past its end still passes,
                 // because its negative remaining span is below the window.
@@ -68,12 +68,12 @@ namespace YahooAuctionSaleMonitorAppli {
                     //終了リストになく、通知開始より後に終了し、終了までの時間が範囲内のもの
                     if (this.endList.Contains(data) == false
                         && data.EndDate > this.notifyTime && data.EndDate - basedt < rdt) {
-                        ar.Add(data.URL);       //オークションURL
+                        urls.Add(data.URL);       //オークションURL
                     }
                 }
                 //取引ナビ自動発行
                 //2.0.1.5 - 5 ここで一回クリアするように変更
-                if (ar.Count > 0) {
+                if (urls.Count > 0) {
                     // The per-pass counters and the queue are reset only when there is work to
                     // start, so a pass with nothing to fetch leaves the last pass's state
                     // untouched.
@@ -83,12 +83,12 @@ namespace YahooAuctionSaleMonitorAppli {
                     queue.Clear();
                     // This is safe to start here only because the IsBusy branch above already
                     // rules out a run in progress.
-                    this.backgroundWorker2.RunWorkerAsync(ar);
+                    this.backgroundWorker2.RunWorkerAsync(urls);
                 }
                 //出品者情報アクセス終了
                 //::::::::::::::::::::::::::::::::
                 //2.0.1.8 - 1 : リクエストの多さによって変更
-                int val = ar.Count * 2500;
+                int val = urls.Count * 2500;
                 if (val < 60000) val = 60000;
                 if (val > 180000) val = 180000;
                 this.timer5.Interval = val;
@@ -110,7 +110,7 @@ namespace YahooAuctionSaleMonitorAppli {
         /// <param name="e"></param>
         private void backgroundWorker2_DoWork(object sender, DoWorkEventArgs e) {
             BackgroundWorker bg = sender as BackgroundWorker;
-            ArrayList aIds = e.Argument as ArrayList;
+            ArrayList urls = e.Argument as ArrayList;
 
             // nowList is a shallow copy, so its entries are the same DataClass objects as tmpList.
             // Only the list membership is private to this pass.
@@ -118,66 +118,66 @@ namespace YahooAuctionSaleMonitorAppli {
             this.nowList = this.tmpList.Clone() as ArrayList;
             
             // アクセス
-            foreach (string _auctionUrl in aIds) {
-                // wData0 is the earlier record matched through GetDataAtRead and may be null.
-                // wData2 comes from GetDataAtRefresh and may also be null, so both are null-checked
+            foreach (string _auctionUrl in urls) {
+                // readData is the earlier record matched through GetDataAtRead and may be null.
+                // refreshData comes from GetDataAtRefresh and may also be null, so both are null-checked
                 // before use.
-                DataClass wData1 = GetDataClass(_auctionUrl, -1);
-                DataClass wData0 = GetDataAtRead(wData1);
-                DataClass wData2 = GetDataAtRefresh(wData1);
+                DataClass data = GetDataClass(_auctionUrl, -1);
+                DataClass readData = GetDataAtRead(data);
+                DataClass refreshData = GetDataAtRefresh(data);
 
                 // When the fresh page shows no bidder but the earlier record had one, the earlier
                 // bidder is kept so an ended auction is not taken for an unsold one.
-                if (wData0 != null && !string.IsNullOrEmpty(wData0.Bidder)
-                    && string.IsNullOrEmpty(wData1.Bidder)) {
-                    wData1.Bidder = wData0.Bidder;
-                    wData1.BidderURL = wData0.BidderURL;
+                if (readData != null && !string.IsNullOrEmpty(readData.Bidder)
+                    && string.IsNullOrEmpty(data.Bidder)) {
+                    data.Bidder = readData.Bidder;
+                    data.BidderURL = readData.BidderURL;
                 }
 
                 // A remaining-time text containing 終了 means the auction has ended. The branch then
-                // splits into sold, and unsold but already ended per wData2.
-                if (wData1.RemainTime.IndexOf("終了") != -1) {
+                // splits into sold, and unsold but already ended per refreshData.
+                if (data.RemainTime.IndexOf("終了") != -1) {
                     // オークション終了
-                    if (!string.IsNullOrEmpty(wData1.Bidder)) {
+                    if (!string.IsNullOrEmpty(data.Bidder)) {
                         // 入札者あり
-                        lock (this.endList) if (!this.endList.Contains(wData1)) this.endList.Add(wData1);
+                        lock (this.endList) if (!this.endList.Contains(data)) this.endList.Add(data);
 
                         //終了時の通知用設定
-                        this.SetBalloonTextWinner(wData1, wData0);
+                        this.SetBalloonTextWinner(data, readData);
 
                         // A sold item is queued for relisting only when its ReSubmit setting is 両方
                         // or あり. The Contains check keeps the same item from being pushed twice.
-                        if (wData1.ReSubmit == "両方" || wData1.ReSubmit == "あり") {
-                            lock (this.reSubmit1) if (!this.reSubmit1.Contains(wData1)) this.reSubmit1.Push(wData1);
+                        if (data.ReSubmit == "両方" || data.ReSubmit == "あり") {
+                            lock (this.reSubmit1) if (!this.reSubmit1.Contains(data)) this.reSubmit1.Push(data);
                         }
 
                         //取引ナビ
-                        this.SendNavi(wData1);
-                    } else if (wData2 != null && wData2.RemainTime.IndexOf("終了") != -1) {
+                        this.SendNavi(data);
+                    } else if (refreshData != null && refreshData.RemainTime.IndexOf("終了") != -1) {
                         // オークション終了
-                        lock (this.endList) if (!this.endList.Contains(wData1)) this.endList.Add(wData1);
+                        lock (this.endList) if (!this.endList.Contains(data)) this.endList.Add(data);
 
                         //終了時の通知用設定
-                        this.SetBalloonTextClosed(wData1, wData0);
+                        this.SetBalloonTextClosed(data, readData);
 
                         // An unsold ended item is queued only when ReSubmit is 両方 or なし, the
                         // mirror of the sold case.
-                        lock (this.reSubmit1) if ((wData1.ReSubmit == "両方" || wData1.ReSubmit == "なし") && !this.reSubmit1.Contains(wData1)) {
-                            this.reSubmit1.Push(wData1);
+                        lock (this.reSubmit1) if ((data.ReSubmit == "両方" || data.ReSubmit == "なし") && !this.reSubmit1.Contains(data)) {
+                            this.reSubmit1.Push(data);
                         }
                     }
                 } else {
                     //オークション継続
-                    this.SetBalloonTextSelling(wData1, wData0);
+                    this.SetBalloonTextSelling(data, readData);
                 }
 
-                // The old record is swapped for the fresh one (same AuctionID, so also when wData0
+                // The old record is swapped for the fresh one (same AuctionID, so also when readData
                 // is null, as without history).
-                this.nowList.Remove(wData1);
-                this.nowList.Add(wData1);
+                this.nowList.Remove(data);
+                this.nowList.Add(data);
 
                 //1.0.3
-                bg.ReportProgress(0, new DataClass[] { wData1, wData0 });
+                bg.ReportProgress(0, new DataClass[] { data, readData });
 
                 // Cancellation is checked after each auction, so the current item is always
                 // completed and reported before the loop stops.
@@ -191,7 +191,7 @@ namespace YahooAuctionSaleMonitorAppli {
             }
 
             // The URL list is handed back as the result whether or not the pass was cancelled.
-            e.Result = aIds;
+            e.Result = urls;
             e.Cancel = bg.CancellationPending;
         }
 
