@@ -68,8 +68,8 @@ namespace YahooAuctionSaleMonitorAppli
 		private ArrayList balloonTipList = new ArrayList();
 		private ArrayList mailList = new ArrayList();
 		private Queue queue = new Queue();
-		private Stack reSubmit1 = new Stack();
-		private Stack reSubmit2 = new Stack();
+		private Stack reSubmitPending = new Stack();
+		private Stack reSubmitTried = new Stack();
 		private Dictionary<string, DateTime> idDict = new Dictionary<string, DateTime>();
 
 		public Form1()

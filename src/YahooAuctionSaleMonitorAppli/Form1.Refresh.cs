@@ -678,7 +678,7 @@ namespace YahooAuctionSaleMonitorAppli
                                 SetBalloonTextWinner(data, tmp);
                                 backgroundWorker1.ReportProgress(0, new DataClass[] { data, tmp });
                                 nowList.Add(data);
-                                // endList and reSubmit1 are checked first, so an item is added at
+                                // endList and reSubmitPending are checked first, so an item is added at
                                 // most once.
                                 lock (endList) if (!endList.Contains(data))
                                 {
@@ -686,9 +686,9 @@ namespace YahooAuctionSaleMonitorAppli
                                 }
                                 if (data.ReSubmit == "両方" || data.ReSubmit == "あり")
                                 {
-                                    lock (reSubmit1) if (!reSubmit1.Contains(data))
+                                    lock (reSubmitPending) if (!reSubmitPending.Contains(data))
                                     {
-                                        reSubmit1.Push(data);
+                                        reSubmitPending.Push(data);
                                     }
                                 }
                                 SendNavi(data);
@@ -768,9 +768,9 @@ namespace YahooAuctionSaleMonitorAppli
                                 {
                                     endList.Add(data);
                                 }
-                                lock (reSubmit1) if ((data.ReSubmit == "両方" || data.ReSubmit == "なし") && !reSubmit1.Contains(data))
+                                lock (reSubmitPending) if ((data.ReSubmit == "両方" || data.ReSubmit == "なし") && !reSubmitPending.Contains(data))
                                 {
-                                    reSubmit1.Push(data);
+                                    reSubmitPending.Push(data);
                                 }
                             }
                             else
@@ -879,9 +879,9 @@ namespace YahooAuctionSaleMonitorAppli
                     cleanFlag = true;
                 }
                 // Only one resubmit job is started per refresh. The others stay on the stack.
-                lock (reSubmit1) if (!worker2.IsBusy && reSubmit1.Count != 0)
+                lock (reSubmitPending) if (!worker2.IsBusy && reSubmitPending.Count != 0)
                 {
-                    worker2.RunWorkerAsync(new object[] { reSubmit1.Pop(), true });
+                    worker2.RunWorkerAsync(new object[] { reSubmitPending.Pop(), true });
                 }
             }
             catch (Exception ex)

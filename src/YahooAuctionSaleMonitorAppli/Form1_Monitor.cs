@@ -148,7 +148,7 @@ namespace YahooAuctionSaleMonitorAppli {
                         // A sold item is queued for relisting only when its ReSubmit setting is 両方
                         // or あり. The Contains check keeps the same item from being pushed twice.
                         if (data.ReSubmit == "両方" || data.ReSubmit == "あり") {
-                            lock (this.reSubmit1) if (!this.reSubmit1.Contains(data)) this.reSubmit1.Push(data);
+                            lock (this.reSubmitPending) if (!this.reSubmitPending.Contains(data)) this.reSubmitPending.Push(data);
                         }
 
                         //取引ナビ
@@ -162,8 +162,8 @@ namespace YahooAuctionSaleMonitorAppli {
 
                         // An unsold ended item is queued only when ReSubmit is 両方 or なし, the
                         // mirror of the sold case.
-                        lock (this.reSubmit1) if ((data.ReSubmit == "両方" || data.ReSubmit == "なし") && !this.reSubmit1.Contains(data)) {
-                            this.reSubmit1.Push(data);
+                        lock (this.reSubmitPending) if ((data.ReSubmit == "両方" || data.ReSubmit == "なし") && !this.reSubmitPending.Contains(data)) {
+                            this.reSubmitPending.Push(data);
                         }
                     }
                 } else {
@@ -229,10 +229,10 @@ namespace YahooAuctionSaleMonitorAppli {
             }
 
             //自分の１件処理終了後
-            lock (this.reSubmit1) if (this.worker2.IsBusy == false && this.reSubmit1.Count > 0) {
-                // The true flag marks this as an automatic relist, so items already in reSubmit2
+            lock (this.reSubmitPending) if (this.worker2.IsBusy == false && this.reSubmitPending.Count > 0) {
+                // The true flag marks this as an automatic relist, so items already in reSubmitTried
                 // are skipped.
-                this.worker2.RunWorkerAsync(new object[] { this.reSubmit1.Pop(), true });
+                this.worker2.RunWorkerAsync(new object[] { this.reSubmitPending.Pop(), true });
             }
         }
 
@@ -436,7 +436,7 @@ namespace YahooAuctionSaleMonitorAppli {
             bool add = objs.Length > 1 ? (bool)objs[1] : false;        //add = true：自動再出品後trueにして実行する
             if (data == null) return;
             // Automatic requests skip items that worker2 has already relisted.
-            if (add == true && this.reSubmit2.Contains(data)) {
+            if (add == true && this.reSubmitTried.Contains(data)) {
                 // 自動再出品したものは除外
                 return;
             }
@@ -493,15 +493,15 @@ namespace YahooAuctionSaleMonitorAppli {
             DataClass data = objs[0] as DataClass;
             bool add = objs.Length > 1 ? (bool)objs[1] : false;
             if (data == null) return;
-            // reSubmit2 records every item attempted, pass or fail, so the same item is not
+            // reSubmitTried records every item attempted, pass or fail, so the same item is not
             // relisted twice automatically.
-            if (add == true && this.reSubmit2.Contains(data)) return;
+            if (add == true && this.reSubmitTried.Contains(data)) return;
 
             ItemData item = this.GetItemData(data);
             Utilities.ExhibitClass ec = new Utilities.ExhibitClass(this.exWebClient);
             bool check = ec.ReSubmit(data);
 
-            this.reSubmit2.Push(data); //1.0.5.3
+            this.reSubmitTried.Push(data); //1.0.5.3
 
             // Only a successful relist removes the item from endList, which lets the timer pick it
             // up again.
@@ -535,8 +535,8 @@ namespace YahooAuctionSaleMonitorAppli {
                     }
                 }
                 //１件処理終了後
-                lock (this.reSubmit1) if (this.reSubmit1.Count > 0) {
-                    this.worker2.RunWorkerAsync(new object[] { this.reSubmit1.Pop(), true });
+                lock (this.reSubmitPending) if (this.reSubmitPending.Count > 0) {
+                    this.worker2.RunWorkerAsync(new object[] { this.reSubmitPending.Pop(), true });
                 }
             } catch (Exception ex) {
                 System.Windows.Forms.MessageBox.Show(this, ex.Message, "ヤフオク!出品監視アプリ  - 再出品".PadRight(Program.MsgPad), MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -191,7 +191,7 @@ namespace YahooAuctionSaleMonitorAppli.Tests
 				string balloon = null;
 				AppRunner.WaitUntil(() => (balloon = app.Ui(f => app.Field<NotifyIcon>("notifyIcon1").BalloonTipText)).Contains("自動再出品"), 90000);
 				Assert.Equal("「テスト商品5（入札なし）」の自動再出品に成功しました。", balloon);
-				AppRunner.WaitUntil(() => app.Ui(f => !app.Field<System.ComponentModel.BackgroundWorker>("worker2").IsBusy && app.Field<Stack>("reSubmit1").Count == 0));
+				AppRunner.WaitUntil(() => app.Ui(f => !app.Field<System.ComponentModel.BackgroundWorker>("worker2").IsBusy && app.Field<Stack>("reSubmitPending").Count == 0));
 				string state = app.Admin("state");
 				Assert.Equal(new[] { "x100000005" }, Regex.Matches(state, "\"relisted_from\": \"(x\\d+)\"").Cast<Match>().Select(m => m.Groups[1].Value));
 				Assert.Matches("\"title\": \"テスト商品5（入札なし）\", \"description\": \"ご覧いただき、", state);
