@@ -32,12 +32,12 @@ namespace YahooAuctionSaleMonitorAppli
             var matches = Regex.Matches( info, "<tr class=\".*?\".+?>(?:.|\n)+?</tr>" );
             foreach ( Match match in matches )
             {
-               // Each row is expected to hold at least five cells: 1 is the image, 2 holds the
+               // Each row is expected to hold at least five cells: 1 is the auction ID, 2 holds the
                // link, 4 the end time; fewer cells throw and land in the catch below.
-               var imgs = Regex.Matches(match.Value, "<td align=.*?>((?:.|\n)+?)</td>");
-               var img1 = imgs[1].Groups[1].Value;
-               var text = imgs[4].Groups[1].Value;
-               var link = Regex.Match(imgs[2].Groups[1].Value, "href=\"((?:.|\n)+?)\"").Groups[1].Value;
+               var cells = Regex.Matches(match.Value, "<td align=.*?>((?:.|\n)+?)</td>");
+               var auctionID = cells[1].Groups[1].Value;
+               var text = cells[4].Groups[1].Value;
+               var link = Regex.Match(cells[2].Groups[1].Value, "href=\"((?:.|\n)+?)\"").Groups[1].Value;
 
                DateTime date;
                DateTime.TryParse( text, out date );
@@ -54,7 +54,7 @@ namespace YahooAuctionSaleMonitorAppli
 
                // Slots 1 to 3 stay null here and are filled by whoever reads the details later;
                // slot 4 is the end time in "G" format and slot 5 the link.
-               var item = new string[] { img1, null, null, null, text, link };
+               var item = new string[] { auctionID, null, null, null, text, link };
                list.Add( item );
             }
          }

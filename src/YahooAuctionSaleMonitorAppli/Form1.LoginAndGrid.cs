@@ -782,19 +782,19 @@ namespace YahooAuctionSaleMonitorAppli
         /// <param name="error">エラー時にエラーダイアログを表示するか</param>
         private ArrayList GetSellingList(bool error) {
             int num = 1;
-            ArrayList dataList = new ArrayList();
-            ArrayList tmpList = new ArrayList();
+            ArrayList list = new ArrayList();
+            ArrayList page = new ArrayList();
 
             // Pages of 50 are fetched until one returns fewer items. With exactly 100 items, a
             // third, empty page is still requested. An error returns an empty list, which also
             // stops the loop.
             do {
-                tmpList = GetSellingList(num, error);
-                dataList.AddRange(tmpList);
+                page = GetSellingList(num, error);
+                list.AddRange(page);
                 num++;
             }
-            while (tmpList.Count == 50);
-            return dataList;
+            while (page.Count == 50);
+            return list;
         }
 
         /// <summary>
@@ -803,30 +803,30 @@ namespace YahooAuctionSaleMonitorAppli
         /// <param name="num">ページカウント</param>
         /// <param name="error">エラー時にエラーダイアログを表示するか</param>
         private ArrayList GetSellingList(int num, bool error) {
-            ArrayList dataList = new ArrayList();
+            ArrayList list = new ArrayList();
 
             try {
                 string url = "https://auctions.yahoo.co.jp/openuser/jp/show/mystatus?select=selling&picsnum=50&apg=" + num;
-                string data = exWebClient.DownloadText(url);
+                string html = exWebClient.DownloadText(url);
                 // This comment in the page marks an expired session.
-                if (Regex.Match(data, "<!-- Refresh login page every 15 minutes -->").Success)
+                if (Regex.Match(html, "<!-- Refresh login page every 15 minutes -->").Success)
                     return GetRefreshList(MethodInfo.GetCurrentMethod(), num, error);
                 // Only table rows inside the LISTING comment block are parsed. The block's markers
                 // contain literal "\n", so a change to the page's line endings yields no rows.
-                MatchCollection mc = Regex.Matches(Regex.Match(data, "<!--\nLISTING\n-->(?:.|\n)+?<!--\n/LISTING\n-->").Value, "<tr.*?>(?:.|\n)+?</tr>");
+                MatchCollection mc = Regex.Matches(Regex.Match(html, "<!--\nLISTING\n-->(?:.|\n)+?<!--\n/LISTING\n-->").Value, "<tr.*?>(?:.|\n)+?</tr>");
 
                 for (int i = 0; i < mc.Count; i++) {
                     MatchCollection tds = Regex.Matches(mc[i].Value, "<td.*?>((?:.|\n)+?)</td>");
 
-                    string url0 = Regex.Match(mc[i].Value, "<a href=\"((?:.|\n)+?)\".*?>").Groups[1].Value;
+                    string itemURL = Regex.Match(mc[i].Value, "<a href=\"((?:.|\n)+?)\".*?>").Groups[1].Value;
                     // The fifth cell holds the bidder link. An empty cell gives an empty bidder
                     // and URL.
                     Match m = Regex.Match(tds[4].Groups[1].Value, "<a href=\"(?<url>.*?)\">(?<bidder>.*?)</a>");
-                    string url1 = m.Groups["url"].Value;
+                    string bidderURL = m.Groups["url"].Value;
                     string bidder = m.Groups["bidder"].Value;
                     // Row layout: [0] bidder, [1] bidder link, [9] item link. Slots 2–8 are left
                     // null here.
-                    dataList.Add(new string[] { bidder, url1, null, null, null, null, null, null, null, url0 });
+                    list.Add(new string[] { bidder, bidderURL, null, null, null, null, null, null, null, itemURL });
                 }
             } catch (Exception e) {
                 if (error) {
@@ -839,64 +839,64 @@ namespace YahooAuctionSaleMonitorAppli
                 error_text += "-------GetSellingList-------" + Environment.NewLine;
                 error_text += ErrorText(e);
             }
-            return dataList;
+            return list;
         }
 
         /// <summary>
-        /// 落札を取消された商品一覧ページから商品データを取得します。
+        /// 落札者ありで終了した商品一覧ページから商品データを取得します。
         /// </summary>
         /// <param name="error">エラー時にエラーダイアログを表示するか</param>
         private ArrayList GetWinnerList(bool error) {
             int num = 1;
-            ArrayList dataList = new ArrayList();
-            ArrayList tmpList = new ArrayList();
+            ArrayList list = new ArrayList();
+            ArrayList page = new ArrayList();
 
             do {
-                tmpList = GetWinnerList(num, error);
-                dataList.AddRange(tmpList);
+                page = GetWinnerList(num, error);
+                list.AddRange(page);
                 num++;
             }
-            while (tmpList.Count == 50);
-            return dataList;
+            while (page.Count == 50);
+            return list;
         }
 
         /// <summary>
-        /// GetWinnerList(bool)から呼ばれる部分で、取消された商品データを取得します。
+        /// GetWinnerList(bool)から呼ばれる部分で、指定したページの商品データを取得します。
         /// </summary>
         /// <param name="num">ページカウント</param>
         /// <param name="error">エラー時にエラーダイアログを表示するか</param>
         private ArrayList GetWinnerList(int num, bool error) {
-            ArrayList dataList = new ArrayList();
+            ArrayList list = new ArrayList();
 
             try {
                 string url = "https://auctions.yahoo.co.jp/closeduser/jp/show/mystatus?select=closed&hasWinner=1&picsnum=50&apg=" + num;
-                string data = exWebClient.DownloadText(url);
-                if (Regex.Match(data, "<!-- Refresh login page every 15 minutes -->").Success)
+                string html = exWebClient.DownloadText(url);
+                if (Regex.Match(html, "<!-- Refresh login page every 15 minutes -->").Success)
                     return GetRefreshList(MethodInfo.GetCurrentMethod(), num, error);
                 // Rows are taken from the "SORT DATA HEAD AND LISTING" block. Only <tr> tags with
                 // a class attribute count.
-                MatchCollection mc = Regex.Matches(Regex.Match(data, "<!--\nSORT DATA HEAD AND LISTING\n-->(?:.|\n)+?<!--\n/SORT DATA HEAD AND LISTING\n-->").Value, "<tr class=\".*?\".+?>(?:.|\n)+?</tr>");
+                MatchCollection mc = Regex.Matches(Regex.Match(html, "<!--\nSORT DATA HEAD AND LISTING\n-->(?:.|\n)+?<!--\n/SORT DATA HEAD AND LISTING\n-->").Value, "<tr class=\".*?\".+?>(?:.|\n)+?</tr>");
                 for (int i = 0; i < mc.Count; i++) {
                     MatchCollection tds = Regex.Matches(mc[i].Value, @"<td align=.*?>((?:.|\n)+?)</td>");
-                    string bidder = tds[1].Groups[1].Value;
-                    string start = tds[4].Groups[1].Value;
-                    string url0 = Regex.Match(tds[2].Groups[1].Value, "href=\"((?:.|\n)+?)\"").Groups[1].Value;
+                    string auctionID = tds[1].Groups[1].Value;
+                    string endtime = tds[4].Groups[1].Value;
+                    string itemURL = Regex.Match(tds[2].Groups[1].Value, "href=\"((?:.|\n)+?)\"").Groups[1].Value;
                     DateTime dt;
                     // A date that fails to parse leaves dt at MinValue.
-                    DateTime.TryParse(start, out dt);
+                    DateTime.TryParse(endtime, out dt);
                     // Dates shown without a year parse into the current year. One more than a day
                     // ahead is moved back a year: on January 2, "12/30" first becomes December 30
                     // of this year, then last year.
                     if (dt > NtpDateTime.Now.AddDays(1) && dt != DateTime.MinValue) {
                         dt = dt.AddYears(-1);
                     }
-                    start = dt.ToString("G");
+                    endtime = dt.ToString("G");
                     // When cleaning, the first row that ended before notifyTime's minute ends this
                     // page's loop, so later rows on the page are skipped too.
                     if (cleanFlag && notifyTime >= dt.AddMinutes(1))
                         break;
                     // Row layout: [0] auction ID (cell 1), [4] formatted date, [5] item link.
-                    dataList.Add(new string[] { bidder, null, null, null, start, url0 });
+                    list.Add(new string[] { auctionID, null, null, null, endtime, itemURL });
                 }
             } catch (Exception e) {
                 if (error) {
@@ -909,25 +909,25 @@ namespace YahooAuctionSaleMonitorAppli
                 error_text += "-------GetWinnerList-------" + Environment.NewLine;
                 error_text += ErrorText(e);
             }
-            return dataList;
+            return list;
         }
 
         /// <summary>
-        /// 受注評価一覧ページから商品データを取得します。
+        /// 落札者なしで終了した商品一覧ページから商品データを取得します。
         /// </summary>
         /// <param name="error">エラー時にエラーダイアログを表示するか</param>
         private ArrayList GetClosedList(bool error) {
             int num = 1;
-            ArrayList dataList = new ArrayList();
-            ArrayList tmpList = new ArrayList();
+            ArrayList list = new ArrayList();
+            ArrayList page = new ArrayList();
 
             do {
-                tmpList = GetClosedList(num, error);
-                dataList.AddRange(tmpList);
+                page = GetClosedList(num, error);
+                list.AddRange(page);
                 num++;
             }
-            while (tmpList.Count == 50);
-            return dataList;
+            while (page.Count == 50);
+            return list;
         }
         #endregion
     }
