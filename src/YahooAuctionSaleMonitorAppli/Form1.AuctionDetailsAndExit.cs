@@ -216,7 +216,7 @@ namespace YahooAuctionSaleMonitorAppli
             if (Regex.Match(html, close).Success)
             {
                int num = 0;
-               int.TryParse(value[2].ToString(), out num);
+               int.TryParse(value[2], out num);
                data.ItemNumber -= (ushort)num;
             }
          }
@@ -311,7 +311,7 @@ namespace YahooAuctionSaleMonitorAppli
             if (Regex.Match(html, close).Success)
             {
                int num = 0;
-               int.TryParse(value[2].ToString(), out num);
+               int.TryParse(value[2], out num);
                data.ItemNumber -= (ushort)num;
             }
          }
@@ -511,10 +511,9 @@ namespace YahooAuctionSaleMonitorAppli
       {
          if ( WindowState == FormWindowState.Minimized )
          {
-            bool taskBar = Settings.Default.ShowInTaskbar;
             // When the ShowInTaskbar setting is on, a minimized window leaves the taskbar and
             // stays only in the tray.
-            ShowInTaskbar = taskBar ? false : true;
+            ShowInTaskbar = !Settings.Default.ShowInTaskbar;
          }
          else
          {

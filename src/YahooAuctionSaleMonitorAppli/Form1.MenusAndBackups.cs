@@ -51,12 +51,9 @@ namespace YahooAuctionSaleMonitorAppli
 						flag = false;
 				}
 
-				ToolStripMenuItem toolStripMenuItem2 = this.規定のブラウザで開くToolStripMenuItem;
 				this.toolStripSeparator3.Visible = flag;
-				bool visible = flag;
-				toolStripMenuItem2.Visible = visible;
-				visible = flag;
-				this.uRLをコピーToolStripMenuItem.Visible = visible;
+				this.規定のブラウザで開くToolStripMenuItem.Visible = flag;
+				this.uRLをコピーToolStripMenuItem.Visible = flag;
 
 				this.評価を検索するToolStripMenuItem.Visible = (this.column_index == BidderIndex);
 				this.取引管理アプリで検索するToolStripMenuItem.Visible = (this.column_index == BidderIndex && this.alpha_flag);

@@ -399,7 +399,7 @@ namespace YahooAuctionSaleMonitorAppli {
 
                 string str = row.Cells["Column_ReSubmit"].Value.ToString();
                 //ダミーに入れる
-                if (data != null) (data as DataClass).ReSubmit = str;
+                if (data != null) data.ReSubmit = str;
 
                 //1.0.2.8
                 if (str == "あり" || str == "なし") {

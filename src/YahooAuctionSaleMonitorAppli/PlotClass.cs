@@ -9,7 +9,7 @@ namespace YahooAuctionSaleMonitorAppli
 		public PlotClass(ExDataClass data)
 		{
 			this.Date = data.Date;
-			this.Values[(int)PlotType.Price] = (int)data.NowPrice;
+			this.Values[(int)PlotType.Price] = data.NowPrice;
 			this.Values[(int)PlotType.Bid] = data.Bids;
 			this.Values[(int)PlotType.Access] = data.Access;
 			this.Values[(int)PlotType.Watchlist] = data.Watchlist;
@@ -22,7 +22,7 @@ namespace YahooAuctionSaleMonitorAppli
 			switch (i)
 			{
 				case (int)PlotType.Price:
-					return string.Format("現在の価格： {0:c}\n{1:yyyy/MM/dd(ddd) HH:mm}", (int)Values[i], Date);
+					return string.Format("現在の価格： {0:c}\n{1:yyyy/MM/dd(ddd) HH:mm}", Values[i], Date);
 				case (int)PlotType.Bid:
 					return string.Format("入札件数： {0:#,0}\n{1:yyyy/MM/dd(ddd) HH:mm}", Values[i], Date);
 				case (int)PlotType.Access:
