@@ -685,7 +685,7 @@ namespace YahooAuctionSaleMonitorAppli
         /// <param name="e"></param>
         private void dataGridView1_SortCompare(object sender, DataGridViewSortCompareEventArgs e) {
             try {
-                if (e.Column.Index == 14) {
+                if (e.Column.Index == Column_Remain.Index) {
                     DataClass data1 = (DataClass)dataGridView1.Rows[e.RowIndex1].Cells["Column_Dummy"].Value;
                     DataClass data2 = (DataClass)dataGridView1.Rows[e.RowIndex2].Cells["Column_Dummy"].Value;
                     // Sort rank on the remaining-time column: ended with a bidder is 0, ended
@@ -737,7 +737,7 @@ namespace YahooAuctionSaleMonitorAppli
             }
             if (string.IsNullOrEmpty(result)) {
                 string text = "「セッションの有効期限が切れました。再ログインが必要です。」";
-                ShowBalloonTip(text, 2);
+                ShowBalloonTip(text, ToolTipIcon.Warning);
                 UserData data;
                 int index = exComboBox1.Items.IndexOf(exComboBox1.Text);
                 if (index == -1) {
@@ -760,7 +760,7 @@ namespace YahooAuctionSaleMonitorAppli
             }
             if (!string.IsNullOrEmpty(result)) {
                 result = "「セッションの有効期限が切れました。再ログインが必要です。」\r\n" + result;
-                ShowBalloonTip(result, 2);
+                ShowBalloonTip(result, ToolTipIcon.Warning);
                 // On failure, polling and timer5 both stop, and an empty list is returned, which
                 // also ends the caller's paging loop.
                 timer1.Enabled = timer5.Enabled = false;
@@ -768,7 +768,7 @@ namespace YahooAuctionSaleMonitorAppli
             } else {
                 result = "「セッションの有効期限が切れました。」\r\n"
                        + "・再ログインに成功しました。";
-                ShowBalloonTip(result, 1);
+                ShowBalloonTip(result, ToolTipIcon.Info);
                 // After a successful re-login, the page method that hit the expired session is
                 // called again through reflection with the same page. It must take (int, bool) and
                 // return ArrayList. If the session marker keeps appearing, this recurses again.

@@ -1010,12 +1010,11 @@ namespace YahooAuctionSaleMonitorAppli
                 iWatch += data.Watchlist;
                 iMail += data.Mail;
             }
-            // The column indexes must match the grid's layout.
-            dataGridView1.Columns[3].ToolTipText = string.Format("入札総額 : {0:c}\n出品総額 : {1:c}", iBidsPrice, iAllPrice);
-            dataGridView1.Columns[4].ToolTipText = string.Format("入札総数 : {0:#,0}", iBids);
-            dataGridView1.Columns[6].ToolTipText = string.Format("アクセス総数 : {0:#,0}", iAccess);
-            dataGridView1.Columns[8].ToolTipText = string.Format("ウォッチリスト総数 : {0:#,0}", iWatch);
-            dataGridView1.Columns[10].ToolTipText = string.Format("メール総数 : {0:#,0}", iMail);
+            dataGridView1.Columns[Column_Price.Index].ToolTipText = string.Format("入札総額 : {0:c}\n出品総額 : {1:c}", iBidsPrice, iAllPrice);
+            dataGridView1.Columns[Column_Bids.Index].ToolTipText = string.Format("入札総数 : {0:#,0}", iBids);
+            dataGridView1.Columns[Column_Access.Index].ToolTipText = string.Format("アクセス総数 : {0:#,0}", iAccess);
+            dataGridView1.Columns[Column_Watch.Index].ToolTipText = string.Format("ウォッチリスト総数 : {0:#,0}", iWatch);
+            dataGridView1.Columns[Column_Mail.Index].ToolTipText = string.Format("メール総数 : {0:#,0}", iMail);
         }
 
         /// <summary>

@@ -524,11 +524,11 @@ namespace YahooAuctionSaleMonitorAppli {
                     ItemData item = (ItemData)objs[1];
                     bool check = (objs.Length > 2) ? (bool)objs[2] : false;
                     // A tray notice for each automatic relist is shown only when the setting is on
-                    // and monitorStatus allows it. Type 1 means success, type 2 failure.
+                    // and monitorStatus allows it. The Info icon means success, Warning failure.
                     if (Properties.Settings.Default.BalloonReSubmit) {
                         string str = string.Format("「{0}」の自動再出品に{1}しました。", data.Title, check ? "成功" : "失敗");
                         //2.2.1
-                        int type = check ? 1 : 2;
+                        ToolTipIcon type = check ? ToolTipIcon.Info : ToolTipIcon.Warning;
                         if (this.monitorStatus.CheckStatus()) {
                             this.ShowBalloonTip(str, type);
                         }
