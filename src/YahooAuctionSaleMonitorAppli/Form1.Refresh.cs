@@ -826,18 +826,18 @@ namespace YahooAuctionSaleMonitorAppli
                 // depend on a view setting.
                 if (!suspendFlag)
                 {
-                    foreach (string[] s1 in GetSellingList(show_error_msgbox))
+                    foreach (string[] arySelling in GetSellingList(show_error_msgbox))
                     {
                         try
                         {
-                            string url = s1[9];
+                            string url = arySelling[9];
                             DataClass data = GetDataClass(url, show_error_msgbox);
                             // Bidder data from the list page is used only when the detail page
                             // gave none.
-                            if (string.IsNullOrEmpty(data.Bidder) && !string.IsNullOrEmpty(s1[0]))
+                            if (string.IsNullOrEmpty(data.Bidder) && !string.IsNullOrEmpty(arySelling[0]))
                             {
-                                data.Bidder = s1[0];
-                                data.BidderURL = s1[1];
+                                data.Bidder = arySelling[0];
+                                data.BidderURL = arySelling[1];
                             }
                             DataClass tmp = GetDataAtRead(data);
                             SetBalloonTextSelling(data, tmp);
@@ -910,9 +910,9 @@ namespace YahooAuctionSaleMonitorAppli
         {
             // A row is highlighted when the item was relisted or is new since the last refresh. On
             // the first run, with dataList empty, nothing is highlighted.
-            bool f = data[0].IsReExhibition(data[1]);
-            f |= (data[1] == null && dataList.Count != 0);
-            RowUpdate(data, f);
+            bool isNew = data[0].IsReExhibition(data[1]);
+            isNew |= (data[1] == null && dataList.Count != 0);
+            RowUpdate(data, isNew);
         }
 
         /// <summary>
