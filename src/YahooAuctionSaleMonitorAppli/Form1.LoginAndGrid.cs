@@ -24,7 +24,7 @@ namespace YahooAuctionSaleMonitorAppli
         /// バルーンメッセージを表示します。
         /// </summary>
         /// <param name="text">表示するメッセージ</param>
-        /// <param name="flag">終了フラグ</param>
+        /// <param name="flag">種類 (ToolTipIcon の値: 1 アクション, 2 接続, 3 エラー)</param>
         private void ShowBalloonTip(string text, int flag) {
             // Once err_cnt is -1, every later balloon is dropped, not only error ones. Only
             // Initialize-independent code can reset it, since nothing here sets it back.
