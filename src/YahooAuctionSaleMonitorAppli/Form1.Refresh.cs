@@ -372,7 +372,7 @@ namespace YahooAuctionSaleMonitorAppli
 		private DataClass GetDataClass(string url, int flag)
         {
             DataClass data = GetAuctionDetails(url, flag);
-            DataClass tmp = GetTmpClass2(data);
+            DataClass tmp = GetDataAtRefresh(data);
             // An image from the previous snapshot is reused, so it is not downloaded again.
             data.Image = GetImage(data.ImageURL, tmp);
             // The resubmit setting, save date and first-seen date carry over from the previous
@@ -413,11 +413,11 @@ namespace YahooAuctionSaleMonitorAppli
         }
 
         /// <summary>
-        /// GetTmpClass1
+        /// The item as it was at the last read time (dataList), or null.
         /// </summary>
         /// <param name="data">比較元データ</param>
         /// <returns></returns>
-        private DataClass GetTmpClass1(DataClass data)
+        private DataClass GetDataAtRead(DataClass data)
         {
             // The last match wins, so the newest entry for a listing is used when there are
             // duplicates.
@@ -439,11 +439,11 @@ namespace YahooAuctionSaleMonitorAppli
         }
 
         /// <summary>
-        /// GetTmpClass2
+        /// The item as it was at the last full refresh (tmpList), or null.
         /// </summary>
         /// <param name="data">比較元データ</param>
         /// <returns></returns>
-        private DataClass GetTmpClass2(DataClass data)
+        private DataClass GetDataAtRefresh(DataClass data)
         {
             int index = tmpList.LastIndexOf(data);
             if (index == -1) { return null; }
@@ -451,11 +451,11 @@ namespace YahooAuctionSaleMonitorAppli
         }
 
         /// <summary>
-        /// SetBalloonText1
+        /// SetBalloonTextWinner
         /// </summary>
         /// <param name="data"></param>
         /// <param name="tmp"></param>
-        private void SetBalloonText1(DataClass data, DataClass tmp)
+        private void SetBalloonTextWinner(DataClass data, DataClass tmp)
         {
             if (license_level >= 1)
             {
@@ -497,11 +497,11 @@ namespace YahooAuctionSaleMonitorAppli
         }
 
         /// <summary>
-        /// SetBalloonText2
+        /// SetBalloonTextClosed
         /// </summary>
         /// <param name="data"></param>
         /// <param name="tmp"></param>
-        private void SetBalloonText2(DataClass data, DataClass tmp)
+        private void SetBalloonTextClosed(DataClass data, DataClass tmp)
         {
             if (license_level >= 1)
             {
@@ -536,11 +536,11 @@ namespace YahooAuctionSaleMonitorAppli
         }
 
         /// <summary>
-        /// SetBalloonText3
+        /// SetBalloonTextSelling
         /// </summary>
         /// <param name="data"></param>
         /// <param name="tmp"></param>
-        private void SetBalloonText3(DataClass data, DataClass tmp)
+        private void SetBalloonTextSelling(DataClass data, DataClass tmp)
         {
             if (license_level >= 1)
             {
@@ -674,11 +674,11 @@ namespace YahooAuctionSaleMonitorAppli
                             if (EndedAfterRead(endtime, auctionID))
                             {
                                 DataClass data = GetDataClass(auctionURL, show_error_msgbox);
-                                DataClass tmp = GetTmpClass1(data);
-                                SetBalloonText1(data, tmp);
+                                DataClass tmp = GetDataAtRead(data);
+                                SetBalloonTextWinner(data, tmp);
                                 backgroundWorker1.ReportProgress(0, new DataClass[] { data, tmp });
                                 nowList.Add(data);
-                                // endList and reSubmit1 are checked first, so an item is added at
+                                // endList and reSubmitPending are checked first, so an item is added at
                                 // most once.
                                 lock (endList) if (!endList.Contains(data))
                                 {
@@ -686,9 +686,9 @@ namespace YahooAuctionSaleMonitorAppli
                                 }
                                 if (data.ReSubmit == "両方" || data.ReSubmit == "あり")
                                 {
-                                    lock (reSubmit1) if (!reSubmit1.Contains(data))
+                                    lock (reSubmitPending) if (!reSubmitPending.Contains(data))
                                     {
-                                        reSubmit1.Push(data);
+                                        reSubmitPending.Push(data);
                                     }
                                 }
                                 SendNavi(data);
@@ -760,17 +760,17 @@ namespace YahooAuctionSaleMonitorAppli
                             if (EndedAfterRead(endtime, auctionID))
                             {
                                 DataClass data = GetDataClass(auctionURL, show_error_msgbox);
-                                DataClass tmp = GetTmpClass1(data);
-                                SetBalloonText2(data, tmp);
+                                DataClass tmp = GetDataAtRead(data);
+                                SetBalloonTextClosed(data, tmp);
                                 backgroundWorker1.ReportProgress(0, new DataClass[] { data, tmp });
                                 nowList.Add(data);
                                 lock (endList) if (!endList.Contains(data))
                                 {
                                     endList.Add(data);
                                 }
-                                lock (reSubmit1) if ((data.ReSubmit == "両方" || data.ReSubmit == "なし") && !reSubmit1.Contains(data))
+                                lock (reSubmitPending) if ((data.ReSubmit == "両方" || data.ReSubmit == "なし") && !reSubmitPending.Contains(data))
                                 {
-                                    reSubmit1.Push(data);
+                                    reSubmitPending.Push(data);
                                 }
                             }
                             else
@@ -826,21 +826,21 @@ namespace YahooAuctionSaleMonitorAppli
                 // depend on a view setting.
                 if (!suspendFlag)
                 {
-                    foreach (string[] s1 in GetSellingList(show_error_msgbox))
+                    foreach (string[] arySelling in GetSellingList(show_error_msgbox))
                     {
                         try
                         {
-                            string url = s1[9];
+                            string url = arySelling[9];
                             DataClass data = GetDataClass(url, show_error_msgbox);
                             // Bidder data from the list page is used only when the detail page
                             // gave none.
-                            if (string.IsNullOrEmpty(data.Bidder) && !string.IsNullOrEmpty(s1[0]))
+                            if (string.IsNullOrEmpty(data.Bidder) && !string.IsNullOrEmpty(arySelling[0]))
                             {
-                                data.Bidder = s1[0];
-                                data.BidderURL = s1[1];
+                                data.Bidder = arySelling[0];
+                                data.BidderURL = arySelling[1];
                             }
-                            DataClass tmp = GetTmpClass1(data);
-                            SetBalloonText3(data, tmp);
+                            DataClass tmp = GetDataAtRead(data);
+                            SetBalloonTextSelling(data, tmp);
                             backgroundWorker1.ReportProgress(0, new DataClass[] { data, tmp });
                             nowList.Add(data);
                         }
@@ -879,9 +879,9 @@ namespace YahooAuctionSaleMonitorAppli
                     cleanFlag = true;
                 }
                 // Only one resubmit job is started per refresh. The others stay on the stack.
-                lock (reSubmit1) if (!worker2.IsBusy && reSubmit1.Count != 0)
+                lock (reSubmitPending) if (!worker2.IsBusy && reSubmitPending.Count != 0)
                 {
-                    worker2.RunWorkerAsync(new object[] { reSubmit1.Pop(), true });
+                    worker2.RunWorkerAsync(new object[] { reSubmitPending.Pop(), true });
                 }
             }
             catch (Exception ex)
@@ -910,9 +910,9 @@ namespace YahooAuctionSaleMonitorAppli
         {
             // A row is highlighted when the item was relisted or is new since the last refresh. On
             // the first run, with dataList empty, nothing is highlighted.
-            bool f = data[0].IsReExhibition(data[1]);
-            f |= (data[1] == null && dataList.Count != 0);
-            RowUpdate(data, f);
+            bool isNew = data[0].IsReExhibition(data[1]);
+            isNew |= (data[1] == null && dataList.Count != 0);
+            RowUpdate(data, isNew);
         }
 
         /// <summary>
@@ -1010,12 +1010,11 @@ namespace YahooAuctionSaleMonitorAppli
                 iWatch += data.Watchlist;
                 iMail += data.Mail;
             }
-            // The column indexes must match the grid's layout.
-            dataGridView1.Columns[3].ToolTipText = string.Format("入札総額 : {0:c}\n出品総額 : {1:c}", iBidsPrice, iAllPrice);
-            dataGridView1.Columns[4].ToolTipText = string.Format("入札総数 : {0:#,0}", iBids);
-            dataGridView1.Columns[6].ToolTipText = string.Format("アクセス総数 : {0:#,0}", iAccess);
-            dataGridView1.Columns[8].ToolTipText = string.Format("ウォッチリスト総数 : {0:#,0}", iWatch);
-            dataGridView1.Columns[10].ToolTipText = string.Format("メール総数 : {0:#,0}", iMail);
+            dataGridView1.Columns[Column_Price.Index].ToolTipText = string.Format("入札総額 : {0:c}\n出品総額 : {1:c}", iBidsPrice, iAllPrice);
+            dataGridView1.Columns[Column_Bids.Index].ToolTipText = string.Format("入札総数 : {0:#,0}", iBids);
+            dataGridView1.Columns[Column_Access.Index].ToolTipText = string.Format("アクセス総数 : {0:#,0}", iAccess);
+            dataGridView1.Columns[Column_Watch.Index].ToolTipText = string.Format("ウォッチリスト総数 : {0:#,0}", iWatch);
+            dataGridView1.Columns[Column_Mail.Index].ToolTipText = string.Format("メール総数 : {0:#,0}", iMail);
         }
 
         /// <summary>
